@@ -1,0 +1,43 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class Audio : MonoBehaviour 
+{
+    public AudioClip[] clips;
+ 
+    private bool initialised;
+
+    private List<AudioSource> sources = new List<AudioSource>();
+
+    /// <summary>
+    /// The flag keeps the clips from playing twice if Start is called again by hand.
+    /// </summary>
+    void Start()
+    {
+        if (initialised)
+            return;
+        foreach (AudioClip clip in clips)
+        {
+            AudioSource src = CreateSource(clip, true);
+            src.Play();
+        }
+        initialised = true;
+    }
+ 
+    /// <summary>
+    /// Each clip gets its own child object so sources can be looped or played independently;
+    /// non-looping by default.
+    /// </summary>
+    public AudioSource CreateSource(AudioClip clip, bool loop = false)
+    {
+        GameObject obj = new GameObject("Audio");
+        obj.transform.parent = transform;
+
+        AudioSource src = obj.AddComponent<AudioSource>();
+        src.clip = clip;
+		src.loop = loop;
+
+        sources.Add(src);
+        return src;
+    }
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Called when the full-screen exit view has closed.
+/// </summary>
+public delegate void OnFullSCreenExitClosedListener();
