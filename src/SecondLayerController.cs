@@ -9,15 +9,6 @@
 
 using UnityEngine;
 
-public enum SecondLayerState {
-    Null,
-    Setting,
-    Daily,
-    NotEnough,
-    Sale,
-    UnlockConfirm
-}
-
 /// <summary>
 /// Holds the popups of the 20 layer; only one of them is open at a time, behind a shared black
 /// mask.

@@ -4,12 +4,6 @@ using UnityEngine;
  * check:相关类
  *  class UIVideoReward:UIPage
  * -----------------------2013/12/16--------------------------------------------*/
-public enum ThirdLayerState {
-    Null,
-    Staff,
-    VideoReward
-}
-
 /// <summary>
 /// Controls the 30 layer and follows the same rules as SecondLayerController: one window at a time,
 /// with a shared mask.

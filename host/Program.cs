@@ -1,0 +1,21 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+// The program: plays the Unity player's part. It registers the scene list and the placeholder prefabs,
+// starts scene 0 and runs the typed commands (from standard input, or from the file named on the command line).
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        Player.Start();
+        TextReader input = args.Length > 0 ? File.OpenText(args[0]) : Console.In;
+        string line;
+        while (!Engine.QuitRequested && (line = input.ReadLine()) != null)
+        {
+            if (!Player.Run(line))
+                break;
+        }
+        return 0;
+    }
+}

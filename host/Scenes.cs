@@ -1,0 +1,30 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+// The game's build settings: the scene list, each scene built in code as its scene file would hold it.
+public static class Scenes
+{
+    public static void Register()
+    {
+        Engine.Scenes.Clear();
+        Engine.Scenes.Add(MainMenu);
+    }
+
+    // Scene 0: the main menu.
+    static void MainMenu()
+    {
+        Configs();
+    }
+
+    // XGameConfigs: the car prefabs, one for each car of the car table.
+    static XGameConfigs Configs()
+    {
+        XGameConfigs configs = Build.Obj("_Global").AddComponent<XGameConfigs>();
+        var cars = new List<DataCar>();
+        foreach (DataCar car in DataLoader.GetCarDatas())
+            cars.Add(new DataCar { index = car.index, carCode = car.carCode, standard = Prefabs.Car(car.carCode) });
+        configs.cars = cars.ToArray();
+        return configs;
+    }
+}

@@ -1,0 +1,7 @@
+// One row of the Item table.
+public class ItemInfo
+{
+    public int ItemID;
+    public string ItemName;
+    public string ItemTexName;
+}

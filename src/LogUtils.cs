@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public static class LogUtils
+{
+    public static void w(object message)
+    {
+        Debug.LogWarning(message);
+    }
+}

@@ -1,0 +1,263 @@
+// Stands in for the UnityEngine render types: renderers, materials, shaders, textures, meshes, cameras,
+// lights, projectors and particle systems. Nothing is drawn: each keeps the values set on it.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Renderer : Component
+    {
+        public bool enabled = true;
+        public Material sharedMaterial;
+        public bool useLightProbes;
+
+        // The renderer's own copy of its material, made on first use, so changes stay on this renderer.
+        public Material material
+        {
+            get
+            {
+                if (sharedMaterial == null || sharedMaterial.owner != this)
+                {
+                    sharedMaterial = sharedMaterial == null ? new Material((Shader)null) : new Material(sharedMaterial);
+                    sharedMaterial.owner = this;
+                }
+                return sharedMaterial;
+            }
+            set { sharedMaterial = value; }
+        }
+
+        // The world box around the mesh of this object's MeshFilter (a point at the position without one).
+        public Bounds bounds
+        {
+            get
+            {
+                MeshFilter filter = GetComponent<MeshFilter>();
+                return Bounds.World(transform, filter != null && filter.sharedMesh != null ? filter.sharedMesh.bounds : new Bounds());
+            }
+        }
+    }
+
+    public class MeshRenderer : Renderer
+    {
+    }
+
+    public class TrailRenderer : Renderer
+    {
+        public float time;
+    }
+
+    public class Material : Object
+    {
+        public Shader shader;
+        internal Renderer owner;
+        private readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
+        private readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
+        private readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
+        private readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+        private readonly Dictionary<string, Vector4> vectors = new Dictionary<string, Vector4>();
+
+        public Material(Shader shader)
+        {
+            this.shader = shader;
+        }
+
+        public Material(Material source)
+        {
+            name = source.name;
+            shader = source.shader;
+            textures = new Dictionary<string, Texture>(source.textures);
+            offsets = new Dictionary<string, Vector2>(source.offsets);
+            colors = new Dictionary<string, Color>(source.colors);
+            floats = new Dictionary<string, float>(source.floats);
+            vectors = new Dictionary<string, Vector4>(source.vectors);
+        }
+
+        public Texture mainTexture
+        {
+            get { return GetTexture("_MainTex"); }
+            set { SetTexture("_MainTex", value); }
+        }
+
+        public Color color
+        {
+            get { return GetColor("_Color"); }
+            set { SetColor("_Color", value); }
+        }
+
+        public void SetTexture(string propertyName, Texture texture)
+        {
+            textures[propertyName] = texture;
+        }
+
+        public Texture GetTexture(string propertyName)
+        {
+            Texture texture;
+            textures.TryGetValue(propertyName, out texture);
+            return texture;
+        }
+
+        public void SetTextureOffset(string propertyName, Vector2 offset)
+        {
+            offsets[propertyName] = offset;
+        }
+
+        public Vector2 GetTextureOffset(string propertyName)
+        {
+            Vector2 offset;
+            offsets.TryGetValue(propertyName, out offset);
+            return offset;
+        }
+
+        public void SetColor(string propertyName, Color color)
+        {
+            colors[propertyName] = color;
+        }
+
+        public Color GetColor(string propertyName)
+        {
+            Color color;
+            colors.TryGetValue(propertyName, out color);
+            return color;
+        }
+
+        public void SetFloat(string propertyName, float value)
+        {
+            floats[propertyName] = value;
+        }
+
+        public float GetFloat(string propertyName)
+        {
+            float value;
+            floats.TryGetValue(propertyName, out value);
+            return value;
+        }
+
+        public void SetVector(string propertyName, Vector4 vector)
+        {
+            vectors[propertyName] = vector;
+        }
+
+        public Vector4 GetVector(string propertyName)
+        {
+            Vector4 vector;
+            vectors.TryGetValue(propertyName, out vector);
+            return vector;
+        }
+    }
+
+    public class Shader : Object
+    {
+        public static Shader Find(string name)
+        {
+            Shader shader = new Shader();
+            shader.name = name;
+            return shader;
+        }
+    }
+
+    public class Texture : Object
+    {
+    }
+
+    public class Texture2D : Texture
+    {
+    }
+
+    public class Cubemap : Texture
+    {
+    }
+
+    public class Flare : Object
+    {
+    }
+
+    public class Mesh : Object
+    {
+        public Vector3[] vertices = new Vector3[0];
+        public Vector3[] normals = new Vector3[0];
+        public Vector2[] uv = new Vector2[0];
+        public int[] triangles = new int[0];
+        public Bounds bounds;
+        internal MeshFilter owner;
+    }
+
+    public class MeshFilter : Component
+    {
+        public Mesh sharedMesh;
+
+        // The filter's own copy of its mesh, made on first use, so changes stay on this object.
+        public Mesh mesh
+        {
+            get
+            {
+                if (sharedMesh == null || sharedMesh.owner != this)
+                {
+                    Mesh source = sharedMesh == null ? new Mesh() : sharedMesh;
+                    sharedMesh = new Mesh();
+                    sharedMesh.name = source.name;
+                    sharedMesh.vertices = source.vertices;
+                    sharedMesh.normals = source.normals;
+                    sharedMesh.uv = source.uv;
+                    sharedMesh.triangles = source.triangles;
+                    sharedMesh.bounds = source.bounds;
+                    sharedMesh.owner = this;
+                }
+                return sharedMesh;
+            }
+            set { sharedMesh = value; }
+        }
+    }
+
+    public class Camera : Behaviour
+    {
+        public Rect rect = new Rect(0f, 0f, 1f, 1f);
+
+        // An orthographic view at one world unit per pixel: the ray starts at the screen point laid
+        // out in the camera's plane and looks straight ahead.
+        public Ray ScreenPointToRay(Vector3 position)
+        {
+            Transform t = transform;
+            return new Ray(t.position + t.right * position.x + t.up * position.y, t.forward);
+        }
+    }
+
+    public class Light : Behaviour
+    {
+    }
+
+    public class LensFlare : Behaviour
+    {
+        public Flare flare;
+    }
+
+    public class Projector : Behaviour
+    {
+        public float farClipPlane;
+        public float aspectRatio;
+        public float orthoGraphicSize;
+    }
+
+    public class ParticleSystem : Component
+    {
+        public bool isPlaying { get; private set; }
+
+        public void Play()
+        {
+            isPlaying = true;
+        }
+
+        public void Stop()
+        {
+            isPlaying = false;
+        }
+
+        // No particles are made, so there are none to remove.
+        public void Clear()
+        {
+        }
+    }
+
+    public class LightProbeGroup : Component
+    {
+        public Vector3[] probePositions = new Vector3[0];
+    }
+}
