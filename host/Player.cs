@@ -124,7 +124,11 @@ public static class Player
         int dot = target.IndexOf('.');
         if (dot < 0 || Find(target) != null)
         {
-            Target(target).SendMessage("OnClick");
+            // A disabled button's collider is off: the touch does not reach it.
+            GameObject button = Target(target);
+            Collider box = button.GetComponent<Collider>();
+            if (box == null || box.enabled)
+                button.SendMessage("OnClick");
             return;
         }
         string cls = target.Substring(0, dot), name = target.Substring(dot + 1);

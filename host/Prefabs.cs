@@ -15,9 +15,33 @@ public static class Prefabs
         return go;
     }
 
-    // A car: a blank placeholder of that car code.
+    // A car: a blank placeholder of that car code, with the painted parts and the four lights of the garage.
     public static GameObject Car(string code)
     {
-        return Get(code, car => { });
+        return Get(code, car =>
+        {
+            Material paint = new Material((Shader)null) { name = code };
+            foreach (string part in new[] { "body", "other" })
+                Build.Child<MeshRenderer>(car.transform, part).sharedMaterial = paint;
+            Transform lights = Build.Obj("lights", car.transform).transform;
+            foreach (string light in new[] { "lightFL", "lightFR", "lightRL", "lightRR" })
+                Build.Child<LensFlare>(lights, light).gameObject.AddComponent<LensFlareSensor>();
+        });
+    }
+
+    // The level select cell (resource Prefabs/Cell): the level and unlock buttons that drag the scroll view.
+    public static GameObject Cell()
+    {
+        return Get("Cell", cell =>
+        {
+            LevelButton level = Build.Wire(cell.AddComponent<LevelButton>(), 3);
+            foreach (UIButton button in new[] { level.Button, level.UnlockButton })
+            {
+                button.gameObject.AddComponent<UIDragScrollView>();
+                button.gameObject.AddComponent<BoxCollider>();
+                button.gameObject.AddComponent<UILabel>().text = button == level.Button ? "PLAY" : "UNLOCK";
+            }
+            level.LevelTypeTex.gameObject.AddComponent<UIButton>();
+        });
     }
 }

@@ -7,17 +7,20 @@ public static class Scenes
 {
     public static void Register()
     {
+        Engine.RegisterResource("Prefabs/Cell", Prefabs.Cell());
         Engine.Scenes.Clear();
         Engine.Scenes.Add(MainMenu);
+        // Scene 1, the loading scene, is built by the race issue; until then it is empty.
+        Engine.Scenes.Add(() => { });
     }
 
     // Scene 0: the main menu.
     static void MainMenu()
     {
-        Configs();
+        MenuScene.Create(Configs());
     }
 
-    // XGameConfigs: the car prefabs, one for each car of the car table.
+    // XGameConfigs: the car prefabs, one for each car of the car table, and the flares.
     static XGameConfigs Configs()
     {
         XGameConfigs configs = Build.Obj("_Global").AddComponent<XGameConfigs>();
@@ -25,6 +28,9 @@ public static class Scenes
         foreach (DataCar car in DataLoader.GetCarDatas())
             cars.Add(new DataCar { index = car.index, carCode = car.carCode, standard = Prefabs.Car(car.carCode) });
         configs.cars = cars.ToArray();
+        configs.flareGarageFront = new Flare { name = "flareGarageFront" };
+        configs.flareGarageRear = new Flare { name = "flareGarageRear" };
+        configs.flareSceneRear = new Flare { name = "flareSceneRear" };
         return configs;
     }
 }

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// Marks the projector that lights the road ahead of the player's car.
+public class FollowLight : MonoBehaviour
+{
+}
