@@ -13,7 +13,7 @@ public static class Player
     public static TextWriter Out = Console.Out;
     static string prefsFolder;
 
-    public static void Start(string prefs = null)
+    public static void Start(string prefs = null, int scene = 0)
     {
         prefsFolder = prefs ?? Environment.GetEnvironmentVariable("GAME_PREFS_DIR") ?? Directory.GetCurrentDirectory();
         Engine.Log = s => Out.WriteLine(s);
@@ -21,7 +21,7 @@ public static class Player
         ResetStatics(typeof(PlayerData).Assembly);
         Scenes.Register();
         Engine.Reset(prefsFolder);
-        Engine.LoadScene(0);
+        Engine.LoadScene(scene);
         Engine.Frame();
     }
 

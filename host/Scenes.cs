@@ -8,7 +8,12 @@ public static class Scenes
     public static void Register()
     {
         Engine.Scenes.Clear();
-        Engine.Scenes.Add(MainMenu);
+        Engine.Scenes.AddRange(new Action[] { MainMenu, Empty, Empty, Empty, Empty, Empty, Empty });
+    }
+
+    // A scene that a later part of the game fills.
+    static void Empty()
+    {
     }
 
     // Scene 0: the main menu.

@@ -18,9 +18,9 @@ public class Session : IDisposable
     }
 
     // Starts (or restarts) the program on this session's saved progress.
-    public Session Start()
+    public Session Start(int scene = 0)
     {
-        Player.Start(Folder);
+        Player.Start(Folder, scene);
         return this;
     }
 
