@@ -8,7 +8,7 @@ public static class Scenes
     public static void Register()
     {
         Engine.Scenes.Clear();
-        Engine.Scenes.AddRange(new Action[] { MainMenu, Empty, Empty, Empty, Empty, Empty, Empty });
+        Engine.Scenes.AddRange(new Action[] { MainMenu, Empty, Empty, Empty, Empty, Empty, ToolsScene.Create });
     }
 
     // A scene that a later part of the game fills.

@@ -19,6 +19,7 @@ namespace UnityEngine
         public static bool QuitRequested { get; internal set; }
 
         internal static Action PhysicsStep;
+        internal static Action RenderStep;
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Component> components = new List<Component>();
         internal static readonly List<Object> pendingDestroys = new List<Object>();
@@ -117,6 +118,10 @@ namespace UnityEngine
             MonoBehaviour.RunCoroutines(false);
             MonoBehaviour.RunInvokes();
             SendAll(LateUpdateMessage);
+            if (RenderStep != null)
+            {
+                RenderStep();
+            }
             MonoBehaviour.RunCoroutines(true);
             while (pendingDestroys.Count > 0)
             {

@@ -12,6 +12,11 @@ namespace UnityEngine
             set { objectName = value; }
         }
 
+        public override string ToString()
+        {
+            return name + " (" + GetType().FullName + ")";
+        }
+
         public static implicit operator bool(Object exists)
         {
             return !IsNull(exists);

@@ -1,5 +1,6 @@
 // Stands in for the UnityEngine render types: renderers, materials, shaders, textures, meshes, cameras,
-// lights, projectors and particle systems. Nothing is drawn: each keeps the values set on it.
+// lights, projectors and particle systems. Nothing is drawn: each keeps the values set on it; a camera tells the
+// renderers in front of it that they are seen.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -9,6 +10,7 @@ namespace UnityEngine
         public bool enabled = true;
         public Material sharedMaterial;
         public bool useLightProbes;
+        internal bool visible;
 
         // The renderer's own copy of its material, made on first use, so changes stay on this renderer.
         public Material material
@@ -209,7 +211,33 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
+        // The engine renders once there is a camera.
+        static Camera()
+        {
+            Engine.RenderStep = Render;
+        }
+
         public Rect rect = new Rect(0f, 0f, 1f, 1f);
+
+        // After LateUpdate: a renderer is seen while it is enabled, active and in front of an enabled camera, and its
+        // object gets OnBecameVisible / OnBecameInvisible when that changes; then scripts draw their gizmos, as in the editor.
+        static void Render()
+        {
+            List<Camera> cameras = new List<Camera>(Engine.Live<Camera>()).FindAll(c => c.enabled);
+            foreach (Renderer r in Engine.components.FindAll(c => c is Renderer))
+            {
+                bool seen = r.enabled && r.owner.activeInHierarchy && cameras.Exists(cam => Vector3.Dot(r.bounds.center - cam.transform.position, cam.transform.forward) > 0f);
+                if (seen != r.visible)
+                {
+                    r.visible = seen;
+                    r.owner.SendMessage(seen ? "OnBecameVisible" : "OnBecameInvisible");
+                }
+            }
+            foreach (MonoBehaviour b in new List<MonoBehaviour>(Engine.Live<MonoBehaviour>()))
+            {
+                Engine.Call(b, "OnDrawGizmos", null);
+            }
+        }
 
         // An orthographic view at one world unit per pixel: the ray starts at the screen point laid
         // out in the camera's plane and looks straight ahead.
