@@ -9,9 +9,12 @@ public static class Scenes
     {
         Engine.RegisterResource("Prefabs/Cell", Prefabs.Cell());
         Engine.Scenes.Clear();
-        Engine.Scenes.Add(MainMenu);
-        // Scene 1, the loading scene, is built by the race issue; until then it is empty.
-        Engine.Scenes.Add(() => { });
+        Engine.Scenes.AddRange(new Action[] { MainMenu, Empty, Empty, Empty, Empty, Empty, ToolsScene.Create });
+    }
+
+    // A scene that a later part of the game fills.
+    static void Empty()
+    {
     }
 
     // Scene 0: the main menu.
