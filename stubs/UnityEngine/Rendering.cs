@@ -51,11 +51,8 @@ namespace UnityEngine
     {
         public Shader shader;
         internal Renderer owner;
-        private readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
-        private readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
-        private readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-        private readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        private readonly Dictionary<string, Vector4> vectors = new Dictionary<string, Vector4>();
+        // The values set by property name, each kind under its own key ("Texture:_MainTex", "Color:_Color"...).
+        private readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
         public Material(Shader shader)
         {
@@ -66,11 +63,7 @@ namespace UnityEngine
         {
             name = source.name;
             shader = source.shader;
-            textures = new Dictionary<string, Texture>(source.textures);
-            offsets = new Dictionary<string, Vector2>(source.offsets);
-            colors = new Dictionary<string, Color>(source.colors);
-            floats = new Dictionary<string, float>(source.floats);
-            vectors = new Dictionary<string, Vector4>(source.vectors);
+            values = new Dictionary<string, object>(source.values);
         }
 
         public Texture mainTexture
@@ -85,65 +78,27 @@ namespace UnityEngine
             set { SetColor("_Color", value); }
         }
 
-        public void SetTexture(string propertyName, Texture texture)
+        private T Get<T>(string propertyName)
         {
-            textures[propertyName] = texture;
+            object value;
+            return values.TryGetValue(typeof(T).Name + ":" + propertyName, out value) ? (T)value : default(T);
         }
 
-        public Texture GetTexture(string propertyName)
+        private void Set<T>(string propertyName, T value)
         {
-            Texture texture;
-            textures.TryGetValue(propertyName, out texture);
-            return texture;
+            values[typeof(T).Name + ":" + propertyName] = value;
         }
 
-        public void SetTextureOffset(string propertyName, Vector2 offset)
-        {
-            offsets[propertyName] = offset;
-        }
-
-        public Vector2 GetTextureOffset(string propertyName)
-        {
-            Vector2 offset;
-            offsets.TryGetValue(propertyName, out offset);
-            return offset;
-        }
-
-        public void SetColor(string propertyName, Color color)
-        {
-            colors[propertyName] = color;
-        }
-
-        public Color GetColor(string propertyName)
-        {
-            Color color;
-            colors.TryGetValue(propertyName, out color);
-            return color;
-        }
-
-        public void SetFloat(string propertyName, float value)
-        {
-            floats[propertyName] = value;
-        }
-
-        public float GetFloat(string propertyName)
-        {
-            float value;
-            floats.TryGetValue(propertyName, out value);
-            return value;
-        }
-
-        public void SetVector(string propertyName, Vector4 vector)
-        {
-            vectors[propertyName] = vector;
-        }
-
-        public Vector4 GetVector(string propertyName)
-        {
-            Vector4 vector;
-            vectors.TryGetValue(propertyName, out vector);
-            return vector;
-        }
+        public void SetTexture(string propertyName, Texture texture) { Set(propertyName, texture); }
+        public Texture GetTexture(string propertyName) { return Get<Texture>(propertyName); }
+        public void SetTextureOffset(string propertyName, Vector2 offset) { Set(propertyName, offset); }
+        public Vector2 GetTextureOffset(string propertyName) { return Get<Vector2>(propertyName); }
+        public void SetColor(string propertyName, Color color) { Set(propertyName, color); }
+        public Color GetColor(string propertyName) { return Get<Color>(propertyName); }
+        public void SetFloat(string propertyName, float value) { Set(propertyName, value); }
+        public float GetFloat(string propertyName) { return Get<float>(propertyName); }
+        public void SetVector(string propertyName, Vector4 vector) { Set(propertyName, vector); }
+        public Vector4 GetVector(string propertyName) { return Get<Vector4>(propertyName); }
     }
 
     public class Shader : Object
