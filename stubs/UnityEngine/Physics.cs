@@ -1,6 +1,7 @@
 // Stands in for the UnityEngine physics types: rigidbodies, box and mesh colliders, ray casts, layers.
 // Plain motion: each fixed step a body moves by its velocity and turns by its angular velocity (gravity,
-// drag); colliders are boxes and rays hit them. Contacts and trigger messages are not made yet.
+// drag); colliders are boxes and rays hit them. After the motion, the boxes of a body that overlap other
+// boxes send the trigger and collision messages, and solid ones are pushed apart.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -158,6 +159,9 @@ namespace UnityEngine
     {
         private static readonly Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
+        // The overlapping pairs of the last step, to tell a new touch from a lasting one and an ended one.
+        private static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+
         // One fixed step of every live body.
         internal static void Step()
         {
@@ -184,6 +188,149 @@ namespace UnityEngine
                     t.rotation = q * t.rotation;
                     t.position = pivot + q * (t.position - pivot);
                 }
+            }
+            Touch();
+        }
+
+        // Each pair of overlapping boxes of which at least one belongs to a rigidbody (on its object or above),
+        // compared in the frame of the one without a body if there is one: with a trigger, OnTriggerEnter on the
+        // first step of the overlap and OnTriggerExit after its last, each side given the other collider; two
+        // solid ones are pushed apart along the axis of least overlap, lose their speed into each other and get
+        // OnCollisionEnter on the first step of the touch, OnCollisionStay after, with the other's body object,
+        // the middle of the overlap and the normal pointing to themselves.
+        private static void Touch()
+        {
+            List<Collider> colliders = new List<Collider>();
+            foreach (Collider c in Engine.Live<Collider>())
+            {
+                if (c.enabled)
+                {
+                    colliders.Add(c);
+                }
+            }
+            Rigidbody[] bodies = colliders.ConvertAll(BodyOf).ToArray();
+            Bounds[] world = colliders.ConvertAll(c => c.bounds).ToArray();
+            HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
+            for (int i = 0; i < colliders.Count; i++)
+            {
+                for (int j = i + 1; j < colliders.Count; j++)
+                {
+                    Collider a = colliders[i], b = colliders[j];
+                    Rigidbody ra = bodies[i], rb = bodies[j];
+                    if (ra == rb || !Overlap(world[i], world[j], out Vector3 lo, out Vector3 hi))
+                    {
+                        continue;
+                    }
+                    if (ra == null)
+                    {
+                        (a, b, ra, rb) = (b, a, rb, ra);
+                    }
+                    Transform frame = b.transform;
+                    Bounds box = b.LocalBox();
+                    Bounds other = InFrame(a, frame);
+                    if (!Overlap(other, box, out lo, out hi))
+                    {
+                        continue;
+                    }
+                    now.Add((colliders[i], colliders[j]));
+                    bool first = !touching.Contains((colliders[i], colliders[j]));
+                    if (a.isTrigger || b.isTrigger)
+                    {
+                        if (first)
+                        {
+                            Send(a, ra, "OnTriggerEnter", b);
+                            Send(b, rb, "OnTriggerEnter", a);
+                        }
+                        continue;
+                    }
+                    Vector3 depth = hi - lo;
+                    Vector3 axis = depth.x < depth.y && depth.x < depth.z ? new Vector3(depth.x, 0f, 0f)
+                        : depth.y < depth.z ? new Vector3(0f, depth.y, 0f) : new Vector3(0f, 0f, depth.z);
+                    Vector3 middle = (lo + hi) * 0.5f;
+                    Vector3 push = frame.TransformPoint(middle + axis * System.Math.Sign(Vector3.Dot(other.center - box.center, axis))) - frame.TransformPoint(middle);
+                    Vector3 normal = push.normalized;
+                    Separate(ra, normal, rb == null ? push.magnitude : push.magnitude / 2f);
+                    Separate(rb, -normal, push.magnitude / 2f);
+                    string message = first ? "OnCollisionEnter" : "OnCollisionStay";
+                    Vector3 point = frame.TransformPoint(middle);
+                    Send(a, ra, message, new Collision { gameObject = ObjectOf(b, rb), contacts = new[] { new ContactPoint { point = point, normal = normal } } });
+                    Send(b, rb, message, new Collision { gameObject = ObjectOf(a, ra), contacts = new[] { new ContactPoint { point = point, normal = -normal } } });
+                }
+            }
+            foreach ((Collider a, Collider b) in touching)
+            {
+                if (!now.Contains((a, b)) && (a.isTrigger || b.isTrigger) && colliders.Contains(a) && colliders.Contains(b))
+                {
+                    Send(a, BodyOf(a), "OnTriggerExit", b);
+                    Send(b, BodyOf(b), "OnTriggerExit", a);
+                }
+            }
+            touching = now;
+        }
+
+        // The common part of two boxes; false when they do not overlap.
+        private static bool Overlap(Bounds a, Bounds b, out Vector3 lo, out Vector3 hi)
+        {
+            lo = new Vector3(System.Math.Max(a.min.x, b.min.x), System.Math.Max(a.min.y, b.min.y), System.Math.Max(a.min.z, b.min.z));
+            hi = new Vector3(System.Math.Min(a.max.x, b.max.x), System.Math.Min(a.max.y, b.max.y), System.Math.Min(a.max.z, b.max.z));
+            return lo.x < hi.x && lo.y < hi.y && lo.z < hi.z;
+        }
+
+        // The collider's box seen in the frame of t: the box around its corners there.
+        private static Bounds InFrame(Collider collider, Transform t)
+        {
+            Bounds box = collider.LocalBox();
+            Vector3 e = box.extents;
+            Vector3 lo = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
+            Vector3 hi = -lo;
+            for (int i = 0; i < 8; i++)
+            {
+                Vector3 p = t.InverseTransformPoint(collider.transform.TransformPoint(box.center + new Vector3((i & 1) == 0 ? -e.x : e.x, (i & 2) == 0 ? -e.y : e.y, (i & 4) == 0 ? -e.z : e.z)));
+                lo = new Vector3(System.Math.Min(lo.x, p.x), System.Math.Min(lo.y, p.y), System.Math.Min(lo.z, p.z));
+                hi = new Vector3(System.Math.Max(hi.x, p.x), System.Math.Max(hi.y, p.y), System.Math.Max(hi.z, p.z));
+            }
+            return new Bounds((lo + hi) * 0.5f, hi - lo);
+        }
+
+        private static Rigidbody BodyOf(Collider collider)
+        {
+            for (Transform t = collider.transform; t != null; t = t.parent)
+            {
+                if (t.GetComponent<Rigidbody>() != null)
+                {
+                    return t.GetComponent<Rigidbody>();
+                }
+            }
+            return null;
+        }
+
+        // Moves the body out along the normal and takes away its speed against it.
+        private static void Separate(Rigidbody body, Vector3 normal, float distance)
+        {
+            if (body == null)
+            {
+                return;
+            }
+            body.transform.position += normal * distance;
+            float into = Vector3.Dot(body.velocity, normal);
+            if (into < 0f)
+            {
+                body.velocity -= normal * into;
+            }
+        }
+
+        private static GameObject ObjectOf(Collider collider, Rigidbody body)
+        {
+            return body != null ? body.gameObject : collider.gameObject;
+        }
+
+        // A message goes to the collider's object and to its body's object.
+        private static void Send(Collider collider, Rigidbody body, string message, object value)
+        {
+            collider.gameObject.SendMessage(message, value);
+            if (body != null && body.gameObject != collider.gameObject)
+            {
+                body.gameObject.SendMessage(message, value);
             }
         }
 
