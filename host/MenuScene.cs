@@ -249,7 +249,10 @@ public static class MenuScene
         Button(setting.transform, "SettingClose", setting.ClosePressed);
         Button(setting.transform, "Credit", setting.CreditPressed);
 
-        UIDaily daily = layer.DailyPage = Page<UIDaily>(t, "DailyPage", 7);
+        UIDaily daily = layer.DailyPage = Build.Child<UIDaily>(t, "DailyPage");
+        daily.Links = Row<UISprite>(daily.transform, "Links", 5);
+        daily.gameObject.SetActive(false);
+        Build.Wire(daily, 7);
         foreach (UIButton day in daily.Buttons)
             On(day, daily.RewardButtonClicked);
         daily.OpenAni.enabled = false;
@@ -290,6 +293,8 @@ public static class MenuScene
         }
         Button(staff.transform, "StaffClose", staff.ClosePressed);
         BrickCar brick = staff.BrickCarZone;
+        brick.GameOverLabel.text = "GAME OVER";
+        brick.HighScoreHint.text = "NEW HIGH SCORE";
         Button(brick.transform, "Left", brick.PlayerGoLeft);
         Button(brick.transform, "Right", brick.PlayerGoRight);
         Button(brick.transform, "Restart", brick.Restart);

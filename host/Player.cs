@@ -67,6 +67,7 @@ public static class Player
             case "release": Target(w[1]).SendMessage("OnPress", false); Engine.Frame(); break;
             case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1])); Engine.Frame(); break;
             case "tilt": Engine.SetAcceleration(new Vector3(Num(w[1]), 0f, 0f)); Engine.Frame(); break;
+            case "slide": Target(w[1]).GetComponent<UIProgressBar>().value = Num(w[2]); Engine.Frame(); break;
             case "wait": Engine.Run(Num(w[1])); break;
             case "show": Show(); break;
             case "prefs": Prefs(); break;
@@ -142,7 +143,7 @@ public static class Player
         m.Invoke(c, args);
     }
 
-    // The active screen: each active object with its labels' text and its sprites.
+    // The active screen: each active object with its labels' text, its sprites, a slider's value and a button that is off.
     public static void Show()
     {
         foreach (var p in Active())
@@ -151,6 +152,11 @@ public static class Player
                 Out.WriteLine(p.Key + " \"" + l.text + "\"");
             foreach (UISprite s in p.Value.GetComponents<UISprite>())
                 Out.WriteLine(p.Key + " [" + s.spriteName + "]");
+            foreach (UIProgressBar b in p.Value.GetComponents<UIProgressBar>())
+                Out.WriteLine(p.Key + " <" + b.value.ToString(CultureInfo.InvariantCulture) + ">");
+            UIButton button = p.Value.GetComponent<UIButton>();
+            if (button != null && !button.isEnabled)
+                Out.WriteLine(p.Key + " (off)");
         }
     }
 

@@ -87,6 +87,7 @@ public class LevelButton : MonoBehaviour {
             // blank.
             startmp = PlayerData.Instance.GetLevelStar(LevelIndex);
             for (int i = 0; i < LevelStars.Length; i++) {
+                NGUITools.SetActive(LevelStars[i].gameObject, true);
                 if (i < startmp) {
                     LevelStars[i].spriteName = YellowStar;
                 } else {

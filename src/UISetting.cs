@@ -100,11 +100,16 @@ public class UISetting : UIPage
 	
 	public void ClosePressed()
 	{
-		// Moving the slider is never saved until this point, so leaving the page any other way
-		// discards the change.
-		GamePreferences.Instance.Sensitivity = SentivityBar.value;
 		AudioController.instance.play(AudioType.Click);
 		UIMainMenuController.instance.Back();
+	}
+	
+	// The slider is saved on every way out of the page, the back key too.
+	public override void Hide()
+	{
+		if(gameObject.active)
+			GamePreferences.Instance.Sensitivity = SentivityBar.value;
+		base.Hide();
 	}
 	
 	public void CreditPressed()

@@ -6,7 +6,7 @@ using Xunit;
 public class MenuTests
 {
     // A session on a saved game past its first race, with these saved ints (key, value, ...).
-    static Session Menu(params object[] prefs)
+    internal static Session Menu(params object[] prefs)
     {
         Session s = new Session();
         string file = "i\tFirstGameEntered\t1\n";
@@ -16,7 +16,7 @@ public class MenuTests
         return s.Start();
     }
 
-    static bool Shown(string name)
+    internal static bool Shown(string name)
     {
         return Player.Find(name) != null;
     }
@@ -26,7 +26,7 @@ public class MenuTests
         return float.Parse(Player.Find(name).GetComponent<UILabel>().text);
     }
 
-    static void NoErrors(Session s)
+    internal static void NoErrors(Session s)
     {
         Assert.DoesNotContain("Error:", s.Output.ToString());
     }
