@@ -7,7 +7,7 @@ public static class Prefabs
 {
     static readonly Dictionary<string, GameObject> made = new Dictionary<string, GameObject>();
 
-    static GameObject Get(string name, Action<GameObject> build)
+    public static GameObject Get(string name, Action<GameObject> build)
     {
         GameObject go;
         if (!made.TryGetValue(name, out go))

@@ -9,7 +9,7 @@ public static class Scenes
     {
         Engine.RegisterResource("Prefabs/Cell", Prefabs.Cell());
         Engine.Scenes.Clear();
-        Engine.Scenes.AddRange(new Action[] { MainMenu, Empty, Empty, Empty, Empty, Empty, ToolsScene.Create });
+        Engine.Scenes.AddRange(new Action[] { MainMenu, RaceScenes.BuildLoading, RaceScenes.BuildRace, RaceScenes.BuildRace, Empty, Empty, ToolsScene.Create });
     }
 
     // A scene that a later part of the game fills.
@@ -23,17 +23,19 @@ public static class Scenes
         MenuScene.Create(Configs());
     }
 
-    // XGameConfigs: the car prefabs, one for each car of the car table, and the flares.
-    static XGameConfigs Configs()
+    // XGameConfigs (the scene's _Global object): the car prefabs, one garage and one race prefab for each car
+    // of the car table, the flares and the effects.
+    public static XGameConfigs Configs()
     {
         XGameConfigs configs = Build.Obj("_Global").AddComponent<XGameConfigs>();
         var cars = new List<DataCar>();
         foreach (DataCar car in DataLoader.GetCarDatas())
-            cars.Add(new DataCar { index = car.index, carCode = car.carCode, standard = Prefabs.Car(car.carCode) });
+            cars.Add(new DataCar { index = car.index, carCode = car.carCode, standard = Prefabs.Car(car.carCode), lowpoly = RaceScenes.CarPrefab(car.carCode) });
         configs.cars = cars.ToArray();
         configs.flareGarageFront = new Flare { name = "flareGarageFront" };
         configs.flareGarageRear = new Flare { name = "flareGarageRear" };
         configs.flareSceneRear = new Flare { name = "flareSceneRear" };
+        RaceScenes.Effects(configs);
         return configs;
     }
 }

@@ -38,7 +38,7 @@ public class MapArrowController:MonoBehaviour
 			Arrows[i]=ArrowBase.transform.GetChild(i).GetComponent<MapArrow>();
 			if(Arrows[i].renderer.sharedMaterial==M1)
 			{
-				if(Arrows[i].AnimType==AnimationType.Plus)
+				if(Arrows[i].AnimType==AnimationType.zhishiUV)
 				{
 					ArrowTypes[i]=MapArrowType.M1A1;
 				}
@@ -49,7 +49,7 @@ public class MapArrowController:MonoBehaviour
 			}
 			else
 			{
-				if(Arrows[i].AnimType==AnimationType.Plus)
+				if(Arrows[i].AnimType==AnimationType.zhishiUV)
 				{
 					ArrowTypes[i]=MapArrowType.M2A1;
 				}

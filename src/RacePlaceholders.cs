@@ -2,31 +2,9 @@ using UnityEngine;
 
 // Placeholders of the race-side classes, holding only the members that the menu files use. The race
 // issue's classes replace this file.
-public class UIStateManager : Singleton<UIStateManager>
-{
-}
-
-public class UIEventManager : Singleton<UIEventManager>
-{
-    public void HandleEvent(string buttonName, int buttonId)
-    {
-    }
-}
-
 public class UIOpenChest : UIPage
 {
     public void UpdatePlayerGem()
-    {
-    }
-}
-
-public class GameScene : MonoBehaviour
-{
-    public UIPage InGameStorePage;
-    public UIOpenChest OpenChestPage;
-    public UIDaily DailyPage;
-
-    public void GoToMainMenu()
     {
     }
 }
