@@ -2,17 +2,6 @@ using UnityEngine;
 
 // Placeholders of the race-side classes, holding only the members that the menu files use. The race
 // issue's classes replace this file.
-public class UIStateManager : Singleton<UIStateManager>
-{
-}
-
-public class UIEventManager : Singleton<UIEventManager>
-{
-    public void HandleEvent(string buttonName, int buttonId)
-    {
-    }
-}
-
 public class UIOpenChest : UIPage
 {
     public void UpdatePlayerGem()

@@ -1,0 +1,28 @@
+using UnityEngine;
+
+// The button bus of the state UI: a button reports its click by name and id, and every state
+// listening hears it.
+public class UIEventManager : Singleton<UIEventManager>
+{
+    public delegate void OnButtonClick(string buttonName, int buttonId);
+
+    private OnButtonClick listeners;
+
+    public void RegisterListener(OnButtonClick listener)
+    {
+        listeners += listener;
+    }
+
+    public void UnRegisterListener(OnButtonClick listener)
+    {
+        listeners -= listener;
+    }
+
+    public void HandleEvent(string buttonName, int buttonId)
+    {
+        if (listeners != null)
+        {
+            listeners(buttonName, buttonId);
+        }
+    }
+}
