@@ -9,7 +9,7 @@ public static class Scenes
     {
         Engine.RegisterResource("Prefabs/Cell", Prefabs.Cell());
         Engine.Scenes.Clear();
-        Engine.Scenes.AddRange(new Action[] { MainMenu, Empty, Empty, Empty, Empty, Empty, ToolsScene.Create });
+        Engine.Scenes.AddRange(new Action[] { MainMenu, Empty, Empty, Empty, Empty, Garage, ToolsScene.Create });
     }
 
     // A scene that a later part of the game fills.
@@ -21,6 +21,12 @@ public static class Scenes
     static void MainMenu()
     {
         MenuScene.Create(Configs());
+    }
+
+    // Scene 5: the state-machine garage.
+    static void Garage()
+    {
+        GarageScene.Create(Configs());
     }
 
     // XGameConfigs: the car prefabs, one for each car of the car table, and the flares.

@@ -12,7 +12,7 @@ public class CameraMove : MonoBehaviour
 	public BlackFadeInOutShader cameraFadeShader;
 	public UISprite backGroundSprite;
 	public UIWidget backGroundX;
-	Rect resizedRect;	
+	Rect resizedRect = new Rect(0, 0, 1, 1);	
 	Vector3 cameraInitPos = new Vector3(444.1221f, 74.12337f, 269.4482f);
 	Vector3 cameraInitRotation = new Vector3(11.03732f, 157.723f, 0f);
 	Vector3 cameraViewPos = new Vector3(441.31f, 73.9f, 269.565f);
@@ -82,6 +82,7 @@ public class CameraMove : MonoBehaviour
 		// Starts at 0 and rises to 1, a fade each time the menu opens.
 		cameraFadeShader.Init(0.0f, 1f, timeCameraFadeInOut);
 		
+		MoveCameraRandom();
 		cameraMoveTween.enabled = true;
 		cameraTBOrbit.enabled = false;
 
@@ -142,8 +143,7 @@ public class CameraMove : MonoBehaviour
 			cameraTBOrbit.minDistance = 3.5f;
 			
 			gameObject.SetActiveRecursively(true);
-			// resizedRect is never assigned in this class, so this uses the default Rect unless it
-			// is set elsewhere.
+			// resizedRect is the full screen.
 			camera.rect = resizedRect;
 			GameHelper.SetActive(cameraFadeShader.gameObject, true);
 			cameraFadeShader.Init(0.0f, 1f, timeCameraFadeInOut);

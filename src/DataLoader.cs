@@ -136,6 +136,49 @@ public class DataLoader
       LoadFinishLevelRewardData();
       LoadItemData();
       LoadLotteryData();
+      LoadSeasonData();
+      LoadTaskData();
+    }
+
+    // One row a season: a column for each mission, the map types of its levels split by '|'.
+    public static void LoadSeasonData()
+    {
+        string[] tempStringArr = (Resources.Load("Season", typeof(TextAsset)) as TextAsset).text.Split("\n"[0]);
+        mapSeasons = new DataSeason[tempStringArr.Length - 2];
+        for (int i = 0; i < mapSeasons.Length; i++)
+        {
+            string[] temp1 = tempStringArr[i + 1].Split(',');
+            mapSeasons[i] = new DataSeason();
+            mapSeasons[i].count = temp1.Length - 1;
+            mapSeasons[i].missions = new DataMission[temp1.Length - 1];
+            for (int j = 0; j < mapSeasons[i].count; j++)
+            {
+                string[] types = temp1[j + 1].Split('|');
+                mapSeasons[i].missions[j] = new DataMission();
+                mapSeasons[i].missions[j].count = types.Length;
+                mapSeasons[i].missions[j].levels = new DataLevel[types.Length];
+                for (int k = 0; k < types.Length; k++)
+                {
+                    mapSeasons[i].missions[j].levels[k] = new DataLevel();
+                    mapSeasons[i].missions[j].levels[k].map_type = int.Parse(types[k]);
+                }
+            }
+        }
+    }
+
+    public static void LoadTaskData()
+    {
+        string[] tempStringArr = (Resources.Load("Task", typeof(TextAsset)) as TextAsset).text.Split("\n"[0]);
+        taskList = new ItemTask[tempStringArr.Length - 2];
+        for (int i = 0; i < taskList.Length; i++)
+        {
+            string[] temp1 = tempStringArr[i + 1].Split(',');
+            taskList[i] = new ItemTask();
+            taskList[i].id = int.Parse(temp1[0]);
+            taskList[i].id_big = int.Parse(temp1[1]);
+            taskList[i].count = int.Parse(temp1[2]);
+            taskList[i].reward = int.Parse(temp1[3]);
+        }
     }
 
     public static void LoadDecalAndColor(string carcode)

@@ -94,7 +94,7 @@ public class SceneMainMenu : UIStateManager
     //展示第index辆车
     public void ShowCar(int carIndex)
     {
-        if (CarsToShow.Length == 0)
+        if (CarsToShow == null)
         {
             CreateCar();
         }

@@ -166,12 +166,12 @@ public class UICarShopState : UICoroutineState {
 					if (PlayerData.Instance.GetGold() < carData.buyPrice) {
 						return;
 					}
-					PlayerData.Instance.SetGold(PlayerData.Instance.GetGold() - carData.buyPrice);
+					GamePreferences.Instance.SaveMoney(1, -carData.buyPrice);
 				} else {
 					if (PlayerData.Instance.GetCoin() < carData.buyPrice) {
 						return;
 					}
-					PlayerData.Instance.SetCoin(PlayerData.Instance.GetCoin() - carData.buyPrice);
+					GamePreferences.Instance.SaveMoney(2, -carData.buyPrice);
 				}
 
 				GamePreferences.Instance.BuyCar(carIndex);

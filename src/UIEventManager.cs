@@ -1,7 +1,7 @@
 using UnityEngine;
 
-// The button bus of the state UI: a button reports its click by name and id, and every state
-// listening hears it.
+// The button bus of the state UI: a button reports its click by name and id; every state listening
+// hears it, then the top bar and the scene's UIStateManager (DispatchEvent).
 public class UIEventManager : Singleton<UIEventManager>
 {
     public delegate void OnButtonClick(string buttonName, int buttonId);
@@ -24,5 +24,10 @@ public class UIEventManager : Singleton<UIEventManager>
         {
             listeners(buttonName, buttonId);
         }
+        if (Singleton<UITopBar>.Instance != null)
+        {
+            Singleton<UITopBar>.Instance.OnButtonClick(buttonName, buttonId);
+        }
+        Singleton<UIStateManager>.Instance.DispatchEvent(buttonName, buttonId);
     }
 }

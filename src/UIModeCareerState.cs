@@ -92,6 +92,10 @@ public class UIModeCareerState : UICoroutineState
 
 	public void OnButtonClick(string buttonName, int buttonId)
 	{
+		if (buttonName == "btSeasonPre" || buttonName == "btSeasonNext")
+		{
+			ShowSeason(seasonIndex + (buttonName == "btSeasonNext" ? 1 : -1), true, buttonName == "btSeasonNext");
+		}
 	}
 
 	private void ShowSeason(int seasonIndex, bool showAnimation = false, bool isLeft = false)

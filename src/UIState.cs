@@ -1,7 +1,8 @@
 using UnityEngine;
 
 // A screen of the state UI. The UIStateManager enters and leaves it; GoNextState asks the manager to
-// move on to the state of that key, with the objects handed to its Enter.
+// move on to the state of that key, with the objects handed to its Enter; BackState returns to the state
+// left before it.
 public abstract class UIState : MonoBehaviour
 {
     public abstract string Key();
@@ -18,5 +19,10 @@ public abstract class UIState : MonoBehaviour
     public void GoNextState(string stateName, params object[] objects)
     {
         Singleton<UIStateManager>.Instance.GoNext(stateName, objects);
+    }
+
+    public void BackState(params object[] objects)
+    {
+        Singleton<UIStateManager>.Instance.Back(objects);
     }
 }
