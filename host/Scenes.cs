@@ -9,7 +9,7 @@ public static class Scenes
     {
         Engine.RegisterResource("Prefabs/Cell", Prefabs.Cell());
         Engine.Scenes.Clear();
-        Engine.Scenes.AddRange(new Action[] { MainMenu, RaceScenes.BuildLoading, RaceScenes.BuildRace, RaceScenes.BuildRace, Empty, Empty, ToolsScene.Create });
+        Engine.Scenes.AddRange(new Action[] { MainMenu, RaceScenes.BuildLoading, RaceScenes.BuildRace, RaceScenes.BuildRace, Empty, Garage, ToolsScene.Create });
     }
 
     // A scene that a later part of the game fills.
@@ -21,6 +21,12 @@ public static class Scenes
     static void MainMenu()
     {
         MenuScene.Create(Configs());
+    }
+
+    // Scene 5: the state-machine garage.
+    static void Garage()
+    {
+        GarageScene.Create(Configs());
     }
 
     // XGameConfigs (the scene's _Global object): the car prefabs, one garage and one race prefab for each car
