@@ -82,7 +82,8 @@ public static class GarageScene
     }
 
     // The first child is hidden at each Enter (the price container, which ChangeCar hides too). The lottery
-    // page is there but hidden, and its button is not wired: ShowLottery would open a chest for nothing.
+    // page is there but hidden, and its button is not wired: ShowLottery would open a chest for nothing. The
+    // debug page of the player's resources (gold, coins, experience, +10000 buttons) opens on btPlayerItem.
     static UICarShopState CarShop(Transform ui, GameObject pre, GameObject next, GameObject palette)
     {
         UICarShopState shop = State<UICarShopState>(ui, UICarShopState.StateName);
@@ -102,12 +103,16 @@ public static class GarageScene
         shop.buttonJumpStart = Button(c, "btJumpStart", shop.EnterJumpRace);
         shop.buttonLicense = Button(c, "btLicense", shop.EnterLicenseRace);
         shop.buttonLottery = Sprite(c, "btLottery");
+        Button(c, "btPlayerItem", shop.ShowPlayerItem);
         shop.carPrice = Build.Child<UILabel>(c, "carPrice");
         shop.carPriceType = Build.Child<UISprite>(c, "carPriceType");
         shop.LevelSelect = Build.Child<UIPopupList>(c, "LevelSelect");
         shop.LevelSelect.value = "Level1";
         shop.Lo = Build.Child<UILottery>(shop.transform, "LotteryPage");
         shop.Lo.gameObject.SetActive(false);
+        shop.PRes = Build.Wire(Build.Child<UIPlayerResources>(shop.transform, "PlayerResources"), 2);
+        Button(shop.PRes.transform, "AddMoney", shop.PRes.AddMoney);
+        Button(shop.PRes.transform, "AddCoin", shop.PRes.AddCoin);
         return Build.Wire(shop);
     }
 

@@ -41,8 +41,7 @@ public static class MenuScene
         menu.TitlePage = Title(ui);
         menu.CarSelectPage = CarSelect(ui);
         menu.ShopPage = Shop(ui);
-        menu.LevelSelectPage = Page<UILevelSelect>(ui, "LevelSelectPage");
-        Build.Obj("Grid", menu.LevelSelectPage.LevelScrollView.transform);
+        menu.LevelSelectPage = LevelSelect(ui);
         menu.LotteryPage = Lottery(ui);
         menu.ExitPage = Exit(ui);
         menu.SecondLayer = SecondLayer(ui);
@@ -96,6 +95,7 @@ public static class MenuScene
         Button(t, "Shop", title.GoToShop);
         Button(t, "MoreGame", title.MoreGame);
         Button(t, "Fan", title.FanPressed);
+        Button(t, "DeleteAllData", title.DeleteAllData);
         title.RedPoint.spriteName = "RedPoint";
         return title;
     }
@@ -147,6 +147,8 @@ public static class MenuScene
         up.NitroStars = Row<UISprite>(pick, "NitroStars", 5);
         Transform part = (up.UpgradeSelectedPart = Build.Obj("UpgradeSelectedPart", up.transform)).transform;
         up.UpgradeButton = Button(part, "UpgradePart", up.UpgradePressed);
+        Button(part, "AddItemOne", up.AddItemOne);
+        Button(part, "AddItemFive", up.AddItemFive);
         up.NowUpgradeStars = Row<UISprite>(part, "NowUpgradeStars", 5);
         up.NowUpgradeItemSprites = Row<UISprite>(part, "NowUpgradeItemSprites", 3);
         up.NowUpgradeItemNums = Row<UILabel>(part, "NowUpgradeItemNums", 3);
@@ -164,6 +166,20 @@ public static class MenuScene
         foreach (Component c in new Component[] { up.NowUpgradeSprite, up.TargetSprite, up.UpgradeCostTex, up.UpgradeCostNum, up.MaxLevel })
             c.transform.parent = part;
         return sel;
+    }
+
+    // The level grid, with the debug buttons that unlock every level or go straight into a race.
+    static UILevelSelect LevelSelect(Transform ui)
+    {
+        UILevelSelect select = Page<UILevelSelect>(ui, "LevelSelectPage");
+        Build.Obj("Grid", select.LevelScrollView.transform);
+        Transform t = select.transform;
+        Button(t, "UnLockAllLevel", select.UnLockAllLevel);
+        Button(t, "SetPlayedLevel", select.SetPlayedLevel);
+        Button(t, "EnterJumpRace", select.EnterJumpRace);
+        Button(t, "EnterScore", select.EnterScore);
+        Button(t, "EnterSeg", select.EnterSeg);
+        return select;
     }
 
     // The shop: a tab of cash packs, one of coin packs and one of chests and sale packs in a scroll view.
@@ -248,6 +264,7 @@ public static class MenuScene
         setting.NotifyToggle.onChange.Add(new EventDelegate(setting.NotifyChanged));
         Button(setting.transform, "SettingClose", setting.ClosePressed);
         Button(setting.transform, "Credit", setting.CreditPressed);
+        Button(setting.transform, "FreeBuy", setting.FreeBuy);
 
         UIDaily daily = layer.DailyPage = Build.Child<UIDaily>(t, "DailyPage");
         daily.Links = Row<UISprite>(daily.transform, "Links", 5);

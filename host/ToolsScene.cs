@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 // Scene 6: the scene tools and debug helpers, each on objects set up as the editor holds them. The ExecuteInEditMode
 // scripts run their Update; an inspector button is `tap Class.Method`.
@@ -33,6 +34,41 @@ public static class ToolsScene
         GameObject phone = Build.Obj("PhoneModel");
         phone.AddComponent<UILabel>();
         phone.AddComponent<SelfPhoneModel>();
+        Generator();
+    }
+
+    // SceneOneKeyGenerate: the level's root, its first child the map (off the origin) with its arrows; the race
+    // scene's prefabs in its fields, and the copies that an earlier generation left in the scene. Scripts do not run
+    // in the editor's edit mode, so the prefabs' GameScene and XCarCamera are switched off: they do not start here.
+    // The interface stands beyond the sign, so that its cameras do not see it; the sound object is named apart from
+    // the sound test's sources ("Audio"), which the clear would find first.
+    static void Generator()
+    {
+        SceneOneKeyGenerate generator = Build.Obj("Level").AddComponent<SceneOneKeyGenerate>();
+        Transform map = Build.Obj("Map", generator.transform).transform;
+        map.position = new Vector3(300f, 0f, 300f);
+        Build.Obj("HT_jianTou_01", map);
+        generator.UIRoot = Engine.Prefab("UIRoot", root =>
+        {
+            root.transform.position = new Vector3(0f, 0f, 1000f);
+            root.AddComponent<GameScene>().enabled = false;
+            Build.Child<Camera>(Build.Obj("UIGameRoot3D", root.transform).transform, "CameraUI3D");
+            Build.Obj("OpenChestCam", root.transform);
+            Transform ui = Build.Obj("UIGameRoot2D", root.transform).transform;
+            Build.Child<Camera>(ui, "cameraUI2D");
+            Build.Obj("UIGameOver", ui);
+            Transform inGame = Build.Obj("InGameUI", ui).transform;
+            Build.Obj("PauseButton", inGame);
+            Build.Obj("waterSprite", Build.Obj("WaterManager", inGame).transform);
+        });
+        generator.GameCamera = Engine.Prefab("GameCamera", camera => camera.AddComponent<XCarCamera>().enabled = false);
+        generator.SkidMarkManager = Engine.Prefab("SkidMarkManager", o => { });
+        generator.Audio = Engine.Prefab("AudioController", o => { });
+        generator.Spawnner = Engine.Prefab("Spawnner", o => { });
+        generator._Global = Engine.Prefab("_Global", o => { });
+        generator.FingerGesture = Engine.Prefab("FingerGestures", o => { });
+        foreach (GameObject prefab in new[] { generator.UIRoot, generator.GameCamera, generator.SkidMarkManager, generator.Audio, generator.Spawnner, generator._Global, generator.FingerGesture })
+            Object.Instantiate(prefab).name = prefab.name;
     }
 
     // RoadSideGenerate: a road mesh modelled Z-up (its object turns it upright): two 10-unit rows of an 8-unit road

@@ -1,8 +1,10 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 9: the scene tools and debug helpers, run in the host's tools scene (6) as in the editor.
+// Issue 9: the scene tools and debug helpers, run in the host's tools scene (6) as in the editor; the cheat
+// buttons in the scenes whose pages hold them (the menu 0, the state-machine garage 5).
 public class ToolTests
 {
     static T Tool<T>(string path) where T : Component
@@ -165,6 +167,131 @@ public class ToolTests
         using (Session s = new Session().Start(6))
         {
             Assert.Contains("PhoneModel \"" + Platform.GetPhoneModel() + "\"", s.Screen());
+        }
+    }
+
+    [Fact]
+    public void SceneOneKeyGenerateReplacesTheRaceObjectsAndWiresThem()
+    {
+        using (Session s = new Session().Start(6))
+        {
+            string[] names = { "UIRoot", "GameCamera", "SkidMarkManager", "AudioController", "Spawnner", "_Global", "FingerGestures" };
+            GameObject[] old = names.Select(GameObject.Find).ToArray();
+            s.Run("tap SceneOneKeyGenerate.Generate");
+            Assert.All(old, o => Assert.True(o == null));
+            Assert.Equal(names, Engine.RootObjects.Select(o => o.name).Where(names.Contains));
+            Transform root = GameObject.Find("UIRoot").transform;
+            GameScene scene = root.GetComponent<GameScene>();
+            Assert.Same(root.FindChild("UIGameRoot3D/CameraUI3D").camera, GameObject.Find("GameCamera").GetComponent<XCarCamera>().uiCamera3D);
+            Assert.Same(Player.Find("Level/Map"), scene.MapBase);
+            Assert.True(scene.MapBase.transform.position == Vector3.zero);
+            Assert.Same(GameObject.Find("HT_jianTou_01"), scene.ArrowBase);
+            string[] on = { "UIGameRoot2D", "UIGameRoot2D/cameraUI2D", "UIGameRoot2D/InGameUI/PauseButton", "UIGameRoot2D/InGameUI/WaterManager" };
+            string[] off = { "OpenChestCam", "UIGameRoot2D/UIGameOver", "UIGameRoot2D/InGameUI/WaterManager/waterSprite" };
+            Assert.All(on, p => Assert.True(root.FindChild(p).gameObject.activeSelf, p));
+            Assert.All(off, p => Assert.False(root.FindChild(p).gameObject.activeSelf, p));
+            s.Run("tap SceneOneKeyGenerate.ClearScene");
+            Assert.All(names, n => Assert.Null(GameObject.Find(n)));
+            Assert.Equal(14, s.Output.ToString().Split(" Destroy Finish!").Length - 1);
+            Assert.DoesNotContain("Error:", s.Output.ToString());
+        }
+    }
+
+    // A session on a save past the first race with these saved lines ("key value", ints), started in the scene.
+    static Session Cheat(int scene, params string[] prefs)
+    {
+        Session s = new Session();
+        File.WriteAllLines(Path.Combine(s.Folder, "PlayerPrefs.prefs"), prefs.Append("FirstGameEntered 1").Select(p => "i\t" + p.Replace(' ', '\t')));
+        return s.Start(scene);
+    }
+
+    static string Text(string path)
+    {
+        return Player.Find(path).GetComponent<UILabel>().text;
+    }
+
+    [Fact]
+    public void PlayerResourcesAddTenThousandGoldAndCoins()
+    {
+        using (Session s = Cheat(5, "UserGold 100"))
+        {
+            s.Run("tap btShop", "wait 0.4", "tap btPlayerItem", "tap AddMoney", "tap AddCoin");
+            Assert.Equal(new[] { "10100", "10000", "10100", "10000" }, new[] { "Money", "Coin", "ItemNum0", "ItemNum1" }.Select(Text));
+            Assert.Equal(10100, PlayerPrefs.GetInt("UserGold"));
+            Assert.Equal(10000, PlayerPrefs.GetInt("UserCoin"));
+            Assert.DoesNotContain("Error:", s.Output.ToString());
+        }
+    }
+
+    [Fact]
+    public void AddItemButtonsAddOneAndFiveOfEveryItem()
+    {
+        using (Session s = Cheat(0, "UserItem1001 2"))
+        {
+            s.Run("tap Garage", "tap UpgradeCar", "tap Engine", "tap AddItemOne", "tap AddItemFive");
+            Assert.Equal("8/1", Text("NowUpgradeItemNums0"));
+            Assert.Equal(new[] { 106, 6, 8, 6 }, new[] { 1, 2, 1001, 2004 }.Select(PlayerData.Instance.GetItem));
+            Assert.Equal(6, PlayerPrefs.GetInt("UserItem2004"));
+            Assert.DoesNotContain("Error:", s.Output.ToString());
+        }
+    }
+
+    // SetPlayedLevel saves the unlock; UnLockAllLevel saves it and shows the grid again.
+    [Fact]
+    public void LevelCheatsUnlockEveryLevel()
+    {
+        using (Session s = Cheat(0))
+        {
+            s.Run("tap Play", "tap SetPlayedLevel");
+            Assert.Equal(50, PlayerPrefs.GetInt("LastCanPlay"));
+            Assert.Contains("Cell2/LevelLockMark", s.Screen());
+            s.Run("tap UnLockAllLevel");
+            Assert.DoesNotContain("LevelLockMark", s.Screen());
+            Assert.DoesNotContain("Error:", s.Output.ToString());
+        }
+    }
+
+    [Theory]
+    [InlineData(0, "tap Play|tap EnterJumpRace", 14, 4)]
+    [InlineData(0, "tap Play|tap EnterScore", 3, 3)]
+    [InlineData(0, "tap Play|tap EnterSeg", 4, 2)]
+    [InlineData(5, "tap btShop|wait 0.4|tap btJumpStart", 14, 4)]
+    [InlineData(5, "tap btShop|wait 0.4|tap btLicense", 10, 3)]
+    public void DirectEntriesLoadTheirRace(int scene, string taps, int level, int sceneNext)
+    {
+        using (Session s = Cheat(scene))
+        {
+            s.Run(taps.Split('|'));
+            Assert.Equal(new[] { GameHelper.SCENE_LOADING, level, sceneNext }, new[] { Engine.LoadedLevel, GameData.levelIndex, GameHelper.SCENE_NEXT });
+            Assert.DoesNotContain("Error:", s.Output.ToString());
+        }
+    }
+
+    [Theory]
+    [InlineData(0, "tap DeleteAllData")]
+    [InlineData(5, "tap btShop|wait 0.4|tap Clear")]
+    public void WipeButtonsDeleteTheSave(int scene, string taps)
+    {
+        using (Session s = Cheat(scene, "UserGold 500"))
+        {
+            s.Run(taps.Split('|'));
+            Assert.False(PlayerPrefs.HasKey("UserGold") || PlayerPrefs.HasKey("FirstGameEntered"));
+            Assert.Equal("", File.ReadAllText(Path.Combine(s.Folder, "PlayerPrefs.prefs")));
+            Assert.DoesNotContain("Error:", s.Output.ToString());
+        }
+    }
+
+    // Nothing in the game reads the flag.
+    [Fact]
+    public void FreeBuyTogglesItsFlag()
+    {
+        using (Session s = Cheat(0))
+        {
+            s.Run("tap Setting", "tap FreeBuy");
+            Assert.True(Var.PURCHASE_IMMEDIATELY);
+            s.Run("tap FreeBuy");
+            Assert.False(Var.PURCHASE_IMMEDIATELY);
+            Assert.DoesNotContain("Error:", s.Output.ToString());
         }
     }
 }
