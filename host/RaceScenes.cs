@@ -130,9 +130,7 @@ public static class RaceScenes
         miniMap.playerFlag = new GameObject[4];
         for (int i = 0; i < miniMap.playerFlag.Length; i++)
             miniMap.playerFlag[i] = Build.Child<MeshRenderer>(miniMap.transform, "playerFlag" + i).gameObject;
-        UIPage over = Build.Child<UIPage>(ui, "UIGameOver");
-        over.gameObject.SetActive(false);
-        scene.GameOverPage = over;
+        RaceEnd.Race(scene, ui, map, road, Radius);
 
         UIGamePause pause = Build.Wire(Build.Child<UIGamePause>(root.transform, "UIGamePause"), 6);
         GameObject retry = Build.Obj("btGamePauseRetry", pause.transform);
@@ -158,7 +156,10 @@ public static class RaceScenes
         scene.carCamera = carCamera;
         Build.Obj("Audio").AddComponent<AudioController>().clips = new AudioClip[(int)AudioType.Null_End];
         foreach (GameObject hint in Build.Wire(Build.Obj("TutorialManager").AddComponent<TutorialManager>(), 6).RaceHints)
+        {
+            hint.AddComponent<UILabel>().text = hint.name;
             hint.SetActive(false);
+        }
         FXManager fx = Build.Obj("FXManager").AddComponent<FXManager>();
         fx.speedLine = Build.Obj("FX_Speedline", fx.transform);
         fx.speedLine.SetActive(false);
@@ -220,6 +221,7 @@ public static class RaceScenes
             Clips(go.AddComponent<Animation>(), "carFlipOver", "carFlipLeft", "carFlipRight", "carFlipLeftx", "carFlipRightx");
             Transform body = Build.Obj("car", go.transform).transform;
             Build.Child<MeshRenderer>(body, "body").sharedMaterial = new Material((Shader)null) { name = code };
+            RaceEnd.Fan(body, car);
             BoxCollider box = Build.Child<BoxCollider>(body, "ColliderBody");
             box.center = new Vector3(0, 0.6f, 0);
             box.size = new Vector3(1.8f, 1.2f, 4.2f);

@@ -9,7 +9,7 @@ public static class Scenes
     {
         Engine.RegisterResource("Prefabs/Cell", Prefabs.Cell());
         Engine.Scenes.Clear();
-        Engine.Scenes.AddRange(new Action[] { MainMenu, RaceScenes.BuildLoading, RaceScenes.BuildRace, RaceScenes.BuildRace, Empty, Empty, ToolsScene.Create });
+        Engine.Scenes.AddRange(new Action[] { MainMenu, RaceScenes.BuildLoading, RaceScenes.BuildRace, RaceScenes.BuildRace, RaceEnd.Jump, Empty, ToolsScene.Create });
     }
 
     // A scene that a later part of the game fills.
@@ -30,7 +30,7 @@ public static class Scenes
         XGameConfigs configs = Build.Obj("_Global").AddComponent<XGameConfigs>();
         var cars = new List<DataCar>();
         foreach (DataCar car in DataLoader.GetCarDatas())
-            cars.Add(new DataCar { index = car.index, carCode = car.carCode, standard = Prefabs.Car(car.carCode), lowpoly = RaceScenes.CarPrefab(car.carCode) });
+            cars.Add(new DataCar { index = car.index, carCode = car.carCode, standard = Prefabs.Car(car.carCode), lowpoly = RaceScenes.CarPrefab(car.carCode), JumpCar = RaceEnd.JumpCar(car.carCode) });
         configs.cars = cars.ToArray();
         configs.flareGarageFront = new Flare { name = "flareGarageFront" };
         configs.flareGarageRear = new Flare { name = "flareGarageRear" };

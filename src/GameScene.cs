@@ -24,10 +24,15 @@ public class GameScene : MonoBehaviour
     public Transform finishLine;
     public XCarCamera carCamera;
     public UIInGame InGamePage;
-    public UIPage GameOverPage;
+    public UIGameOver GameOverPage;
     public UIPage InGameStorePage;
     public UIOpenChest OpenChestPage;
     public UIDaily DailyPage;
+    public UIInGameSale InGameSalePage;
+    // The hint triggers on the track, on in a race that loads with its tutorial.
+    public GameObject TutorialTriggers;
+    // The races lost here since the in-race sale last showed.
+    public int LoseTime;
     public MiniMap miniMap;
     // The countdown and the race's announcements.
     public UILabel infoLabel;
@@ -101,6 +106,7 @@ public class GameScene : MonoBehaviour
         }
         InGamePage.SetTotalRoundText(totalRoundNumber);
         InGamePage.SetTotalRankText(count);
+        Tutorial();
         EventDelegate.Set(InGamePage.NitroButtonL.onClick, new EventDelegate(PlayerCarController.NitroPressed));
         EventDelegate.Set(InGamePage.NitroButtonR.onClick, new EventDelegate(PlayerCarController.NitroPressed));
         NGUITools.SetActive(infoLabel.gameObject, false);
@@ -395,6 +401,67 @@ public class GameScene : MonoBehaviour
     {
         InGamePage.Hide();
         GameOverPage.Show();
+        RaceOver(LoseTime, InGameSalePage);
+    }
+
+    // After the game over page of a race or a jump race: the missions done are kept as passed (the
+    // loading screen's stars) and their rewards paid in cash, and a lost race brings up the sale of
+    // the beginner pack while it lasts, once a session.
+    public static void RaceOver(int loseTime, UIInGameSale salePage)
+    {
+        LevelMission[] missions = ItemManager.Instance.LM;
+        for (int i = 0; i < missions.Length; i++)
+        {
+            if (missions[i].Finished)
+            {
+                PlayerData.Instance.SetLevelMissionPassed(GameData.levelID, i + 1, true);
+                PlayerData.Instance.SetGold(PlayerData.Instance.GetGold() + missions[i].mreward);
+            }
+        }
+        if (loseTime > 0 && !GameData.ThisTimeSaleShowed && !PlayerData.Instance.BeginnerPackPurchased && !PlayerData.Instance.SaleOutOfDate())
+        {
+            salePage.Show();
+        }
+    }
+
+    // Next after a race with no mission done: the race again.
+    public void GameRestart()
+    {
+        Application.LoadLevel(GameData.sceneIndex);
+    }
+
+    // Next after a race with a mission done: the chest.
+    public void GoToOpenChestMenu()
+    {
+        GameOverPage.Hide();
+        OpenChestPage.Show();
+    }
+
+    // A race that loads with its tutorial turns the hint triggers on and marks that tutorial as
+    // entered, so that it runs once.
+    private void Tutorial()
+    {
+        TutorialTriggers.SetActive(GameData.OnloadTutorial);
+        if (!GameData.OnloadTutorial)
+        {
+            return;
+        }
+        if (GameData.levelIndex == 1)
+        {
+            PlayerData.Instance.SetBaseTutorialEntered(true);
+        }
+        if (GameData.levelIndex == 2)
+        {
+            PlayerData.Instance.SetDriftTutorialEntered(true);
+        }
+        if (NowMatchType == MatchType.OneVsOne)
+        {
+            PlayerData.Instance.SetVSTutorialEntered(true);
+        }
+        if (NowMatchType == MatchType.Elimination)
+        {
+            PlayerData.Instance.SetEliminationTutorialEntered(true);
+        }
     }
 
     // A Score race scores each drift by its length in time.
