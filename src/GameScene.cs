@@ -35,7 +35,7 @@ public class GameScene : MonoBehaviour
     public GameObject MapBase;
     public GameObject ArrowBase;
     // In an Elimination race the last car is knocked out each time this runs out.
-    public float eliminationInterval = 10f;
+    public float eliminationInterval = 6f;
     // In a Score race a drift scores this much a second.
     public float driftScorePerSecond = 100f;
 
