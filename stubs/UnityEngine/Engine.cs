@@ -54,6 +54,7 @@ namespace UnityEngine
             fixedTime = 0;
             LoadedLevel = -1;
             QuitRequested = false;
+            Random.seed = 0;
             Time.now = 0;
             Time.realNow = 0;
             Time.frameCount = 0;

@@ -10,10 +10,8 @@ using static MenuTests;
 public class RaceEndTests
 {
     // Level `level` entered from the menu with tilt control, on a save past its first race with these saved ints.
-    // The draws start afresh, so that the AI drives the same in every run.
     static Session Race(int level, params object[] prefs)
     {
-        UnityEngine.Random.seed = 0;
         Session s = Menu(new object[] { "ControlType", 1 }.Concat(prefs).ToArray());
         s.Run("tap Play", "tap LevelButton" + level, "wait 2");
         return s;

@@ -3,7 +3,8 @@ using UnityEngine;
 using Xunit;
 
 // Issue 6: the loading scene and the race, each job played through the scenes as the host builds them,
-// on the placeholder track (a loop of about 6 s a lap at top speed).
+// on the placeholder track (a loop of about 6 s a lap at top speed, a wall 15 m outside it). The car is driven
+// clear of the wall, as a player would: a scrape there turns it and pushes it along.
 public class RaceTests
 {
     // A saved game past its first launch with this control type (0 buttons, 1 tilt), in the race of the
@@ -85,8 +86,9 @@ public class RaceTests
             Assert.Contains("InGameUI/totaltimeminute \"00:01.\"", hud);
             Assert.InRange(Speed(), 20, 40);
             Assert.True(car.transform.forward.x > -0.01f);
-            s.Run("hold SteerL", "wait 0.6", "release SteerL", "wait 2.5");
-            Assert.True(car.transform.forward.x < -0.3f);
+            // Into the track's right-hand turn, so that braking and backing up stay clear of the walls.
+            s.Run("hold SteerR", "wait 0.6", "release SteerR", "wait 0.8");
+            Assert.True(car.transform.forward.x > 0.3f);
             int speed = Speed();
             s.Run("hold BrakeL", "wait 0.5");
             Assert.True(Speed() < speed);
@@ -142,7 +144,8 @@ public class RaceTests
             Assert.InRange(Speed(), 201, 216);
             float step1 = bar - Bar();
             bar = Bar();
-            s.Run("tap NitroButtonR", "wait 1");
+            // Faster, the car swings wider: a firmer tilt keeps it off the wall.
+            s.Run("tilt 0.25", "tap NitroButtonR", "wait 1");
             Assert.InRange(Speed(), 217, 233);
             Assert.InRange((bar - Bar()) * 1.5f / step1, 1.8f, 2.2f);
             MenuTests.NoErrors(s);
@@ -173,10 +176,10 @@ public class RaceTests
             }
             Assert.Equal("1", Label("currentround"));
             Assert.Equal("LAST LAP", Label("InfoLabel"));
-            s.Run("wait 4.5");
-            Assert.Contains("Player (Runner) finished 1. in 11.40 s", s.Output.ToString());
+            s.Run("wait 1.5", "tilt 0.25", "wait 3");
+            Assert.Contains("Player (Runner) finished 1. in 10.93 s", s.Output.ToString());
             Assert.All(cars.Skip(1), c => Assert.Equal(1, c.currentRoundNumber));
-            Assert.Equal(new[] { "Player 0:11:40", "Lina ", "Max ", "Otto " }, Results());
+            Assert.Equal(new[] { "Player 0:10:93", "Lina ", "Max ", "Otto " }, Results());
             Assert.All(ItemManager.Instance.LM, m => Assert.True(m.Finished));
             Assert.NotNull(Player.Find("InGameUI"));
             s.Run("wait 2");
@@ -244,9 +247,9 @@ public class RaceTests
             Assert.Equal(1, max.carData.index);
             Assert.Equal(219, max.topSpeedKPH);
             Assert.Equal("2", Label("totalrank"));
-            s.Run("tilt 0.18", "wait 14");
-            Assert.Contains("Player (Bison) finished 1. in 10.07 s", s.Output.ToString());
-            Assert.Equal(new[] { "Player 0:10:06", "Max " }, Results());
+            s.Run("tilt 0.18", "wait 8", "tilt 0.25", "wait 6");
+            Assert.Contains("Player (Bison) finished 1. in 8.77 s", s.Output.ToString());
+            Assert.Equal(new[] { "Player 0:08:76", "Max " }, Results());
             Assert.Equal(new[] { true, true, false }, ItemManager.Instance.LM.Select(m => m.Finished));
             MenuTests.NoErrors(s);
         }
@@ -278,7 +281,9 @@ public class RaceTests
             s.Run("tilt 0.2", "wait 10");
             Assert.Equal("1", Label("currentround"));
             Assert.Null(Player.Find("BlockWall"));
-            s.Run("tilt 0", "hold BrakeL", "wait 9.5");
+            // Braking in the turn drifts the car round to a stop; backing up, it turns to face the line, then backs
+            // straight over it.
+            s.Run("hold BrakeL", "wait 3.5", "tilt 0", "wait 2");
             Assert.True(car.transform.position.z < -2);
             s.Run("release BrakeL", "wait 6");
             Assert.True(car.transform.position.z > 2);
