@@ -35,6 +35,47 @@ public static class ToolsScene
         phone.AddComponent<UILabel>();
         phone.AddComponent<SelfPhoneModel>();
         Generator();
+        Installer();
+    }
+
+    // CarInstalling: reference models 1 and 2 (body, wheels FL..RR 0.5 high, chejia), 10 units apart, wheelbases 2
+    // and 3; the race car "jy02" to fit to model 2, an asset as scripts do not run in the editor: under "car" its body,
+    // front wheels on axes, suspensions, chassis and dust emitters, all at the origin but the body.
+    static void Installer()
+    {
+        CarInstalling installer = Build.Obj("CarInstalling").AddComponent<CarInstalling>();
+        Mesh wheel = new Mesh { bounds = new Bounds(Vector3.zero, new Vector3(0.25f, 0.5f, 0.5f)) };
+        installer.TargetCar = new GameObject[2];
+        for (int i = 0; i < 2; i++)
+        {
+            Transform model = Build.Obj("Model" + (i + 1)).transform;
+            model.position = new Vector3(10f * (i + 1), 0f, 0f);
+            Place(model, "body", new Vector3(0f, 0.5f, 0f), 1f);
+            Place(model, "chejia", new Vector3(0f, 0.25f, 0f), 1f);
+            foreach (string w in new[] { "FL", "FR", "RL", "RR" })
+                Place(model, w, new Vector3(w[1] == 'L' ? -1f : 1f, 0.25f, (w[0] == 'F' ? 1f : -1f) * (1f + 0.5f * i)), 1f).gameObject.AddComponent<MeshFilter>().sharedMesh = wheel;
+            installer.TargetCar[i] = model.gameObject;
+        }
+        installer.ToInstallCar = Engine.Prefab("jy02", car =>
+        {
+            car.AddComponent<XCarController>();
+            Transform body = Build.Obj("car", car.transform).transform;
+            Place(body, "body", new Vector3(0f, 0.75f, 0f), 1f);
+            Transform wheels = Build.Obj("Wheels", body).transform;
+            Transform suspensions = Build.Obj("WheelSuspensions", body).transform;
+            foreach (string w in new[] { "FL", "FR", "RL", "RR" })
+            {
+                Build.Obj("Wheel" + w, w[0] == 'F' ? Build.Obj("Wheel" + w + "Axis", wheels).transform : wheels);
+                Build.Obj("Suspension" + w, suspensions);
+            }
+            Build.Obj("chejia", wheels);
+            foreach (string dirt in new[] { "PlayerDirt", "AIDirt" })
+            {
+                Transform emitters = Build.Obj(dirt, body).transform;
+                Build.Obj("Dirt0", emitters);
+                Build.Obj("Dirt1", emitters);
+            }
+        });
     }
 
     // SceneOneKeyGenerate: the level's root, its first child the map (off the origin) with its arrows; the race

@@ -197,6 +197,21 @@ public class ToolTests
         }
     }
 
+    // "jy02" takes model 2's parts, as offsets from the body, at its own body (0.25 higher); dust half a wheel below.
+    [Fact]
+    public void CarInstallingFitsTheCarToItsReferenceModel()
+    {
+        using (Session s = new Session().Start(6))
+        {
+            s.Run("tap CarInstalling.Fix");
+            Transform car = Tool<CarInstalling>("CarInstalling").ToInstallCar.transform.FindChild("car");
+            string[] parts = { "Wheels/WheelFLAxis/WheelFL", "WheelSuspensions/SuspensionFR", "Wheels/WheelRR", "Wheels/chejia", "PlayerDirt/Dirt0", "AIDirt/Dirt1" };
+            Vector3[] at = { new Vector3(-1f, 0.5f, 1.5f), new Vector3(1f, 0.5f, 1.5f), new Vector3(1f, 0.5f, -1.5f), new Vector3(0f, 0.5f, 0f), new Vector3(-1f, 0.25f, -1.5f), new Vector3(1f, 0.25f, -1.5f) };
+            Assert.Equal(at, parts.Select(p => car.FindChild(p).position));
+            Assert.DoesNotContain("Error:", s.Output.ToString());
+        }
+    }
+
     // A session on a save past the first race with these saved lines ("key value", ints), started in the scene.
     static Session Cheat(int scene, params string[] prefs)
     {
