@@ -63,4 +63,34 @@ public static class Build
             Wire(made, 1, depth - 1);
         return made;
     }
+
+    // A page: its object with the component, hidden until shown; its inspector references filled unless
+    // arrayLength is 0 (the caller places them).
+    public static T Page<T>(Transform parent, string name, int arrayLength = 1, int depth = 1) where T : Component
+    {
+        T page = Child<T>(parent, name);
+        page.gameObject.SetActive(false);
+        return arrayLength > 0 ? Wire(page, arrayLength, depth) : page;
+    }
+
+    public static UIButton Button(Transform parent, string name, EventDelegate.Callback onClick)
+    {
+        return On(Child<UIButton>(parent, name), onClick);
+    }
+
+    // A button whose handler takes the button object itself.
+    public static UIButton Button(Transform parent, string name, Action<GameObject> onClick)
+    {
+        UIButton button = Child<UIButton>(parent, name);
+        return On(button, () => onClick(button.gameObject));
+    }
+
+    public static UIButton On(UIButton button, EventDelegate.Callback onClick)
+    {
+        button.onClick.Add(new EventDelegate(onClick));
+        button.gameObject.AddComponent<BoxCollider>();
+        if (button.GetComponent<UILabel>() == null)
+            button.gameObject.AddComponent<UILabel>().text = button.name;
+        return button;
+    }
 }

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using static Build;
 
 // Scene 0, the main menu, as its scene file holds it: the sound and tutorial managers, the garage with its
 // show and park positions and its fan, the menu camera, and the menu controller with its top bar, pages and
@@ -322,15 +323,6 @@ public static class MenuScene
         return layer;
     }
 
-    // A page: its object with the component, hidden until shown; its inspector references filled unless
-    // arrayLength is 0 (the caller places them).
-    static T Page<T>(Transform parent, string name, int arrayLength = 1, int depth = 1) where T : Component
-    {
-        T page = Build.Child<T>(parent, name);
-        page.gameObject.SetActive(false);
-        return arrayLength > 0 ? Build.Wire(page, arrayLength, depth) : page;
-    }
-
     static T[] Row<T>(Transform parent, string name, int length) where T : Component
     {
         T[] row = new T[length];
@@ -345,26 +337,5 @@ public static class MenuScene
         hint.text = text;
         hint.gameObject.SetActive(false);
         return hint.gameObject;
-    }
-
-    static UIButton Button(Transform parent, string name, EventDelegate.Callback onClick)
-    {
-        return On(Build.Child<UIButton>(parent, name), onClick);
-    }
-
-    // A button whose handler takes the button object itself.
-    static UIButton Button(Transform parent, string name, Action<GameObject> onClick)
-    {
-        UIButton button = Build.Child<UIButton>(parent, name);
-        return On(button, () => onClick(button.gameObject));
-    }
-
-    static UIButton On(UIButton button, EventDelegate.Callback onClick)
-    {
-        button.onClick.Add(new EventDelegate(onClick));
-        button.gameObject.AddComponent<BoxCollider>();
-        if (button.GetComponent<UILabel>() == null)
-            button.gameObject.AddComponent<UILabel>().text = button.name;
-        return button;
     }
 }

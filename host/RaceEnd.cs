@@ -1,4 +1,5 @@
 using UnityEngine;
+using static Build;
 
 // What a race scene holds for the race's end and around it: the pages (game over, chest, daily bonus,
 // not-enough dialog, coin store, sale), the wall round the track, the tutorial's hint triggers and the
@@ -180,28 +181,5 @@ public static class RaceEnd
         box.size = new Vector3(50, 4, 2);
         box.isTrigger = true;
         return box;
-    }
-
-    // A page: its object with the component, hidden until shown; its inspector references filled unless
-    // arrayLength is 0 (the caller fills them).
-    static T Page<T>(Transform parent, string name, int arrayLength = 1) where T : Component
-    {
-        T page = Build.Child<T>(parent, name);
-        page.gameObject.SetActive(false);
-        return arrayLength > 0 ? Build.Wire(page, arrayLength) : page;
-    }
-
-    static UIButton Button(Transform parent, string name, EventDelegate.Callback onClick)
-    {
-        return On(Build.Child<UIButton>(parent, name), onClick);
-    }
-
-    static UIButton On(UIButton button, EventDelegate.Callback onClick)
-    {
-        button.onClick.Add(new EventDelegate(onClick));
-        button.gameObject.AddComponent<BoxCollider>();
-        if (button.GetComponent<UILabel>() == null)
-            button.gameObject.AddComponent<UILabel>().text = button.name;
-        return button;
     }
 }
