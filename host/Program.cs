@@ -24,9 +24,10 @@ public static class Program
                 if (!Player.Run(line))
                     break;
             }
-            catch (ArgumentException e)
+            catch (Exception e)
             {
-                Console.WriteLine(e.Message);
+                // A mistyped command, or a handler that threw: the player goes on, as the engine does.
+                Console.WriteLine("Error: " + (e.InnerException ?? e).Message);
             }
         }
         return 0;
