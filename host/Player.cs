@@ -69,7 +69,7 @@ public static class Player
             case "tilt": Engine.SetAcceleration(new Vector3(Num(w[1]), 0f, 0f)); Engine.Frame(); break;
             case "slide": Target(w[1]).GetComponent<UIProgressBar>().value = Num(w[2]); Engine.Frame(); break;
             case "wait": Engine.Run(Num(w[1])); break;
-            case "show": Show(); break;
+            case "show": if (w.Length > 1) Pose(Target(w[1]).transform, w[1]); else Show(); break;
             case "prefs": Prefs(); break;
             case "quit": return false;
             default: Out.WriteLine("unknown command: " + w[0]); break;
@@ -158,6 +158,14 @@ public static class Player
             if (button != null && !button.isEnabled)
                 Out.WriteLine(p.Key + " (off)");
         }
+    }
+
+    // An object's world position, rotation and scale, then its children's.
+    static void Pose(Transform t, string path)
+    {
+        Out.WriteLine(path + " at " + t.position + " turned " + t.eulerAngles + " scaled " + t.localScale);
+        for (int i = 0; i < t.childCount; i++)
+            Pose(t.GetChild(i), path + "/" + t.GetChild(i).name);
     }
 
     static void Prefs()

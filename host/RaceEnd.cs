@@ -19,22 +19,22 @@ public static class RaceEnd
         scene.InGameStorePage = p.Store;
         scene.InGameSalePage = p.Sale;
 
-        // The wall: 24 stretches on a circle 15 m outside the track's.
+        // The walls: 24 stretches on each of the circles RaceScenes.HalfWidth outside and inside the track's.
         Vector3 centre = new Vector3(radius, 0, 0);
-        for (int i = 0; i < 24; i++)
+        for (int i = 0; i < 48; i++)
         {
-            float a = 2 * Mathf.PI * i / 24;
-            BoxCollider wall = Build.Child<BoxCollider>(map, "Wall" + i);
-            wall.transform.position = centre - new Vector3(Mathf.Cos(a), 0, -Mathf.Sin(a)) * (radius + 15) + Vector3.up;
+            float a = 2 * Mathf.PI * i / 24, r = i < 24 ? radius + RaceScenes.HalfWidth : radius - RaceScenes.HalfWidth;
+            BoxCollider wall = Build.Child<BoxCollider>(map, (i < 24 ? "Wall" : "InnerWall") + i % 24);
+            wall.transform.position = centre - new Vector3(Mathf.Cos(a), 0, -Mathf.Sin(a)) * r + Vector3.up;
             wall.transform.rotation = Quaternion.LookRotation(wall.transform.position - Vector3.up - centre);
-            wall.size = new Vector3(16, 4, 2);
+            wall.size = new Vector3(r * 0.28f, 4, 2);
             wall.gameObject.layer = Var.LAYER_RoadSide;
         }
 
         Transform hints = (scene.TutorialTriggers = Build.Obj("TutorialTriggers", map)).transform;
         string[] names = { "ControlSelectHint", "Turn1Hint", "Turn2Hint", "NitroHint", "DriftHint" };
         for (int i = 0; i < names.Length; i++)
-            Across(hints, names[i], road.pathNodes[1 + 3 * i].transform, centre);
+            RaceScenes.Trigger(hints, names[i], road.pathNodes[1 + 3 * i].transform, 2 * RaceScenes.HalfWidth);
 
         Transform flight = Build.Obj("Seagulls", map).transform;
         flight.position = road.pathNodes[6].transform.position + new Vector3(0, 8, 0);
@@ -43,7 +43,7 @@ public static class RaceEnd
         gull.SideBoundaryTr = Child(gull.transform, "Side", new Vector3(3, 0, 0));
         gull.DownBoundaryTr = Child(gull.transform, "Down", new Vector3(0, -5, 0));
         gull.ForwardBoundaryTr = Child(gull.transform, "Forward", new Vector3(0, 0, 30));
-        Across(map, "SeagullTrigger", road.pathNodes[5].transform, centre).gameObject.AddComponent<SeagullTrigger>().seagull = gull;
+        RaceScenes.Trigger(map, "SeagullTrigger", road.pathNodes[5].transform, 2 * RaceScenes.HalfWidth).gameObject.AddComponent<SeagullTrigger>().seagull = gull;
 
         foreach (string low in lowMaterials)
             Engine.RegisterResource("LowLoadMaterials/" + low, new Material((Shader)null) { name = low });
@@ -169,17 +169,5 @@ public static class RaceEnd
         Transform t = Build.Obj(name, parent).transform;
         t.localPosition = at;
         return t;
-    }
-
-    // A trigger across the track at the node, from 12 m off the centre of its circle to 20 m outside it, so that
-    // a car cutting the corner meets it too.
-    static BoxCollider Across(Transform parent, string name, Transform node, Vector3 centre)
-    {
-        BoxCollider box = Build.Child<BoxCollider>(parent, name);
-        box.transform.position = centre + (node.position - centre).normalized * 37;
-        box.transform.rotation = node.rotation;
-        box.size = new Vector3(50, 4, 2);
-        box.isTrigger = true;
-        return box;
     }
 }

@@ -5,11 +5,14 @@ using UnityEngine;
 // prefab of XGameConfigs) and the effects that the cars and FXManager copy.
 public static class RaceScenes
 {
-    // The placeholder track: a circle of Nodes path nodes, node 0 on the start line, turning right. Its
-    // radius is the circle that the player's car drives at top speed with a steady tilt of 0.2 (tilt control,
-    // sensitivity 0.5).
+    // The placeholder track: a circle of Nodes path nodes, turning right, with the start line Line metres
+    // before node 0 (a car's target node moves on 10 m before the node) and a wall HalfWidth metres to each side.
+    // Its radius is the circle that the player's car drives at top speed with a steady tilt of 0.2 (tilt control,
+    // sensitivity 0.5). Low-end phones race scene 2 as a segment from node 16 to node 4.
     const float Radius = 42f;
-    const int Nodes = 16;
+    const int Nodes = 20;
+    const float Line = 12f;
+    public const float HalfWidth = 15f;
 
     // Scene GameHelper.SCENE_LOADING: the screen with the next level's mode, missions and stars.
     public static void BuildLoading()
@@ -53,12 +56,14 @@ public static class RaceScenes
         road.StartNode = road.pathNodes[0];
         road.minCheckPoints = 4;
 
-        // The start line at node 0 with the grid ahead of it, and behind the grid the wall that keeps the
+        // The start line before node 0 with the grid ahead of it, and behind the grid the wall that keeps the
         // cars from backing over the line until the first car finishes a lap.
-        Transform line = road.pathNodes[0].transform;
-        BoxCollider finish = Trigger(map, "FinishLineTrigger", line, 2 * Radius);
+        Transform line = Build.Obj("StartLine", map).transform;
+        line.position = road.pathNodes[0].transform.position - road.pathNodes[0].transform.forward * Line;
+        line.rotation = road.pathNodes[0].transform.rotation;
+        BoxCollider finish = Trigger(map, "FinishLineTrigger", line, 2 * HalfWidth);
         finish.gameObject.tag = "Finish";
-        Trigger(map, "OriginTrigger", line, 2 * Radius);
+        Trigger(map, "OriginTrigger", line, 2 * HalfWidth);
         Transform grid = Build.Obj("StartPositions", map).transform;
         var starts = new Transform[4];
         for (int i = 0; i < starts.Length; i++)
@@ -68,11 +73,11 @@ public static class RaceScenes
         }
         BoxCollider wall = Build.Child<BoxCollider>(grid, "BlockWall");
         wall.transform.localPosition = new Vector3(0, 1, 2);
-        wall.size = new Vector3(2 * Radius, 2, 1);
+        wall.size = new Vector3(2 * HalfWidth, 2, 1);
         wall.gameObject.layer = Var.LAYER_RoadSide;
         road.BlockWall = wall.gameObject;
-        Trigger(map, "NitroPickup", road.pathNodes[2].transform, 30).gameObject.tag = "Nitro";
-        BoxCollider big = Trigger(map, "NitroPickupBig", road.pathNodes[10].transform, 30);
+        Trigger(map, "NitroPickup", road.pathNodes[2].transform, 2 * HalfWidth).gameObject.tag = "Nitro";
+        BoxCollider big = Trigger(map, "NitroPickupBig", road.pathNodes[10].transform, 2 * HalfWidth);
         big.gameObject.tag = "Nitro";
         big.gameObject.AddComponent<ItemValue>().Value = 50;
         GameObject arrows = Build.Obj("HT_jianTou_01", map);
@@ -169,7 +174,7 @@ public static class RaceScenes
     }
 
     // A trigger across the track at the node, width wide.
-    static BoxCollider Trigger(Transform parent, string name, Transform node, float width)
+    public static BoxCollider Trigger(Transform parent, string name, Transform node, float width)
     {
         BoxCollider box = Build.Child<BoxCollider>(parent, name);
         box.transform.position = node.position;

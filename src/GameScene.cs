@@ -75,10 +75,18 @@ public class GameScene : MonoBehaviour
         XGameConfigs.Racer[] racers = XGameConfigs.instance.Racers;
         if (NowMatchType == MatchType.Segment)
         {
+            // The segment ends at the line before its end node, counted as a lap is: after half of the check
+            // points between its two nodes.
+            Transform origin = roadSystem.pathNodes[0].transform, end = roadSystem.pathNodes[GameData.EndNode].transform;
+            finishLine.position = end.TransformPoint(origin.InverseTransformPoint(finishLine.position));
+            finishLine.rotation = end.rotation;
             roadSystem.StartNode = roadSystem.pathNodes[GameData.StartNode];
             roadSystem.minCheckPoints = 0;
+            for (XRoadPathNode node = roadSystem.StartNode.nextPoints[0]; node.index != GameData.EndNode; node = node.nextPoints[0])
+            {
+                roadSystem.minCheckPoints += node.isCheckPoint ? 1 : 0;
+            }
             MoveTo(startPositions[0].parent, roadSystem.StartNode.transform);
-            MoveTo(finishLine, roadSystem.pathNodes[GameData.EndNode].transform);
         }
         int count = NowMatchType == MatchType.OneVsOne ? 2 : System.Math.Min(racers.Length + 1, startPositions.Length);
         cars = new XCarController[count];

@@ -132,7 +132,9 @@ namespace UnityEngine
             }
             if (pendingLevel >= 0)
             {
+                // The new scene's Start runs before it is drawn.
                 LoadScene(pendingLevel);
+                SendAll(StartMessage);
             }
         }
 

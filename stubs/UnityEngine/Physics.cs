@@ -160,7 +160,9 @@ namespace UnityEngine
         private static readonly Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
         // The overlapping pairs of the last step, to tell a new touch from a lasting one and an ended one.
+        // Two solid boxes in touch stay in touch, without a new OnCollisionEnter, until they are Skin apart.
         private static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+        private const float Skin = 0.05f;
 
         // One fixed step of every live body.
         internal static void Step()
@@ -217,7 +219,8 @@ namespace UnityEngine
                 {
                     Collider a = colliders[i], b = colliders[j];
                     Rigidbody ra = bodies[i], rb = bodies[j];
-                    if (ra == rb || !Overlap(world[i], world[j], out Vector3 lo, out Vector3 hi))
+                    bool was = touching.Contains((a, b));
+                    if (ra == rb || !Overlap(world[i], Grown(world[j], was ? Skin : 0f), out Vector3 lo, out Vector3 hi))
                     {
                         continue;
                     }
@@ -228,15 +231,15 @@ namespace UnityEngine
                     Transform frame = b.transform;
                     Bounds box = b.LocalBox();
                     Bounds other = InFrame(a, frame);
-                    if (!Overlap(other, box, out lo, out hi))
+                    bool solid = !a.isTrigger && !b.isTrigger;
+                    if (!Overlap(other, Grown(box, was && solid ? Skin : 0f), out lo, out hi))
                     {
                         continue;
                     }
                     now.Add((colliders[i], colliders[j]));
-                    bool first = !touching.Contains((colliders[i], colliders[j]));
-                    if (a.isTrigger || b.isTrigger)
+                    if (!solid)
                     {
-                        if (first)
+                        if (!was)
                         {
                             Send(a, ra, "OnTriggerEnter", b);
                             Send(b, rb, "OnTriggerEnter", a);
@@ -249,9 +252,11 @@ namespace UnityEngine
                     Vector3 middle = (lo + hi) * 0.5f;
                     Vector3 push = frame.TransformPoint(middle + axis * System.Math.Sign(Vector3.Dot(other.center - box.center, axis))) - frame.TransformPoint(middle);
                     Vector3 normal = push.normalized;
-                    Separate(ra, normal, rb == null ? push.magnitude : push.magnitude / 2f);
-                    Separate(rb, -normal, push.magnitude / 2f);
-                    string message = first ? "OnCollisionEnter" : "OnCollisionStay";
+                    // A lasting touch was measured Skin further out.
+                    float distance = System.Math.Max(0f, push.magnitude - (was ? Skin : 0f));
+                    Separate(ra, normal, rb == null ? distance : distance / 2f);
+                    Separate(rb, -normal, distance / 2f);
+                    string message = was ? "OnCollisionStay" : "OnCollisionEnter";
                     Vector3 point = frame.TransformPoint(middle);
                     Send(a, ra, message, new Collision { gameObject = ObjectOf(b, rb), contacts = new[] { new ContactPoint { point = point, normal = normal } } });
                     Send(b, rb, message, new Collision { gameObject = ObjectOf(a, ra), contacts = new[] { new ContactPoint { point = point, normal = -normal } } });
@@ -274,6 +279,12 @@ namespace UnityEngine
             lo = new Vector3(System.Math.Max(a.min.x, b.min.x), System.Math.Max(a.min.y, b.min.y), System.Math.Max(a.min.z, b.min.z));
             hi = new Vector3(System.Math.Min(a.max.x, b.max.x), System.Math.Min(a.max.y, b.max.y), System.Math.Min(a.max.z, b.max.z));
             return lo.x < hi.x && lo.y < hi.y && lo.z < hi.z;
+        }
+
+        // The box grown by the distance on each side.
+        private static Bounds Grown(Bounds box, float by)
+        {
+            return new Bounds(box.center, box.size + Vector3.one * 2f * by);
         }
 
         // The collider's box seen in the frame of t: the box around its corners there.

@@ -208,10 +208,11 @@ public class RaceEndTests
     [Fact]
     public void AHeadOnHitAtSpeedPlaysTheCrashAndResetsTheCarAGlancingOneTurnsItAlongAndTheAIDodgesACar()
     {
-        // The Comet, from the start of the segment race of level 4, whose missions hold "No Crash".
-        using (Session s = Race(4, "LastCanPlay", 14, "UserCarIndex", 3, "Car3Owned", 1))
+        // The Comet, from the start of the segment race of level 10, whose missions hold "No Crash": straight on from
+        // the inner side of the road into the outer wall.
+        using (Session s = Race(10, "LastCanPlay", 14, "UserCarIndex", 3, "Car3Owned", 1))
         {
-            s.Run("wait 1", "tilt 0.2", "wait 4", "tilt 0");
+            s.Run("tilt 0.2", "wait 6", "tilt 0");
             Assert.True(Until(s, () => Car.showingDestoryEffect, 3));
             Assert.Equal(0.1f, Time.timeScale);
             Assert.Equal("UIDestroySelf", UIStateManager.Instance.currentState.Key());
@@ -280,6 +281,9 @@ public class RaceEndTests
             s.Run("tap CamButton");
             Assert.Equal(CameraMode.Bumper, cam.mode);
             Assert.InRange(back(), -3, -1);
+            int shown = s.Output.GetStringBuilder().Length;
+            s.Run("show GameCamera");
+            Assert.StartsWith("GameCamera at " + cam.transform.position + " turned " + cam.transform.eulerAngles, s.Output.ToString().Substring(shown));
             s.Run("tap CamButton");
             Assert.Equal(CameraMode.Front, cam.mode);
             Assert.True(back() > 8);

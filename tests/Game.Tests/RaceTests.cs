@@ -1,10 +1,12 @@
+using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
 // Issue 6: the loading scene and the race, each job played through the scenes as the host builds them,
-// on the placeholder track (a loop of about 6 s a lap at top speed, a wall 15 m outside it). The car is driven
-// clear of the wall, as a player would: a scrape there turns it and pushes it along.
+// on the placeholder track (a loop of about 6 s a lap at top speed, between walls 15 m to each side). The car is
+// driven clear of the walls, as a player would: a scrape there turns it and pushes it along.
 public class RaceTests
 {
     // A saved game past its first launch with this control type (0 buttons, 1 tilt), in the race of the
@@ -53,14 +55,13 @@ public class RaceTests
     {
         using (Session s = new Session().Start())
         {
-            s.Run("wait 0.1");
             string screen = s.Screen();
             Assert.Contains("UILoading/GameModeSprite [GuanKaLoading_jingSu]", screen);
             Assert.Contains("UILoading/MissionDes0 \"Complete the game\"", screen);
             Assert.Contains("UILoading/MissionDes1 \"Get third place\"", screen);
             Assert.Contains("UILoading/MissionDes2 \"Highest speed reached 150 km/h\"", screen);
             Assert.True(PlayerData.Instance.GetFirstGameEntered());
-            s.Run("wait 0.65");
+            s.Run("wait 0.75");
             Assert.Equal(GameHelper.SCENE_LOADING, Engine.LoadedLevel);
             s.Run("wait 0.1");
             Assert.Equal(2, Engine.LoadedLevel);
@@ -110,17 +111,17 @@ public class RaceTests
             XCarController car = Car("Player");
             s.Run("tilt 0.2", "wait 4");
             Assert.True(car.transform.forward.x > 0.1f);
-            s.Run("wait 4");
+            s.Run("wait 4.6");
             float bar = Bar();
-            s.Run("hold BrakeR", "wait 0.1", "release BrakeR", "wait 2");
+            s.Run("hold BrakeR", "wait 0.1", "release BrakeR", "wait 0.8");
             Assert.Equal(XCarController.CarState.Drift, car.state);
             Assert.InRange(int.Parse(Label("DriftDis")), 40, 80);
-            Assert.InRange(Bar() - bar, 0.15f, 0.3f);
+            Assert.InRange(Bar() - bar, 0.1f, 0.2f);
             Assert.Equal("0", Label("Score"));
             s.Run("tilt 0", "wait 1.5");
             Assert.Equal(XCarController.CarState.Run, car.state);
             int score = int.Parse(Label("Score"));
-            Assert.InRange(score, 300, 400);
+            Assert.InRange(score, 100, 200);
             Assert.Equal("+" + score, Label("ThisTimeGetScore"));
             s.Run("wait 1.5");
             Assert.Null(Player.Find("DriftDis"));
@@ -137,17 +138,17 @@ public class RaceTests
             s.Run("tilt 0.2", "wait 3", "tap NitroButtonL");
             Assert.False(car.nitroing);
             Assert.Contains("NitroButtonL [YouXiJieMian_tanQi]", s.Screen());
-            s.Run("wait 8");
+            // Past the big nitro pickup, and through the lap's end before the next pickup.
+            s.Run("wait 4.6");
             Assert.Contains("NitroButtonL [YouXiJieMian_tanQiBianSe]", s.Screen());
             float bar = Bar();
-            s.Run("tap NitroButtonL", "wait 1.5");
+            s.Run("tap NitroButtonL", "wait 1.2");
             Assert.InRange(Speed(), 201, 216);
             float step1 = bar - Bar();
             bar = Bar();
-            // Faster, the car swings wider: a firmer tilt keeps it off the wall.
-            s.Run("tilt 0.25", "tap NitroButtonR", "wait 1");
+            s.Run("tap NitroButtonR", "wait 1");
             Assert.InRange(Speed(), 217, 233);
-            Assert.InRange((bar - Bar()) * 1.5f / step1, 1.8f, 2.2f);
+            Assert.InRange((bar - Bar()) * 1.2f / step1, 1.8f, 2.2f);
             MenuTests.NoErrors(s);
         }
     }
@@ -176,15 +177,19 @@ public class RaceTests
             }
             Assert.Equal("1", Label("currentround"));
             Assert.Equal("LAST LAP", Label("InfoLabel"));
-            s.Run("wait 1.5", "tilt 0.25", "wait 3");
-            Assert.Contains("Player (Runner) finished 1. in 10.93 s", s.Output.ToString());
+            s.Run("wait 5");
+            Assert.Contains("Player (Runner) finished 1. in 11.87 s", s.Output.ToString());
             Assert.All(cars.Skip(1), c => Assert.Equal(1, c.currentRoundNumber));
-            Assert.Equal(new[] { "Player 0:10:93", "Lina ", "Max ", "Otto " }, Results());
+            // The others in the order they cross the line after the player.
+            Assert.Equal(new[] { "Player 0:11:86", "Lina ", "Otto ", "Max " }, Results());
             Assert.All(ItemManager.Instance.LM, m => Assert.True(m.Finished));
             Assert.NotNull(Player.Find("InGameUI"));
             s.Run("wait 2");
             Assert.Null(Player.Find("InGameUI"));
             Assert.NotNull(Player.Find("UIGameOver"));
+            s.Run("wait 3");
+            Assert.Contains("Lina (Bison) finished 2. in 13.53 s\nOtto (Comet) finished 3. in 13.73 s", s.Output.ToString());
+            Assert.Contains("Max (Falcon) finished 4.", s.Output.ToString());
             MenuTests.NoErrors(s);
         }
     }
@@ -247,9 +252,9 @@ public class RaceTests
             Assert.Equal(1, max.carData.index);
             Assert.Equal(219, max.topSpeedKPH);
             Assert.Equal("2", Label("totalrank"));
-            s.Run("tilt 0.18", "wait 8", "tilt 0.25", "wait 6");
-            Assert.Contains("Player (Bison) finished 1. in 8.77 s", s.Output.ToString());
-            Assert.Equal(new[] { "Player 0:08:76", "Max " }, Results());
+            s.Run("tilt 0.15", "wait 6", "tilt 0.2", "wait 8");
+            Assert.Contains("Player (Bison) finished 1. in 10.40 s", s.Output.ToString());
+            Assert.Equal(new[] { "Player 0:10:40", "Max " }, Results());
             Assert.Equal(new[] { true, true, false }, ItemManager.Instance.LM.Select(m => m.Finished));
             MenuTests.NoErrors(s);
         }
@@ -262,12 +267,46 @@ public class RaceTests
         {
             XRoadPathNode[] nodes = Player.Find("RoadSystem").GetComponent<XRoadSystem>().pathNodes;
             Assert.True(Vector3.Distance(Car("Player").transform.position, nodes[2].transform.position) < 20);
-            Assert.True(Player.Find("FinishLineTrigger").transform.position == nodes[12].transform.position);
+            Assert.InRange(Vector3.Distance(Player.Find("FinishLineTrigger").transform.position, nodes[12].transform.position), 11, 13);
             s.Run("tilt 0.2", "wait 8");
-            Assert.Contains("Race: Segment, 1 laps, 4 cars\nPlayer (Runner) finished 1. in 4.33 s", s.Output.ToString());
-            Assert.Equal(new[] { "Player 0:04:33", "Lina ", "Max ", "Otto " }, Results());
+            Assert.Contains("Race: Segment, 1 laps, 4 cars\nPlayer (Runner) finished 1. in 4.87 s", s.Output.ToString());
+            Assert.Equal(new[] { "Player 0:04:86", "Max ", "Lina ", "Otto " }, Results());
             Assert.Equal(new[] { true, true, false }, ItemManager.Instance.LM.Select(m => m.Finished));
             MenuTests.NoErrors(s);
+        }
+    }
+
+    [Fact]
+    public void TheResultsListTheCarsInTheOrderTheyCrossTheLine()
+    {
+        using (Session s = Race(7, 0))
+        {
+            s.Run("wait 20");
+            string[] crossed = Regex.Matches(s.Output.ToString(), @"(\w+) \(\w+\) finished").Select(m => m.Groups[1].Value).ToArray();
+            Assert.Equal(new[] { "Lina", "Otto", "Player", "Max" }, crossed);
+            Assert.Equal(crossed, Results().Select(r => r.Split(' ')[0]));
+        }
+    }
+
+    [Fact]
+    public void OnALowEndPhoneARaceOfScene2RunsAsASegmentFromNode16ToNode4()
+    {
+        Environment.SetEnvironmentVariable("GAME_PHONE_MODEL", "U8800+");
+        try
+        {
+            using (Session s = Race(1, 1))
+            {
+                XRoadPathNode[] nodes = Player.Find("RoadSystem").GetComponent<XRoadSystem>().pathNodes;
+                Assert.Equal(3, Engine.LoadedLevel);
+                Assert.True(Vector3.Distance(Car("Player").transform.position, nodes[16].transform.position) < 20);
+                s.Run("tilt 0.2", "wait 12");
+                Assert.Contains("Race: Segment, 2 laps, 4 cars\nLast lap\nPlayer (Runner) finished 1. in 8.73 s", s.Output.ToString());
+                MenuTests.NoErrors(s);
+            }
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GAME_PHONE_MODEL", null);
         }
     }
 
@@ -281,12 +320,12 @@ public class RaceTests
             s.Run("tilt 0.2", "wait 10");
             Assert.Equal("1", Label("currentround"));
             Assert.Null(Player.Find("BlockWall"));
-            // Braking in the turn drifts the car round to a stop; backing up, it turns to face the line, then backs
-            // straight over it.
-            s.Run("hold BrakeL", "wait 3.5", "tilt 0", "wait 2");
-            Assert.True(car.transform.position.z < -2);
-            s.Run("release BrakeL", "wait 6");
-            Assert.True(car.transform.position.z > 2);
+            // The reset sets the car on the road past the line; braking, it stops and backs straight over the line
+            // (12 m before node 0), then drives over it again.
+            s.Run("wait 0.2", "tap ResetButton", "tilt 0", "hold BrakeL", "wait 6");
+            Assert.True(car.transform.position.z < -14);
+            s.Run("release BrakeL", "wait 3");
+            Assert.True(car.transform.position.z > -8);
             Assert.Equal("1", Label("currentround"));
             MenuTests.NoErrors(s);
         }
