@@ -182,7 +182,10 @@ public class MenuTests
         using (Session s = Menu("UserCoin", 10))
         {
             ShaderReaderNew body = UIMainMenuController.instance.carShowing.transform.FindChild("body").GetComponent<ShaderReaderNew>();
-            s.Run("tap Garage", "tap Paint", "tap Color4");
+            // The bottom tabs lead from the upgrade page to the paint page and back.
+            s.Run("tap Garage", "tap UpgradeCar", "tap Paint", "tap UpgradeCar");
+            Assert.True(Shown("Engine"));
+            s.Run("tap Paint", "tap Color4");
             Assert.Equal(4, body.colorIndex);
             Assert.True(Shown("BuyColor"));
             s.Run("key Escape");
