@@ -54,9 +54,9 @@ public class UICarInfo : UIPage {
         data = UIMainMenuController.instance.data;
         carData = UIMainMenuController.instance.carData;
         TopSpeedValue.text = data.TopSpeed.ToString();
-        AccelerationValue.text = data.MaxAcceleration.ToString();
-        NitroValue.text = data.NitroAcceleration.ToString();
-        HandleValue.text = data.ControlScore.ToString();
+        AccelerationValue.text = data.MaxAcceleration.ToString("G7");
+        NitroValue.text = data.NitroAcceleration.ToString("G7");
+        HandleValue.text = data.ControlScore.ToString("G7");
 
         // The Max bar uses the stats at level (5, 5). For example, a top speed of 175 on a
         // background 200 wide gives a bar 100 wide.

@@ -184,7 +184,7 @@ public class UICarUpgradeState : UICoroutineState, OnButtonClickListener {
 			GameHelper.SetActive(carParameterProcessc1, false);
 		}
 		
-		carParameterd.text = "" + data.NitroAcceleration;
+		carParameterd.text = "" + data.NitroAcceleration.ToString("G7");
 		carParameterProcessd2.width = (int)(PROGRESS_WIDTH * data.NitroAcceleration / 8);
 		if(partIndex == 3 && data.GetNitroLevel() < 5)
 		{

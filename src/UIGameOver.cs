@@ -159,7 +159,7 @@ public class UIGameOver : UIPage
 			Ranks[0].text = "1";
 			PlayerNames[0].text = PlayerStr;
 			PlayerCarName[0].text = JumpRaceManager.instance.car.carName;
-			PlayerTime[0].text = JumpRaceManager.instance.GetTime().ToString();
+			PlayerTime[0].text = JumpRaceManager.instance.GetTime().ToString("G7");
 			
 			Ranks[0].color = Color.green;
 			PlayerNames[0].color = Color.green;

@@ -179,11 +179,13 @@ public class MenuTests
     [Fact]
     public void PaintPreviewsASwatchKeepsABoughtColourAndRevertsAnUnboughtOne()
     {
-        using (Session s = Menu("UserCoin", 10))
+        using (Session s = Menu("UserCoin", 10, "Car0Part0", 2, "Car0Part2", 1))
         {
             ShaderReaderNew body = UIMainMenuController.instance.carShowing.transform.FindChild("body").GetComponent<ShaderReaderNew>();
             // The bottom tabs lead from the upgrade page to the paint page and back.
-            s.Run("tap Garage", "tap UpgradeCar", "tap Paint", "tap UpgradeCar");
+            s.Run("tap Garage", "tap UpgradeCar");
+            Assert.Contains("AccelerationValue \"7.8\"", s.Screen());
+            s.Run("tap Paint", "tap UpgradeCar");
             Assert.True(Shown("Engine"));
             s.Run("tap Paint", "tap Color4");
             Assert.Equal(4, body.colorIndex);

@@ -367,6 +367,7 @@ public class RaceEndTests
             s.Run("tap JumpRaceManager.GameOver", "wait 3");
             string over = s.Screen();
             Assert.Contains("PlayerCarName0 \"Runner\"", over);
+            Assert.Matches("PlayerTime0 \"\\d\\.\\d{1,6}\"", over);
             Assert.Contains("Ranks1 \"\"", over);
             Assert.Contains("NextButton/Label \"RESTART\"", over);
             Assert.True(Shown("InGameSalePage"));
