@@ -400,6 +400,11 @@ public class GameScene : MonoBehaviour
     private void ShowGameOver()
     {
         InGamePage.Hide();
+        // A race lost (no mission done) before the first-loss guide has shown brings the guide.
+        if (!PlayerData.Instance.FirstLoseTutorialPoped && !System.Array.Exists(ItemManager.Instance.LM, m => m.Finished))
+        {
+            GameData.NeedFirstLoseUpgradeGuide = true;
+        }
         GameOverPage.Show();
         RaceOver(LoseTime, InGameSalePage);
     }

@@ -81,6 +81,9 @@ public class RaceEndTests
             // Held back, the player is the last car when the first knock-out comes.
             s.Run("hold BrakeL");
             Assert.True(Until(s, () => Shown("NextButton"), 25));
+            // The first lost race brings the upgrade guide and marks it shown, so that it comes once.
+            Assert.True(Shown("RaceHints5"));
+            Assert.True(PlayerData.Instance.FirstLoseTutorialPoped);
             string screen = s.Screen();
             Assert.Contains("ResultTexture [You lose_]", screen);
             Assert.Contains("NextButton/Label \"RESTART\"", screen);
