@@ -2,7 +2,8 @@ using UnityEngine;
 
 // Shows the tutorial hints. In the main menu a hint is one of UIMainMenuController.TutorialPages
 // and stays, with Back ignored, until the player leaves the page it was shown on. In a race a hint
-// is one of RaceHints and shows for RaceHintTime seconds.
+// is one of RaceHints and shows for RaceHintTime seconds; while the race runs, the HUD's buttons are
+// set for the hint's type as it shows, and its end gives them all back.
 public class TutorialManager : MonoBehaviour
 {
     // Indexes into UIMainMenuController.TutorialPages.
@@ -66,32 +67,32 @@ public class TutorialManager : MonoBehaviour
 
     public void onHintFirstFailGuideUpgrade()
     {
-        ShowRaceHint(HintFirstFailGuideUpgrade);
+        ShowRaceHint(HintFirstFailGuideUpgrade, TutorialType.Null);
     }
 
     public void onHintControlSelect()
     {
-        ShowRaceHint(HintControlSelect);
+        ShowRaceHint(HintControlSelect, TutorialType.ControlSelect);
     }
 
     public void onHintTurn1()
     {
-        ShowRaceHint(HintTurn1);
+        ShowRaceHint(HintTurn1, TutorialType.Turn1);
     }
 
     public void onHintTurn2()
     {
-        ShowRaceHint(HintTurn2);
+        ShowRaceHint(HintTurn2, TutorialType.Turn2);
     }
 
     public void onHintNitro()
     {
-        ShowRaceHint(HintNitro);
+        ShowRaceHint(HintNitro, TutorialType.Nitro);
     }
 
     public void onHintDrift()
     {
-        ShowRaceHint(HintDrift);
+        ShowRaceHint(HintDrift, TutorialType.Drift);
     }
 
     private void ShowMenuHint(int index)
@@ -103,10 +104,14 @@ public class TutorialManager : MonoBehaviour
     }
 
     // A new hint replaces the one showing.
-    private void ShowRaceHint(int index)
+    private void ShowRaceHint(int index, TutorialType type)
     {
         HideRaceHints();
         RaceHints[index].SetActiveRecursively(true);
+        if (!GameScene.PlayerCarController.GetGameoverState())
+        {
+            UIStateManager.Instance.GetComponent<GameScene>().InGamePage.SetInTutorialButtonStatus(type);
+        }
         CancelInvoke("HideRaceHints");
         Invoke("HideRaceHints", RaceHintTime);
     }
@@ -116,6 +121,12 @@ public class TutorialManager : MonoBehaviour
         foreach (GameObject hint in RaceHints)
         {
             hint.SetActiveRecursively(false);
+        }
+        if (!GameScene.PlayerCarController.GetGameoverState())
+        {
+            UIInGame hud = UIStateManager.Instance.GetComponent<GameScene>().InGamePage;
+            hud.EnableAllButton();
+            hud.ShowAllButton();
         }
     }
 }

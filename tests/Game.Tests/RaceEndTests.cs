@@ -303,6 +303,9 @@ public class RaceEndTests
             // At first the car cuts inside the track; it passes the other triggers in the second lap.
             Assert.True(Until(s, () => Shown("RaceHints1"), 14));
             Assert.False(Shown("RaceHints0"));
+            // A turn hint takes the nitro buttons away while it shows; its end gives them back.
+            Assert.False(Shown("NitroButtonL"));
+            Assert.True(Until(s, () => Shown("NitroButtonL"), 4));
             Assert.True(Until(s, () => Shown("RaceHints3"), 8));
             // The drift hint is for button control only.
             Assert.False(Until(s, () => Shown("RaceHints4"), 3));
