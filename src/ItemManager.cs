@@ -9,10 +9,9 @@ public class ItemManager
 
     private static ItemManager _instance;
 
-    // The missions of level missionLevel and their texts; UpdateMissionStatus fills in the results.
+    // The missions of the race's level and their texts; UpdateMissionStatus fills in the results.
     public LevelMission[] LM;
     public string[] MissionDes;
-    private int missionLevel;
 
     private LotteryData lottery = new LotteryData();
     private GameUser user = new GameUser();
@@ -89,8 +88,7 @@ public class ItemManager
     // PunishZone) start met; every other one starts unmet.
     public void InitMissions()
     {
-        missionLevel = GameData.levelIndex;
-        LM = DataLoader.GetLevelMission(missionLevel);
+        LM = DataLoader.GetLevelMission(GameData.levelIndex);
         MissionDes = new string[LM.Length];
         for (int i = 0; i < LM.Length; i++)
         {
@@ -105,10 +103,6 @@ public class ItemManager
     // the limit (a limit of 0, "No Crash", fails at the first).
     public void UpdateMissionStatus(MissionType type, int value)
     {
-        if (LM == null || missionLevel != GameData.levelIndex)
-        {
-            InitMissions();
-        }
         foreach (LevelMission mission in LM)
         {
             if (mission.mtype != type)
