@@ -81,6 +81,9 @@ public class RaceEndTests
             // Held back, the player is the last car when the first knock-out comes.
             s.Run("hold BrakeL");
             Assert.True(Until(s, () => Shown("NextButton"), 25));
+            // The first lost race brings the upgrade guide and marks it shown, so that it comes once.
+            Assert.True(Shown("RaceHints5"));
+            Assert.True(PlayerData.Instance.FirstLoseTutorialPoped);
             string screen = s.Screen();
             Assert.Contains("ResultTexture [You lose_]", screen);
             Assert.Contains("NextButton/Label \"RESTART\"", screen);
@@ -304,6 +307,9 @@ public class RaceEndTests
             // At first the car cuts inside the track; it passes the other triggers in the second lap.
             Assert.True(Until(s, () => Shown("RaceHints1"), 14));
             Assert.False(Shown("RaceHints0"));
+            // A turn hint takes the nitro buttons away while it shows; its end gives them back.
+            Assert.False(Shown("NitroButtonL"));
+            Assert.True(Until(s, () => Shown("NitroButtonL"), 4));
             Assert.True(Until(s, () => Shown("RaceHints3"), 8));
             // The drift hint is for button control only.
             Assert.False(Until(s, () => Shown("RaceHints4"), 3));
@@ -371,6 +377,7 @@ public class RaceEndTests
             s.Run("tap JumpRaceManager.GameOver", "wait 3");
             string over = s.Screen();
             Assert.Contains("PlayerCarName0 \"Runner\"", over);
+            Assert.Matches("PlayerTime0 \"\\d\\.\\d{1,6}\"", over);
             Assert.Contains("Ranks1 \"\"", over);
             Assert.Contains("NextButton/Label \"RESTART\"", over);
             Assert.True(Shown("InGameSalePage"));
