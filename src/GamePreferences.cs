@@ -1,9 +1,10 @@
 using UnityEngine;
 
 // Cars, controls and achievements of the player, kept in PlayerPrefs. Money is PlayerData's:
-// type 1 is gold and type 2 coin. Every value is read from PlayerPrefs when asked for, so a
-// restart or a wiped save is seen at once; each car keeps one UserCarData object, refreshed on
-// every GetUserCarData, so that the pages holding it see a purchase at once.
+// type 1 is its item 1, which this UI shows as coin, and any other type its item 2, shown as
+// gold (as the icons and the shop's tabs read a type). Every value is read from PlayerPrefs when
+// asked for, so a restart or a wiped save is seen at once; each car keeps one UserCarData object,
+// refreshed on every GetUserCarData, so that the pages holding it see a purchase at once.
 public class GamePreferences
 {
     public delegate void MoneyAddListener(int money, bool animate);
@@ -17,7 +18,7 @@ public class GamePreferences
 
     private static GamePreferences _instance;
 
-    // The old top bar shows type 1 on its coin counter and type 2 on its gold counter, and each
+    // The top bar shows type 1 on its coin counter and any other type on its gold counter, and each
     // counter listens here with the amount added.
     public MoneyAddListener coinAddListener;
     public MoneyAddListener goldAddListener;
@@ -122,17 +123,17 @@ public class GamePreferences
 
     public int GetMoney(int moneyType)
     {
-        return PlayerData.Instance.GetItem(moneyType);
+        return PlayerData.Instance.GetItem(moneyType == 1 ? 1 : 2);
     }
 
     public void SaveMoney(int moneyType, int delta)
     {
-        PlayerData.Instance.SetItem(moneyType, PlayerData.Instance.GetItem(moneyType) + delta);
+        PlayerData.Instance.SetItem(moneyType == 1 ? 1 : 2, GetMoney(moneyType) + delta);
         if (moneyType == 1 && coinAddListener != null)
         {
             coinAddListener(delta, true);
         }
-        else if (moneyType == 2 && goldAddListener != null)
+        else if (moneyType != 1 && goldAddListener != null)
         {
             goldAddListener(delta, true);
         }

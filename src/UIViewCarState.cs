@@ -28,7 +28,7 @@ public class UIViewCarState : UICoroutineState
     /// Per-slot currency type and price, indexed by slot position (0-6), not by the colour id in
     /// colorIndex.
     /// </summary>
-    private int[] colorPriceType = new int[] { 2, 2, 2, 2, 1, 1, 2 };
+    private int[] colorPriceType = new int[] { 0, 0, 0, 0, 1, 1, 0 };
     private int[] colorPrice = new int[] { 10, 10, 10, 10, 10, 10, 10 };
     private int[] colorIndex;
     private int[] colorStatus;

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 // Issue 8: the state-machine garage, each job played through scene 5 as the host builds it. The state UI
-// calls money type 1 (PlayerData gold, "UserGold") coins and type 2 (PlayerData coins, "UserCoin") gold.
+// calls money type 1 (PlayerData gold, "UserGold") coins and any other type (PlayerData coins, "UserCoin") gold.
 public class GarageTests
 {
     // A session on a save with these ints (key, value, ...), started in the garage.
@@ -155,8 +155,9 @@ public class GarageTests
             Assert.Equal("10", Text("item1/price/value"));
             Assert.Equal("ICON_Gold", Sprite("item1/price/type"));
             Assert.Equal(1, GamePreferences.Instance.GetUserCarData(0).colorIndex);
-            s.Run("tap price");
+            s.Run("tap price", "wait 0.6");
             Assert.Equal(20, PlayerData.Instance.GetCoin());
+            Assert.Equal("20", Text("textGold"));
             Assert.Null(Player.Find("item1/lock"));
             s.Run("tap item1");
             s.Start(5);
@@ -287,7 +288,7 @@ public class GarageTests
             Assert.Equal(0, PlayerPrefs.GetInt("Car0Part0Level0Time"));
             Go(s, "btBack", "btBack", "btPaint", "item1", "price");
             Assert.Equal("UIShopState", State());
-            Assert.Equal(2, UIShopState.SHOP_TYPE);
+            Assert.NotNull(Player.Find("btShopGold0"));
             Assert.Equal(0, GamePreferences.Instance.GetUserCarData(0).colorStatus[1]);
             NoErrors(s);
         }
