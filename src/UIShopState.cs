@@ -72,28 +72,40 @@ public class UIShopState : UICoroutineState
 		// Init renames the buttons to match the current tab, so only one group of these names can
 		// arrive at a time.
 		case "btShopCoin0":
+			Platform.Billing(Platform.coinSkus[BASE_COIN + 0]);
 			break;
 		case "btShopCoin1":
+			Platform.Billing(Platform.coinSkus[BASE_COIN + 1]);
 			break;
 		case "btShopCoin2":
+			Platform.Billing(Platform.coinSkus[BASE_COIN + 2]);
 			break;
 		case "btShopCoin3":
+			Platform.Billing(Platform.coinSkus[BASE_COIN + 3]);
 			break;
 		case "btShopCoin4":
+			Platform.Billing(Platform.coinSkus[BASE_COIN + 4]);
 			break;
 		case "btShopCoin5":
+			Platform.Billing(Platform.coinSkus[BASE_COIN + 5]);
 			break;
 		case "btShopGold0":
+			Platform.Billing(Platform.coinSkus[BASE_GOLD + 0]);
 			break;
 		case "btShopGold1":
+			Platform.Billing(Platform.coinSkus[BASE_GOLD + 1]);
 			break;
 		case "btShopGold2":
+			Platform.Billing(Platform.coinSkus[BASE_GOLD + 2]);
 			break;
 		case "btShopGold3":
+			Platform.Billing(Platform.coinSkus[BASE_GOLD + 3]);
 			break;
 		case "btShopGold4":
+			Platform.Billing(Platform.coinSkus[BASE_GOLD + 4]);
 			break;
 		case "btShopGold5":
+			Platform.Billing(Platform.coinSkus[BASE_GOLD + 5]);
 			break;
 		case "ui_TopMenu_Coin":
 			// The shop rebuilds only when the tab actually changes.

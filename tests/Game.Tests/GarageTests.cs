@@ -206,9 +206,13 @@ public class GarageTests
             Go(s, "ui_TopMenu_Gold");
             Assert.Equal("UIShopState", State());
             Assert.Equal("ICON_goldCoins_6", Sprite("btShopGold5/image"));
+            s.Run("tap btShopGold5");
+            Assert.Equal(Platform.coinSkus[11], Platform.BillingRequests[^1]);
             Go(s, "ui_TopMenu_Coin");
             Assert.Null(Player.Find("btShopGold0"));
             Assert.Equal("ICON_silverCoins_1", Sprite("btShopCoin0/image"));
+            s.Run("tap btShopCoin0");
+            Assert.Equal(Platform.coinSkus[0], Platform.BillingRequests[^1]);
             NoErrors(s);
         }
     }
