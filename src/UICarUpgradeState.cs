@@ -247,22 +247,25 @@ public class UICarUpgradeState : UICoroutineState, OnButtonClickListener {
 		} else if (buttonId >= 2000 && buttonId < 2100) {
 			int idx = buttonId - 2000;
 			upgradeTime = data.GetUpgradeTime(idx);
-			if (upgradeTime > 0) {
-				return;
-			}
-			if (upgradeTime == 0) {
-				int priceType = data.GetUpgradePriceType(idx);
-				int price = data.GetUpgradePrice(idx);
+			// While the upgrade runs, the button is its speed-up: the gold of the time left, in
+			// money type 2, finishes it.
+			if (upgradeTime >= 0) {
+				int priceType = upgradeTime > 0 ? 2 : data.GetUpgradePriceType(idx);
+				int price = upgradeTime > 0 ? ItemManager.TimeToGold(upgradeTime) : data.GetUpgradePrice(idx);
 				// When the player is short of money, the shop opens for that currency instead.
 				if (GamePreferences.Instance.GetMoney(priceType) < price) {
 					UIShopState.SHOP_TYPE = priceType;
 					GoNextState(UIShopState.StateName);
 					return;
 				}
-				// The negative amount deducts the price before the upgrade starts. Click then
-				// refreshes the labels.
+				// The negative amount deducts the price before the upgrade starts (or finishes).
+				// Click then refreshes the labels.
 				GamePreferences.Instance.SaveMoney(priceType, -price);
-				data.Upgrade(buttonId - 2000);
+				if (upgradeTime > 0) {
+					data.UpgradeFinished(idx);
+				} else {
+					data.Upgrade(buttonId - 2000);
+				}
 				Click(buttonId - 2000);
 			}
 		}

@@ -110,9 +110,9 @@ public class GarageTests
     }
 
     [Fact]
-    public void ATimedUpgradeIsPaidOnceCountsDownAcrossARestartAndRaisesThePart()
+    public void ATimedUpgradeCountsDownAcrossARestartAndRaisesThePartAndASpeedUpFinishesItAtOnce()
     {
-        using (Session s = Garage("UserGold", 150, "UserCoin", 5, "Car0Part3", 5))
+        using (Session s = Garage("UserGold", 350, "UserCoin", 5, "Car0Part3", 5))
         {
             Go(s, "btUpgrade");
             Assert.Equal("LEVEL 1", Text("Engine/level"));
@@ -120,8 +120,8 @@ public class GarageTests
             Assert.Null(Player.Find("Nitro/buttonSpeedup"));
             s.Run("tap Engine");
             Assert.Equal("UPGRADE  [ffffff]100[-]", Text("Engine/buttonSpeedup/Label"));
-            s.Run("tap Engine/buttonSpeedup", "wait 0.1", "tap Engine/buttonSpeedup");
-            Assert.Equal(50, PlayerData.Instance.GetGold());
+            s.Run("tap Engine/buttonSpeedup", "wait 0.1");
+            Assert.Equal(250, PlayerData.Instance.GetGold());
             // The upgrade (60 s at level 1) runs on the phone's clock from the start time saved for car 0,
             // part 0, level 0; a speed-up costs one gold a started minute.
             string start = "Car0Part0Level0Time";
@@ -138,6 +138,12 @@ public class GarageTests
             Assert.Null(Player.Find("Engine/time"));
             Assert.Equal(1, GamePreferences.Instance.GetUserCarData(0).engineLevel);
             Assert.Equal(0, PlayerPrefs.GetInt(start));
+            // The next level's upgrade (200 coins, 120 s), then a second tap speeds it up for two gold.
+            s.Run("tap Engine", "tap Engine/buttonSpeedup", "wait 0.1", "tap Engine/buttonSpeedup", "wait 0.6");
+            Assert.Equal(2, GamePreferences.Instance.GetUserCarData(0).engineLevel);
+            Assert.Equal("208km/h", Text("carParametera"));
+            Assert.Equal(new[] { "50", "3" }, new[] { "textCoin", "textGold" }.Select(Text));
+            Assert.Equal(3, PlayerData.Instance.GetCoin());
             NoErrors(s);
         }
     }
@@ -279,17 +285,21 @@ public class GarageTests
     [Fact]
     public void NothingIsBoughtWithoutTheMoneyAndAShortfallOpensTheShopOnThatCurrency()
     {
-        using (Session s = Garage("UserGold", 60, "UserCoin", 5))
+        using (Session s = Garage("UserGold", 60, "UserCoin", 0, "Car0Part1Level0Time", Utils.GetTimeNow()))
         {
             Go(s, "btShop", "btNext", "btNext", "btBuy");
             Assert.False(GamePreferences.Instance.GetUserCarData(2).owned);
-            Assert.Equal(5, PlayerData.Instance.GetCoin());
+            Assert.Equal(0, PlayerData.Instance.GetCoin());
             Assert.NotNull(Player.Find("btBuy"));
             Go(s, "btBack", "btUpgrade", "Engine", "Engine/buttonSpeedup");
             Assert.Equal("UIShopState", State());
             Assert.Equal(1, UIShopState.SHOP_TYPE);
             Assert.Equal(60, PlayerData.Instance.GetGold());
             Assert.Equal(0, PlayerPrefs.GetInt("Car0Part0Level0Time"));
+            // The suspension's running upgrade: its speed-up costs a gold.
+            Go(s, "btBack", "Suspension/buttonSpeedup");
+            Assert.Equal(2, UIShopState.SHOP_TYPE);
+            Assert.Equal(0, GamePreferences.Instance.GetUserCarData(0).suspensionLevel);
             Go(s, "btBack", "btBack", "btPaint", "item1", "price");
             Assert.Equal("UIShopState", State());
             Assert.NotNull(Player.Find("btShopGold0"));
