@@ -39,7 +39,7 @@ public class UIPlayerResources : MonoBehaviour {
 	public void AddMoney(){
 
 		
-		PlayerData.Instance.SetGold ( PlayerData.Instance.GetGold() + 10000 );
+		GamePreferences.Instance.SaveMoney(1, 10000);
 		
 		// Refresh after setting so the labels show the new total.
 		UpdatePlayerResources();
@@ -48,7 +48,7 @@ public class UIPlayerResources : MonoBehaviour {
 	
 	public void AddCoin(){
 		
-		PlayerData.Instance.SetCoin ( PlayerData.Instance.GetCoin() + 10000 );
+		GamePreferences.Instance.SaveMoney(2, 10000);
 		
 		UpdatePlayerResources();
 		

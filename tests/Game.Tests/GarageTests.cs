@@ -258,6 +258,8 @@ public class GarageTests
             Assert.InRange(int.Parse(Text("textCoin")), 501, 2499);
             s.Run("wait 0.4");
             Assert.Equal("500", Text("textCoin"));
+            s.Run("tap btPlayerItem", "tap AddMoney", "tap AddCoin", "wait 0.6");
+            Assert.Equal(new[] { "10500", "10007" }, new[] { "textCoin", "textGold" }.Select(Text));
             Go(s, "btPaint1", "btBack");
             Assert.Equal("UICarShopState", State());
             Go(s, "btBack");
