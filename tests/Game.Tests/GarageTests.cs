@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 // Issue 8: the state-machine garage, each job played through scene 5 as the host builds it. The state UI
-// calls money type 1 (PlayerData gold, "UserGold") coins and type 2 (PlayerData coins, "UserCoin") gold.
+// calls money type 1 (PlayerData gold, "UserGold") coins and any other type (PlayerData coins, "UserCoin") gold.
 public class GarageTests
 {
     // A session on a save with these ints (key, value, ...), started in the garage.
@@ -110,9 +110,9 @@ public class GarageTests
     }
 
     [Fact]
-    public void ATimedUpgradeIsPaidOnceCountsDownAcrossARestartAndRaisesThePart()
+    public void ATimedUpgradeCountsDownAcrossARestartAndRaisesThePartAndASpeedUpFinishesItAtOnce()
     {
-        using (Session s = Garage("UserGold", 150, "UserCoin", 5, "Car0Part3", 5))
+        using (Session s = Garage("UserGold", 350, "UserCoin", 5, "Car0Part3", 5))
         {
             Go(s, "btUpgrade");
             Assert.Equal("LEVEL 1", Text("Engine/level"));
@@ -120,8 +120,8 @@ public class GarageTests
             Assert.Null(Player.Find("Nitro/buttonSpeedup"));
             s.Run("tap Engine");
             Assert.Equal("UPGRADE  [ffffff]100[-]", Text("Engine/buttonSpeedup/Label"));
-            s.Run("tap Engine/buttonSpeedup", "wait 0.1", "tap Engine/buttonSpeedup");
-            Assert.Equal(50, PlayerData.Instance.GetGold());
+            s.Run("tap Engine/buttonSpeedup", "wait 0.1");
+            Assert.Equal(250, PlayerData.Instance.GetGold());
             // The upgrade (60 s at level 1) runs on the phone's clock from the start time saved for car 0,
             // part 0, level 0; a speed-up costs one gold a started minute.
             string start = "Car0Part0Level0Time";
@@ -138,6 +138,12 @@ public class GarageTests
             Assert.Null(Player.Find("Engine/time"));
             Assert.Equal(1, GamePreferences.Instance.GetUserCarData(0).engineLevel);
             Assert.Equal(0, PlayerPrefs.GetInt(start));
+            // The next level's upgrade (200 coins, 120 s), then a second tap speeds it up for two gold.
+            s.Run("tap Engine", "tap Engine/buttonSpeedup", "wait 0.1", "tap Engine/buttonSpeedup", "wait 0.6");
+            Assert.Equal(2, GamePreferences.Instance.GetUserCarData(0).engineLevel);
+            Assert.Equal("208km/h", Text("carParametera"));
+            Assert.Equal(new[] { "50", "3" }, new[] { "textCoin", "textGold" }.Select(Text));
+            Assert.Equal(3, PlayerData.Instance.GetCoin());
             NoErrors(s);
         }
     }
@@ -155,8 +161,9 @@ public class GarageTests
             Assert.Equal("10", Text("item1/price/value"));
             Assert.Equal("ICON_Gold", Sprite("item1/price/type"));
             Assert.Equal(1, GamePreferences.Instance.GetUserCarData(0).colorIndex);
-            s.Run("tap price");
+            s.Run("tap price", "wait 0.6");
             Assert.Equal(20, PlayerData.Instance.GetCoin());
+            Assert.Equal("20", Text("textGold"));
             Assert.Null(Player.Find("item1/lock"));
             s.Run("tap item1");
             s.Start(5);
@@ -205,9 +212,13 @@ public class GarageTests
             Go(s, "ui_TopMenu_Gold");
             Assert.Equal("UIShopState", State());
             Assert.Equal("ICON_goldCoins_6", Sprite("btShopGold5/image"));
+            s.Run("tap btShopGold5");
+            Assert.Equal(Platform.coinSkus[11], Platform.BillingRequests[^1]);
             Go(s, "ui_TopMenu_Coin");
             Assert.Null(Player.Find("btShopGold0"));
             Assert.Equal("ICON_silverCoins_1", Sprite("btShopCoin0/image"));
+            s.Run("tap btShopCoin0");
+            Assert.Equal(Platform.coinSkus[0], Platform.BillingRequests[^1]);
             NoErrors(s);
         }
     }
@@ -247,6 +258,8 @@ public class GarageTests
             Assert.InRange(int.Parse(Text("textCoin")), 501, 2499);
             s.Run("wait 0.4");
             Assert.Equal("500", Text("textCoin"));
+            s.Run("tap btPlayerItem", "tap AddMoney", "tap AddCoin", "wait 0.6");
+            Assert.Equal(new[] { "10500", "10007" }, new[] { "textCoin", "textGold" }.Select(Text));
             Go(s, "btPaint1", "btBack");
             Assert.Equal("UICarShopState", State());
             Go(s, "btBack");
@@ -274,20 +287,24 @@ public class GarageTests
     [Fact]
     public void NothingIsBoughtWithoutTheMoneyAndAShortfallOpensTheShopOnThatCurrency()
     {
-        using (Session s = Garage("UserGold", 60, "UserCoin", 5))
+        using (Session s = Garage("UserGold", 60, "UserCoin", 0, "Car0Part1Level0Time", Utils.GetTimeNow()))
         {
             Go(s, "btShop", "btNext", "btNext", "btBuy");
             Assert.False(GamePreferences.Instance.GetUserCarData(2).owned);
-            Assert.Equal(5, PlayerData.Instance.GetCoin());
+            Assert.Equal(0, PlayerData.Instance.GetCoin());
             Assert.NotNull(Player.Find("btBuy"));
             Go(s, "btBack", "btUpgrade", "Engine", "Engine/buttonSpeedup");
             Assert.Equal("UIShopState", State());
             Assert.Equal(1, UIShopState.SHOP_TYPE);
             Assert.Equal(60, PlayerData.Instance.GetGold());
             Assert.Equal(0, PlayerPrefs.GetInt("Car0Part0Level0Time"));
+            // The suspension's running upgrade: its speed-up costs a gold.
+            Go(s, "btBack", "Suspension/buttonSpeedup");
+            Assert.Equal(2, UIShopState.SHOP_TYPE);
+            Assert.Equal(0, GamePreferences.Instance.GetUserCarData(0).suspensionLevel);
             Go(s, "btBack", "btBack", "btPaint", "item1", "price");
             Assert.Equal("UIShopState", State());
-            Assert.Equal(2, UIShopState.SHOP_TYPE);
+            Assert.NotNull(Player.Find("btShopGold0"));
             Assert.Equal(0, GamePreferences.Instance.GetUserCarData(0).colorStatus[1]);
             NoErrors(s);
         }
