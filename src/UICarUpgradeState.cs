@@ -158,7 +158,7 @@ public class UICarUpgradeState : UICoroutineState, OnButtonClickListener {
 			GameHelper.SetActive(carParameterProcessa1, false);
 		}
 		
-		carParameterb.text = data.MaxAcceleration + "s";
+		carParameterb.text = data.MaxAcceleration.ToString("G7") + "s";
 		// Acceleration is scaled against 13, control against 400 and nitro against 8, all on the
 		// same 194-wide bar.
 		carParameterProcessb2.width = (int)(PROGRESS_WIDTH * data.MaxAcceleration / 13);
@@ -172,7 +172,7 @@ public class UICarUpgradeState : UICoroutineState, OnButtonClickListener {
 			GameHelper.SetActive(carParameterProcessb1, false);
 		}
 		
-		carParameterc.text = data.ControlScore + "f";
+		carParameterc.text = data.ControlScore.ToString("G7") + "f";
 		carParameterProcessc2.width = (int)(PROGRESS_WIDTH * data.ControlScore / 400);
 		if(partIndex == 1 && data.GetSuspensionLevel() < 5)
 		{

@@ -304,7 +304,6 @@ public class RaceEndTests
             Assert.True(PlayerData.Instance.BaseTutorialEntered);
             s.Run("tilt 0.2");
             Assert.True(Until(s, () => Shown("RaceHints0"), 6));
-            // At first the car cuts inside the track; it passes the other triggers in the second lap.
             Assert.True(Until(s, () => Shown("RaceHints1"), 14));
             Assert.False(Shown("RaceHints0"));
             // A turn hint takes the nitro buttons away while it shows; its end gives them back.
