@@ -1,6 +1,6 @@
 // Stands in for the bridge to the phone: its native loading overlay, ads, billing, analytics (Flurry), notifications,
-// the seven-day daily-bonus counter and the device model. No ad is ever ready or shown; a purchase stays unpaid
-// unless a test sets PurchaseSucceeds; analytics, notification and store calls are recorded in Calls and logged.
+// the seven-day daily-bonus counter and the device model. No ad is ever ready or shown; a purchase stays unpaid;
+// analytics, notification and store calls are recorded in Calls and logged.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -22,11 +22,8 @@ public static class Platform
     public static int ToolsPackPurchaseIndex = 13;
     public static int UpgradePackPurchaseIndex = 14;
 
-    // Test hooks: the date the daily bonus counts from (null: now), whether the store answers paid, what hears a
-    // paid purchase, and what was asked of the store and the phone.
+    // Test hooks: the date the daily bonus counts from (null: now), and what was asked of the store and the phone.
     public static DateTime? Today;
-    public static bool PurchaseSucceeds;
-    public static Action<string> PurchaseSuccess;
     public static readonly List<string> BillingRequests = new List<string>();
     public static readonly List<string> Calls = new List<string>();
     public static bool LoadingOverlayShown = true;
@@ -111,11 +108,7 @@ public static class Platform
     public static void Billing(string sku)
     {
         BillingRequests.Add(sku);
-        Debug.Log("Platform: Billing " + sku + (PurchaseSucceeds ? " paid" : " unpaid"));
-        if (PurchaseSucceeds && PurchaseSuccess != null)
-        {
-            PurchaseSuccess(sku);
-        }
+        Debug.Log("Platform: Billing " + sku + " unpaid");
     }
 
     static int Day()

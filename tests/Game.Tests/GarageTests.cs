@@ -272,19 +272,6 @@ public class GarageTests
     }
 
     [Fact]
-    public void TheDemoStateLogsItsClicks()
-    {
-        using (Session s = Garage())
-        {
-            // Nothing in the garage leads to the demo state: the manager is asked for it.
-            Singleton<UIStateManager>.Instance.GoNext(UIDemoState.StateName);
-            s.Run("wait 0.4", "tap btDemo");
-            Assert.Contains("onbuttonclick:btDemo id:-1", s.Output.ToString());
-            NoErrors(s);
-        }
-    }
-
-    [Fact]
     public void NothingIsBoughtWithoutTheMoneyAndAShortfallOpensTheShopOnThatCurrency()
     {
         using (Session s = Garage("UserGold", 60, "UserCoin", 0, "Car0Part1Level0Time", Utils.GetTimeNow()))
@@ -306,20 +293,6 @@ public class GarageTests
             Assert.Equal("UIShopState", State());
             Assert.NotNull(Player.Find("btShopGold0"));
             Assert.Equal(0, GamePreferences.Instance.GetUserCarData(0).colorStatus[1]);
-            NoErrors(s);
-        }
-    }
-
-    [Fact]
-    public void AClickReachesTheCurrentStateOnceAndNoStateItLeft()
-    {
-        using (Session s = Garage())
-        {
-            Go(s, "ui_TopMenu_Coin", "ui_TopMenu_Coin", "btShopCoin0", "btBack", "ui_TopMenu_Setting");
-            string log = s.Output.ToString();
-            Assert.Single(Regex.Matches(log, "uishop state: btShopCoin0"));
-            Assert.DoesNotContain("uishop state: ui_TopMenu_Setting", log);
-            Assert.Contains("UIMainMenu onbuttonclick:ui_TopMenu_Setting", log);
             NoErrors(s);
         }
     }

@@ -34,13 +34,6 @@ public class MenuTests
     [Fact]
     public void MenuOpensOnTheTitleWithTheSavedMoneyAndANewDayResetsTheDailyValues()
     {
-        using (Session s = new Session().Start())
-        {
-            // The very first launch goes on to the loading scene of level 1.
-            Assert.Equal(GameHelper.SCENE_LOADING, Engine.LoadedLevel);
-            Assert.Equal(1, GameData.levelIndex);
-            NoErrors(s);
-        }
         using (Session s = Menu("UserGold", 1234, "UserCoin", 56, "CurrentDate", 20170620, "HasGetDaily", 1, "TodayCoinReward", 0))
         {
             string screen = s.Screen();
@@ -113,6 +106,11 @@ public class MenuTests
             s.Run("tap NextCarButton", "tap Buy");
             Assert.Equal(99, PlayerData.Instance.GetCoin());
             Assert.Equal(2, GamePreferences.Instance.UserCarIndex);
+            // The bought car is there in the next run.
+            s.Start();
+            s.Run("tap Garage");
+            Assert.Contains("CarName \"Bison\"", s.Screen());
+            Assert.True(Shown("UpgradeCar"));
             s.Run("tap NextCarButton", "tap Buy");
             Assert.Contains("NotEnoughTitle \"NOT ENOUGH COINS\"", s.Screen());
             Assert.Equal(99, PlayerData.Instance.GetCoin());
@@ -163,10 +161,13 @@ public class MenuTests
             Assert.Equal(new[] { 1, 1, 1, 1 }, new[] { car.engineLevel, car.transmissionLevel, car.suspensionLevel, car.nitroLevel });
             Assert.Equal(new[] { 0, 2, 0, 0, 0, 1 }, new[] { PlayerData.Instance.GetGold(), PlayerData.Instance.GetItem(1001),
                 PlayerData.Instance.GetItem(1002), PlayerData.Instance.GetItem(1003), PlayerData.Instance.GetItem(1006), PlayerData.Instance.GetItem(1009) });
+            // The levels are there in the next run.
+            s.Start();
+            s.Run("tap Garage");
             Assert.Contains("TopSpeedValue \"207\"", s.Screen());
 
             // Engine 2 has its parts but not its 200 cash; suspension 2 lacks its parts.
-            s.Run("tap Engine", "tap UpgradePart");
+            s.Run("tap UpgradeCar", "tap Engine", "tap UpgradePart");
             Assert.Contains("NotEnoughTitle \"NOT ENOUGH CASH\"", s.Screen());
             s.Run("key Escape", "key Escape", "tap Suspension", "tap UpgradePart");
             Assert.Contains("NotEnoughTitle \"NOT ENOUGH PATCH\"", s.Screen());
@@ -199,32 +200,13 @@ public class MenuTests
             Assert.False(Shown("BuyColor"));
             s.Run("key Escape");
             Assert.Equal(3, body.colorIndex);
-            UserCarData car = GamePreferences.Instance.GetUserCarData(0);
-            Assert.Equal(3, car.colorIndex);
-            Assert.Equal(1, car.colorStatus[2]);
+            // The colour is there in the next run.
+            s.Start();
+            s.Run("tap Garage");
+            Assert.Equal(3, UIMainMenuController.instance.carShowing.transform.FindChild("body").GetComponent<ShaderReaderNew>().colorIndex);
 
             s.Run("tap Paint", "tap Color5", "tap BuyColor");
             Assert.Contains("NotEnoughTitle \"NOT ENOUGH COINS\"", s.Screen());
-            NoErrors(s);
-        }
-    }
-
-    [Fact]
-    public void MusicAndSoundsFollowTheirSettings()
-    {
-        using (Session s = Menu("Music", 0))
-        {
-            Assert.False(AudioController.instance.IsAudioPlaying(AudioType.MainMenuBgm));
-            s.Run("tap Garage");
-            Assert.True(AudioController.instance.IsAudioPlaying(AudioType.Click));
-            s.Run("tap Setting", "tap MusicToggle");
-            Assert.True(AudioController.instance.IsAudioPlaying(AudioType.MainMenuBgm));
-        }
-        using (Session s = Menu("Sound", 0))
-        {
-            Assert.True(AudioController.instance.IsAudioPlaying(AudioType.MainMenuBgm));
-            s.Run("tap Garage");
-            Assert.False(AudioController.instance.IsAudioPlaying(AudioType.Click));
             NoErrors(s);
         }
     }

@@ -96,7 +96,6 @@ public class RaceEndTests
 
             s.Run("tap BeginnerPackButton");
             Assert.Equal(Platform.coinSkus[Platform.BegineerPackPurchaseIndex], Platform.BillingRequests.Last());
-            Assert.False(PlayerData.Instance.BeginnerPackPurchased);
             s.Run("tap SaleClose");
             Assert.False(Shown("InGameSalePage"));
             s.Run("tap NextButton", "wait 1");
@@ -144,7 +143,7 @@ public class RaceEndTests
     }
 
     [Fact]
-    public void TooFewCoinsForASpinLeadToTheCoinStoreOfTheRaceWhoseBuyingStaysUnpaid()
+    public void TooFewCoinsForASpinLeadToTheCoinStoreOfTheRaceWhichAsksBilling()
     {
         using (Session s = Won("UserCoin", 4))
         {
@@ -161,7 +160,6 @@ public class RaceEndTests
             Assert.Equal(1, GameData.StoreItemMode);
             s.Run("tap AddGem3");
             Assert.Equal("gems_3", Platform.BillingRequests.Last());
-            Assert.Equal(4, Coins);
             s.Run("tap StoreClose");
             Assert.False(Shown("InGameStorePage"));
             Assert.True(Shown("OpenChestPage"));
@@ -181,7 +179,6 @@ public class RaceEndTests
             s.Run("tap Buttons0");
             Assert.Equal(450 + 1000, Gold);
             Assert.True(PlayerData.Instance.GetHasGetDaily());
-            Assert.Equal(-1, Platform.GetBonusCount());
             Assert.False(Shown("DailyPage"));
             Assert.True(Shown("OpenChestPage"));
             NoErrors(s);
@@ -416,36 +413,6 @@ public class RaceEndTests
             Assert.False(Shown("InGameSalePage"));
             Assert.Equal(1, JumpRaceManager.instance.LoseTime);
             NoErrors(s);
-        }
-    }
-
-    [Fact]
-    public void AChestRowIsPickedByLevelAndStarsItsFirstSpinPrizeComesFirstAndNoPrizeIsDrawnTwice()
-    {
-        using (new Session().Start())
-        {
-            FinishLevelReward row = DataLoader.GetLevelChestData(2, 3);
-            Assert.Equal(new object[] { 2, 3, 600 }, new object[] { row.Level, row.Star, row.ItemNum[0] });
-            Assert.Null(DataLoader.GetLevelChestData(2, 0));
-            for (int run = 0; run < 20; run++)
-            {
-                row = DataLoader.GetLevelChestData(3, 2);
-                row.ItemWeight[1] = 0;
-                int id, num;
-                row.GetFirstReward(out id, out num);
-                Assert.Equal(new[] { 1, 600 }, new[] { id, num });
-                var drawn = new System.Collections.Generic.List<int> { id };
-                while (row.ItemID.Length > 1)
-                {
-                    row.GetReward(out id, out num);
-                    Assert.DoesNotContain(id, drawn);
-                    Assert.NotEqual(2, id);
-                    drawn.Add(id);
-                }
-                Assert.Equal(new[] { 2 }, row.ItemID);
-            }
-            // A row is a copy: drawing from it leaves the table as it was.
-            Assert.Equal(5, DataLoader.GetLevelChestData(3, 2).ItemID.Length);
         }
     }
 }

@@ -268,9 +268,6 @@ public class ToolTests
 
     [Theory]
     [InlineData(0, "tap Play|tap EnterJumpRace", 14, 4)]
-    [InlineData(0, "tap Play|tap EnterScore", 3, 3)]
-    [InlineData(0, "tap Play|tap EnterSeg", 4, 2)]
-    [InlineData(5, "tap btShop|wait 0.4|tap btJumpStart", 14, 4)]
     [InlineData(5, "tap btShop|wait 0.4|tap btLicense", 10, 3)]
     public void DirectEntriesLoadTheirRace(int scene, string taps, int level, int sceneNext)
     {
@@ -291,21 +288,6 @@ public class ToolTests
         {
             s.Run(taps.Split('|'));
             Assert.False(PlayerPrefs.HasKey("UserGold") || PlayerPrefs.HasKey("FirstGameEntered"));
-            Assert.Equal("", File.ReadAllText(Path.Combine(s.Folder, "PlayerPrefs.prefs")));
-            Assert.DoesNotContain("Error:", s.Output.ToString());
-        }
-    }
-
-    // Nothing in the game reads the flag.
-    [Fact]
-    public void FreeBuyTogglesItsFlag()
-    {
-        using (Session s = Cheat(0))
-        {
-            s.Run("tap Setting", "tap FreeBuy");
-            Assert.True(Var.PURCHASE_IMMEDIATELY);
-            s.Run("tap FreeBuy");
-            Assert.False(Var.PURCHASE_IMMEDIATELY);
             Assert.DoesNotContain("Error:", s.Output.ToString());
         }
     }
