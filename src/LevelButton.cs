@@ -68,11 +68,10 @@ public class LevelButton : MonoBehaviour {
                 LevelTypeTex.GetComponent<UIButton>().normalSprite = VersusModeTexName;
                 NowLevelType.text = OneVsOneTypeName;
                 break;
-            // Any other match type shows the drift icon as its sprite but the classic icon as the
-            // button's normal sprite, and is labelled as racing.
+            // Any other match type shows the drift icon, and is labelled as racing.
             default:
                 LevelTypeTex.spriteName = DriftModeTexName;
-                LevelTypeTex.GetComponent<UIButton>().normalSprite = ClassicModeTexName;
+                LevelTypeTex.GetComponent<UIButton>().normalSprite = DriftModeTexName;
                 NowLevelType.text = ClassicTypeName;
                 break;
         }

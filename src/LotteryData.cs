@@ -88,7 +88,7 @@ public class LotteryData {
 
     /// <summary>
     /// Returns id 1 and num 0 when nothing matches, for example when the chest has no weighted
-    /// items.
+    /// items, or on a fifth opening no guaranteed entry.
     /// </summary>
     public void OpenChest1(out int id, out int num)
     {
@@ -99,6 +99,7 @@ public class LotteryData {
         //达到必出掉落条件取第一位
         if ((PlayerData.Instance.GetChest1Opened() % 5) == 0)
         {
+            if (Chest1FiveMustHaveList.Count == 0) return;
             // The entry is read before the random index is drawn, so the first entry in the list
             // is always the one given, and the drawn index is not used for the result.
             tmpsection = (LotterySection)Chest1FiveMustHaveList[chest1random];
@@ -136,6 +137,7 @@ public class LotteryData {
         //达到必出掉落条件取第一位
         if ((PlayerData.Instance.GetChest2Opened() % 5) == 0)
         {
+            if (Chest2FiveMustHaveList.Count == 0) return;
             tmpsection = (LotterySection)Chest2FiveMustHaveList[chest2random];
             chest2random = Random.Range(0, Chest2FiveMustHaveList.Count);
 
@@ -170,6 +172,7 @@ public class LotteryData {
         //达到必出掉落条件取第一位
         if ((PlayerData.Instance.GetChest3Opened() % 5) == 0)
         {
+            if (Chest3FiveMustHaveList.Count == 0) return;
             tmpsection = (LotterySection)Chest3FiveMustHaveList[chest3random];
             chest3random = Random.Range(0, Chest3FiveMustHaveList.Count);
 

@@ -967,11 +967,11 @@ public class PlayerData
 	/// Sets the level to the index before the first threshold in PerLevelRequiredExp that exceeds
 	/// the current exp. For example, with thresholds {0,100,300} and 150 exp, the loop breaks at
 	/// i=2, giving level 1 and 300-150=150 exp to next. Exp below the first threshold gives level
-	/// -1. If no threshold exceeds the exp, the loop never breaks and _userlevel keeps its previous
-	/// value.
+	/// -1. If no threshold exceeds the exp, the loop never breaks and the level is the last one.
 	/// </summary>
 	public void CalUserLevel()
 	{
+		_userlevel = Var.PerLevelRequiredExp.Length - 1;
 		for(int i=0; i< Var.PerLevelRequiredExp.Length; i++)
 		{
 			if(_userExp < Var.PerLevelRequiredExp[i])

@@ -94,6 +94,9 @@ public class Seagull : MonoBehaviour
 	public void Triggered()
 	{
         obj.SetActiveRecursively(true);
+		SideBoundaryTr.gameObject.active=false;
+		ForwardBoundaryTr.gameObject.active=false;
+		DownBoundaryTr.gameObject.active=false;
         tr.localPosition = InitialPos;
 		downspeed=-Mathf.Abs(downspeed);
 		// Randomly flips the side drift so repeat flights curve either way.

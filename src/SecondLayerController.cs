@@ -64,10 +64,10 @@ public class SecondLayerController : MonoBehaviour {
     }
 
     public void Close() {
-        // Only the window recorded in NowState gets hidden; Close with Null does nothing to the
-        // mask.
+        // Only the window recorded in NowState gets hidden; Close with Null only hides the mask.
         switch (NowState) {
             case SecondLayerState.Null:
+                BlackMask.gameObject.active = false;
                 break;
             case SecondLayerState.Setting:
                 SettingPage.Hide();

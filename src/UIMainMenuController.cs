@@ -201,7 +201,7 @@ public class UIMainMenuController : MonoBehaviour
 
         // This number only has to change when the day changes. A mismatch with the stored value
         // triggers the daily reset below.
-        int todayDate = int.Parse(DateTime.Now.Year + "" + DateTime.Now.Month + "" + DateTime.Now.Day);
+        int todayDate = int.Parse(DateTime.Now.Year + DateTime.Now.Month.ToString("00") + DateTime.Now.Day.ToString("00"));
         if (todayDate != PlayerData.Instance.CurrentDate)
         {
             PlayerData.Instance.SetHasGetDaily(false);

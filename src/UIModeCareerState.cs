@@ -237,11 +237,10 @@ public class UIModeCareerState : UICoroutineState
 			GameHelper.ChangeSpriteName(transform.gameObject, "ICON_MatchType" + dataLevel.map_type);
 			transform2.GetComponent<UILabel>().text = "123123";
 			int num3 = GamePreferences.Instance.GetStarCount(seasonIndex, missionIndex, k);
-			num3 = 3;
 			for (int l = 1; l < 6; l++)
 			{
 				Transform transform3 = gameObject.transform.FindChild("stars/star" + l);
-				GameHelper.ChangeSpriteName(transform3.gameObject, (num3 <= l) ? "ICON_Star" : "ICON_Nostar");
+				GameHelper.ChangeSpriteName(transform3.gameObject, (l <= num3) ? "ICON_Star" : "ICON_Nostar");
 			}
 			missionDetailList.Add(gameObject);
 		}

@@ -344,9 +344,8 @@ public class UserCarData
 		if (finishTime <= 0) return 0;
 
 		// Time left is the full duration minus elapsed time; for example, a 600 duration started
-		// 200 ago leaves 400. It goes negative once overdue, and carData must already be loaded
-		// here.
-		return carData.GetUpgradeTime(partIndex, GetCurrentLevel(partIndex)) - (Utils.GetTimeNow() - finishTime);
+		// 200 ago leaves 400. It goes negative once overdue.
+		return GetCarData().GetUpgradeTime(partIndex, GetCurrentLevel(partIndex)) - (Utils.GetTimeNow() - finishTime);
 	}
 
 	public bool IsReachMaxLevel()
@@ -385,9 +384,7 @@ public class UserCarData
 		out int ID2, out int Num2,
 		out int ID3, out int Num3)
 	{
-		// Unlike the other accessors, this uses carData without reloading it, so it must already
-		// be set.
-		carData.GetUpgradeCost(partIndex, GetCurrentLevel(partIndex), 
+		GetCarData().GetUpgradeCost(partIndex, GetCurrentLevel(partIndex), 
 				   out ID1, out Num1, 
 				   out ID2, out Num2,
 		 		   out ID3, out Num3);

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using System.Globalization;
 
 public static class Utils
 {
@@ -35,29 +36,31 @@ public static class Utils
 
     public static float parseFloat(string s)
     {
-        return float.Parse(s);
+        return float.Parse(s, CultureInfo.InvariantCulture);
     }
 
     // Colours are written "r,g,b,a" and vectors "x,y".
     public static Color StringToColor(string s)
     {
         string[] p = s.Split(',');
-        return new Color(float.Parse(p[0]), float.Parse(p[1]), float.Parse(p[2]), float.Parse(p[3]));
+        return new Color(float.Parse(p[0], CultureInfo.InvariantCulture), float.Parse(p[1], CultureInfo.InvariantCulture),
+            float.Parse(p[2], CultureInfo.InvariantCulture), float.Parse(p[3], CultureInfo.InvariantCulture));
     }
 
     public static string ColorToString(Color c)
     {
-        return c.r + "," + c.g + "," + c.b + "," + c.a;
+        return c.r.ToString(CultureInfo.InvariantCulture) + "," + c.g.ToString(CultureInfo.InvariantCulture) + "," +
+            c.b.ToString(CultureInfo.InvariantCulture) + "," + c.a.ToString(CultureInfo.InvariantCulture);
     }
 
     public static Vector2 StringToVector2(string s)
     {
         string[] p = s.Split(',');
-        return new Vector2(float.Parse(p[0]), float.Parse(p[1]));
+        return new Vector2(float.Parse(p[0], CultureInfo.InvariantCulture), float.Parse(p[1], CultureInfo.InvariantCulture));
     }
 
     public static string Vector2ToString(Vector2 v)
     {
-        return v.x + "," + v.y;
+        return v.x.ToString(CultureInfo.InvariantCulture) + "," + v.y.ToString(CultureInfo.InvariantCulture);
     }
 }

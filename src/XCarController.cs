@@ -1499,7 +1499,7 @@ public class XCarController : MonoBehaviour
         // hold.
         if (disToNextTarget < 10 && Mathf.Abs(angleBetween) > 10 && state != CarState.Drift)
         {
-            maxSteerAngle = maxSteerAngle * 3;
+            maxSteerAngle = MaxSteerAngleBase * 3;
         }
         else
         {
@@ -2471,7 +2471,7 @@ public class XCarController : MonoBehaviour
         }
         // A target straight behind the car (more than 130° off its nose) makes the code search for
         // the nearest node again.
-        if ((distance > 140 * 140 && wantSteerAngleABS > 20) || (tempAngle > 130))
+        if ((distance > 140 && wantSteerAngleABS > 20) || (tempAngle > 130))
         {
             currentTargetIndex = roadSystem.GetNearestTargetPathNode(carTransform.position);
         }
@@ -2957,7 +2957,7 @@ public class XCarController : MonoBehaviour
                     // second of air time.
                     if (tempFloat > 0.5)
                     {
-                        floatingShiftTime = floatingShiftTime + Time.deltaTime * 0.07f;
+                        floatingShiftTime = Time.deltaTime * 0.07f;
                         nitroPercentTemp = CalFloatingNitro();
                         nitroPercentX = nitroTime / nitroMaxTime;
                         nitroPercentShow = Mathf.Clamp01(nitroPercentX + nitroPercentTemp);
@@ -3270,8 +3270,11 @@ public class XCarController : MonoBehaviour
             // Sets the dust counter back so that dust bursts pause again after a restart.
             PSPlayPoss = -10000;
             PSStop();
-            DirtsEffect[0].Clear();
-            DirtsEffect[1].Clear();
+            if (DirtsEffect[0] != null)
+            {
+                DirtsEffect[0].Clear();
+                DirtsEffect[1].Clear();
+            }
         }
         else
         {

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 
 /// <summary>
 /// Inner class.
@@ -188,13 +189,13 @@ public class ShaderDataManager
 			//load material color parameters
 			tempEntity.mainColor = Utils.StringToColor(fileContent[i*10+2]);
 			tempEntity.specColor = Utils.StringToColor(fileContent[i*10+3]);
-			tempEntity.shininess = float.Parse(fileContent[i*10+4]);
-			tempEntity.gloss = float.Parse(fileContent[i*10+5]);
-			tempEntity.reflection = float.Parse(fileContent[i*10+6]);
-			tempEntity.frezpow = float.Parse(fileContent[i*10+7]);
-			tempEntity.frezfalloff = float.Parse(fileContent[i*10+8]);
-			tempEntity.edgeAlpha = float.Parse(fileContent[i*10+9]);
-			tempEntity.metalics = float.Parse(fileContent[i*10+10]);
+			tempEntity.shininess = float.Parse(fileContent[i*10+4], CultureInfo.InvariantCulture);
+			tempEntity.gloss = float.Parse(fileContent[i*10+5], CultureInfo.InvariantCulture);
+			tempEntity.reflection = float.Parse(fileContent[i*10+6], CultureInfo.InvariantCulture);
+			tempEntity.frezpow = float.Parse(fileContent[i*10+7], CultureInfo.InvariantCulture);
+			tempEntity.frezfalloff = float.Parse(fileContent[i*10+8], CultureInfo.InvariantCulture);
+			tempEntity.edgeAlpha = float.Parse(fileContent[i*10+9], CultureInfo.InvariantCulture);
+			tempEntity.metalics = float.Parse(fileContent[i*10+10], CultureInfo.InvariantCulture);
 			
 			shaderDataDict.Add(tempEntity);
 		}
@@ -216,13 +217,13 @@ public class ShaderDataManager
 			fileContent[i*10+1] = "" + tempEntity.index;
 			fileContent[i*10+2] = Utils.ColorToString(tempEntity.mainColor);
 			fileContent[i*10+3] = Utils.ColorToString(tempEntity.specColor);
-			fileContent[i*10+4] = "" + tempEntity.shininess;
-			fileContent[i*10+5] = "" + tempEntity.gloss;
-			fileContent[i*10+6] = "" + tempEntity.reflection;
-			fileContent[i*10+7] = "" + tempEntity.frezpow;
-			fileContent[i*10+8] = "" + tempEntity.frezfalloff;
-			fileContent[i*10+9] = "" + tempEntity.edgeAlpha;
-			fileContent[i*10+10] = "" + tempEntity.metalics;
+			fileContent[i*10+4] = tempEntity.shininess.ToString(CultureInfo.InvariantCulture);
+			fileContent[i*10+5] = tempEntity.gloss.ToString(CultureInfo.InvariantCulture);
+			fileContent[i*10+6] = tempEntity.reflection.ToString(CultureInfo.InvariantCulture);
+			fileContent[i*10+7] = tempEntity.frezpow.ToString(CultureInfo.InvariantCulture);
+			fileContent[i*10+8] = tempEntity.frezfalloff.ToString(CultureInfo.InvariantCulture);
+			fileContent[i*10+9] = tempEntity.edgeAlpha.ToString(CultureInfo.InvariantCulture);
+			fileContent[i*10+10] = tempEntity.metalics.ToString(CultureInfo.InvariantCulture);
 		}
 		
 		setupFileText= string.Empty;

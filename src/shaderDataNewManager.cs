@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 
 /// <summary>
 /// Inner class.
@@ -216,11 +217,11 @@ public class ShaderDataNewManager
 			fileContent[i*ITEM_COUNT+2] = Utils.ColorToString(tempEntity.mainColor);
 			fileContent[i*ITEM_COUNT+3] = Utils.ColorToString(tempEntity.specColor);
 			fileContent[i*ITEM_COUNT+4] = Utils.Vector2ToString(tempEntity.specOffset);
-			fileContent[i*ITEM_COUNT+5] = "" + tempEntity.specRange;
-			fileContent[i*ITEM_COUNT+6] = "" + tempEntity.shininess;
-			fileContent[i*ITEM_COUNT+7] = "" + tempEntity.reflAmount;
-			fileContent[i*ITEM_COUNT+8] = "" + tempEntity.rimPower;
-			fileContent[i*ITEM_COUNT+9] = "" + tempEntity.shlightingScale;
+			fileContent[i*ITEM_COUNT+5] = tempEntity.specRange.ToString(CultureInfo.InvariantCulture);
+			fileContent[i*ITEM_COUNT+6] = tempEntity.shininess.ToString(CultureInfo.InvariantCulture);
+			fileContent[i*ITEM_COUNT+7] = tempEntity.reflAmount.ToString(CultureInfo.InvariantCulture);
+			fileContent[i*ITEM_COUNT+8] = tempEntity.rimPower.ToString(CultureInfo.InvariantCulture);
+			fileContent[i*ITEM_COUNT+9] = tempEntity.shlightingScale.ToString(CultureInfo.InvariantCulture);
 		}
 		
 		setupFileText= string.Empty;

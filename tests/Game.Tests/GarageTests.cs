@@ -178,9 +178,12 @@ public class GarageTests
     [Fact]
     public void CareerShowsTheSeasonsAndTheirMissionsAndPagesThroughThem()
     {
-        using (Session s = Garage())
+        using (Session s = Garage("Star0_0_1", 2))
         {
             Go(s, "btModeCareer");
+            // A card fills as many of its five stars as are saved for its level.
+            Assert.Equal(new[] { "ICON_Star", "ICON_Star", "ICON_Nostar", "ICON_Nostar", "ICON_Nostar" },
+                Enumerable.Range(1, 5).Select(l => Sprite("ui_mission_1/stars/star" + l)));
             Assert.Equal("ICON_MissionGroupSelected", Sprite("bar0"));
             Assert.Null(Player.Find("bar2"));
             Assert.Null(Player.Find("btSeasonPre"));

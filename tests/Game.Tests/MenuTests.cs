@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -207,6 +208,22 @@ public class MenuTests
 
             s.Run("tap Paint", "tap Color5", "tap BuyColor");
             Assert.Contains("NotEnoughTitle \"NOT ENOUGH COINS\"", s.Screen());
+
+            // On a phone whose locale writes a decimal comma, the car tables still read right.
+            CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            comma.NumberFormat.NumberGroupSeparator = ".";
+            CultureInfo.CurrentCulture = comma;
+            try
+            {
+                s.Start();
+                s.Run("tap Garage", "tap UpgradeCar");
+                Assert.Contains("AccelerationValue \"7,8\"", s.Screen());
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            }
             NoErrors(s);
         }
     }

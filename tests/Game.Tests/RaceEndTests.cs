@@ -328,6 +328,8 @@ public class RaceEndTests
             Quaternion still = fan.localRotation;
             s.Run("tilt 0.2");
             Assert.True(Until(s, () => Shown("Seagull"), 14));
+            // Its flight's boundary markers stay hidden.
+            Assert.All(new[] { "Side", "Down", "Forward" }, m => Assert.False(Shown("Seagull/" + m)));
             Vector3 at = Player.Find("Seagull").transform.position;
             s.Run("wait 1");
             Assert.True(Player.Find("Seagull").transform.position.z > at.z + 3);

@@ -268,10 +268,16 @@ public class RaceTests
             XRoadPathNode[] nodes = Player.Find("RoadSystem").GetComponent<XRoadSystem>().pathNodes;
             Assert.True(Vector3.Distance(Car("Player").transform.position, nodes[2].transform.position) < 20);
             Assert.InRange(Vector3.Distance(Player.Find("FinishLineTrigger").transform.position, nodes[12].transform.position), 11, 13);
-            s.Run("tilt 0.2", "wait 8");
-            Assert.Contains("Race: Segment, 1 laps, 4 cars\nPlayer (Runner) finished 1. in 4.87 s", s.Output.ToString());
-            Assert.Equal(new[] { "Player 0:04:86", "Max ", "Lina ", "Otto " }, Results());
-            Assert.Equal(new[] { true, true, false }, ItemManager.Instance.LM.Select(m => m.Finished));
+            s.Run("tilt 0.2");
+            // Near a node an AI car's steer limit is three times its base, however many steps it stays there.
+            for (int frame = 0; frame < 240; frame++)
+            {
+                Engine.Run(Engine.FrameTime);
+                Assert.All(new[] { "Max", "Lina", "Otto" }, n => Assert.InRange(Car(n).maxSteerAngle, 0, 3 * Car(n).MaxSteerAngleBase));
+            }
+            Assert.Contains("Race: Segment, 1 laps, 4 cars\nPlayer (Runner) finished 1. in 4.43 s", s.Output.ToString());
+            Assert.Equal(new[] { "Player 0:04:43", "Lina ", "Otto ", "Max " }, Results());
+            Assert.Equal(new[] { true, true, true }, ItemManager.Instance.LM.Select(m => m.Finished));
             MenuTests.NoErrors(s);
         }
     }

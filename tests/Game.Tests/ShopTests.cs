@@ -155,7 +155,7 @@ public class ShopTests
     public void TheBeginnerPackPopsUpOnAReturnToTheMenuCountsDownToItsEndAndBuyingAsksBilling()
     {
         DateTime now = DateTime.Now, end = now.AddSeconds(5);
-        using (Session s = Menu("FirstIn", 0, "HasGetDaily", 1, "CurrentDate", int.Parse(now.Year + "" + now.Month + "" + now.Day), "SaleEndDateSeted", 1,
+        using (Session s = Menu("FirstIn", 0, "HasGetDaily", 1, "CurrentDate", int.Parse(now.ToString("yyyyMMdd")), "SaleEndDateSeted", 1,
             "SaleEndYear", end.Year, "SaleEndMonth", end.Month, "SaleEndDay", end.Day, "SaleEndHour", end.Hour, "SaleEndMinute", end.Minute, "SaleEndSecond", end.Second))
         {
             // Not on the first start of a run.
@@ -367,6 +367,14 @@ public class ShopTests
                     Assert.Contains(rows, r => must[c](r) && r.ItemID == id && r.ItemNum == num);
                 }
             }
+            // A table that guarantees nothing for a chest gives its fifth opening id 1, num 0.
+            foreach (LotteryItemRecord r in rows)
+                r.Chest2FiveMustHave = false;
+            LotteryData bare = new LotteryData();
+            bare.Init();
+            opened[1](5);
+            bare.OpenChest2(out int none, out int zero);
+            Assert.Equal((1, 0), (none, zero));
         }
     }
 }
