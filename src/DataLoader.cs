@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using System.Globalization;
 
 public class DataLoader
 {
@@ -93,17 +92,17 @@ public class DataLoader
           tempCarDataArray[iii].buyType = int.Parse(sp[3]);
           tempCarDataArray[iii].buyPrice = int.Parse(sp[4]);
           tempCarDataArray[iii].topSpeed = int.Parse(sp[5]);
-          tempCarDataArray[iii].maxAcceleration = float.Parse(sp[6], CultureInfo.InvariantCulture);
-          tempCarDataArray[iii].nitroAcceleration = float.Parse(sp[7], CultureInfo.InvariantCulture);
-          tempCarDataArray[iii].driftNitroRatio = float.Parse(sp[8], CultureInfo.InvariantCulture);
-          tempCarDataArray[iii].brakeAcceleration = float.Parse(sp[9], CultureInfo.InvariantCulture);
-          tempCarDataArray[iii].driftAcceleration = float.Parse(sp[10], CultureInfo.InvariantCulture);
-          tempCarDataArray[iii].maxSteerAngle = float.Parse(sp[11], CultureInfo.InvariantCulture);
-          tempCarDataArray[iii].accelSpeed = float.Parse(sp[12], CultureInfo.InvariantCulture);
+          tempCarDataArray[iii].maxAcceleration = Utils.parseFloat(sp[6]);
+          tempCarDataArray[iii].nitroAcceleration = Utils.parseFloat(sp[7]);
+          tempCarDataArray[iii].driftNitroRatio = Utils.parseFloat(sp[8]);
+          tempCarDataArray[iii].brakeAcceleration = Utils.parseFloat(sp[9]);
+          tempCarDataArray[iii].driftAcceleration = Utils.parseFloat(sp[10]);
+          tempCarDataArray[iii].maxSteerAngle = Utils.parseFloat(sp[11]);
+          tempCarDataArray[iii].accelSpeed = Utils.parseFloat(sp[12]);
           tempCarDataArray[iii].controlScore = int.Parse(sp[13]);
           tempCarDataArray[iii].initScore = int.Parse(sp[14]);
           tempCarDataArray[iii].maxScore = int.Parse(sp[15]);
-          tempCarDataArray[iii].offsetY = float.Parse(sp[16], CultureInfo.InvariantCulture);
+          tempCarDataArray[iii].offsetY = Utils.parseFloat(sp[16]);
           // offsetZ comes from the built-in zOffset table by car index, not from the file. Cars
           // past the end of the table get 0.
           tempCarDataArray[iii].offsetZ = iii >= 0 && iii < zOffset.Length ? zOffset[iii] : 0.0f;
@@ -114,9 +113,9 @@ public class DataLoader
           tempCarDataArray[iii].colorIndex[4] = int.Parse(sp[21]);
           tempCarDataArray[iii].colorIndex[5] = int.Parse(sp[22]);
           tempCarDataArray[iii].colorIndex[6] = int.Parse(sp[23]);
-          tempCarDataArray[iii].JumpRaceTopSpeed = float.Parse(sp[24], CultureInfo.InvariantCulture);
-          tempCarDataArray[iii].JumpRaceForce = float.Parse(sp[25], CultureInfo.InvariantCulture);
-          tempCarDataArray[iii].JumpRacePointerSpeed = float.Parse(sp[26], CultureInfo.InvariantCulture);
+          tempCarDataArray[iii].JumpRaceTopSpeed = Utils.parseFloat(sp[24]);
+          tempCarDataArray[iii].JumpRaceForce = Utils.parseFloat(sp[25]);
+          tempCarDataArray[iii].JumpRacePointerSpeed = Utils.parseFloat(sp[26]);
           tempCarDataArray[iii].CarPiecesIndex = int.Parse(sp[27]);
           tempCarDataArray[iii].CarPiecesNum = int.Parse(sp[28]);
       }
@@ -288,7 +287,7 @@ public class DataLoader
 		float[] temp = new float[l_maxLevelID];
 		for (int i = 0; i < l_maxLevelID; i++)
 		{
-			temp[i] = float.Parse(l_lines[i + 1].Split(',')[1], CultureInfo.InvariantCulture);
+			temp[i] = Utils.parseFloat(l_lines[i + 1].Split(',')[1]);
 		}
 		XGameConfigs.CarShowOffsetY = new float[l_maxLevelID];
 		for (int i = 0; i < temp.Length; i++)
@@ -359,7 +358,7 @@ public class DataLoader
             Licenseleveldatas[i].LevelID = int.Parse(temp1[0]);
             Licenseleveldatas[i].StartNode = int.Parse(temp1[1]);
             Licenseleveldatas[i].EndNode = int.Parse(temp1[2]);
-            Licenseleveldatas[i].LimitedTime = float.Parse(temp1[3], CultureInfo.InvariantCulture);
+            Licenseleveldatas[i].LimitedTime = Utils.parseFloat(temp1[3]);
         }
     }
     public static FinishLevelReward[] finishrewards;
@@ -640,11 +639,11 @@ public class DataLoader
             carDataArray[ii].upgradeTime[j] = int.Parse(temp[3]);
 
             carDataArray[ii].upgradeTopSpeed[j] = int.Parse(temp[5]);
-            carDataArray[ii].upgradeMaxAcceleration[j] = float.Parse(temp[7], CultureInfo.InvariantCulture);
-            carDataArray[ii].upgradeNitroAcceleration[j] = float.Parse(temp[9], CultureInfo.InvariantCulture);
-            carDataArray[ii].upgradeBrakeAcceleration[j] = float.Parse(temp[11], CultureInfo.InvariantCulture);
-            carDataArray[ii].upgradeDriftAcceleration[j] = float.Parse(temp[13], CultureInfo.InvariantCulture);
-            carDataArray[ii].upgradeMaxSteerAngle[j] = float.Parse(temp[15], CultureInfo.InvariantCulture);
+            carDataArray[ii].upgradeMaxAcceleration[j] = Utils.parseFloat(temp[7]);
+            carDataArray[ii].upgradeNitroAcceleration[j] = Utils.parseFloat(temp[9]);
+            carDataArray[ii].upgradeBrakeAcceleration[j] = Utils.parseFloat(temp[11]);
+            carDataArray[ii].upgradeDriftAcceleration[j] = Utils.parseFloat(temp[13]);
+            carDataArray[ii].upgradeMaxSteerAngle[j] = Utils.parseFloat(temp[15]);
 
             carDataArray[ii].scoreControl[j] = int.Parse(temp[19]);
             carDataArray[ii].scoreTotal[j] = int.Parse(temp[21]);
@@ -656,9 +655,9 @@ public class DataLoader
             carDataArray[ii].Item3ID[j] = int.Parse(temp[27]);
             carDataArray[ii].Item3Num[j] = int.Parse(temp[28]);
 
-            carDataArray[ii].JumpRaceTopSpeedUP[j] = float.Parse(temp[29], CultureInfo.InvariantCulture);
-            carDataArray[ii].JumpRaceForceUP[j] = float.Parse(temp[30], CultureInfo.InvariantCulture);
-            carDataArray[ii].JumpRacePointerSpeedUP[j] = float.Parse(temp[31], CultureInfo.InvariantCulture);
+            carDataArray[ii].JumpRaceTopSpeedUP[j] = Utils.parseFloat(temp[29]);
+            carDataArray[ii].JumpRaceForceUP[j] = Utils.parseFloat(temp[30]);
+            carDataArray[ii].JumpRacePointerSpeedUP[j] = Utils.parseFloat(temp[31]);
 
             // Upgrade rows come in groups of five. The first row of each group (j = 0, 5, 10, 15)
             // is taken as an absolute value, and the next four add to the previous level. For

@@ -43,8 +43,7 @@ public static class Utils
     public static Color StringToColor(string s)
     {
         string[] p = s.Split(',');
-        return new Color(float.Parse(p[0], CultureInfo.InvariantCulture), float.Parse(p[1], CultureInfo.InvariantCulture),
-            float.Parse(p[2], CultureInfo.InvariantCulture), float.Parse(p[3], CultureInfo.InvariantCulture));
+        return new Color(parseFloat(p[0]), parseFloat(p[1]), parseFloat(p[2]), parseFloat(p[3]));
     }
 
     public static string ColorToString(Color c)
@@ -56,7 +55,7 @@ public static class Utils
     public static Vector2 StringToVector2(string s)
     {
         string[] p = s.Split(',');
-        return new Vector2(float.Parse(p[0], CultureInfo.InvariantCulture), float.Parse(p[1], CultureInfo.InvariantCulture));
+        return new Vector2(parseFloat(p[0]), parseFloat(p[1]));
     }
 
     public static string Vector2ToString(Vector2 v)

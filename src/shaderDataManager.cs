@@ -189,13 +189,13 @@ public class ShaderDataManager
 			//load material color parameters
 			tempEntity.mainColor = Utils.StringToColor(fileContent[i*10+2]);
 			tempEntity.specColor = Utils.StringToColor(fileContent[i*10+3]);
-			tempEntity.shininess = float.Parse(fileContent[i*10+4], CultureInfo.InvariantCulture);
-			tempEntity.gloss = float.Parse(fileContent[i*10+5], CultureInfo.InvariantCulture);
-			tempEntity.reflection = float.Parse(fileContent[i*10+6], CultureInfo.InvariantCulture);
-			tempEntity.frezpow = float.Parse(fileContent[i*10+7], CultureInfo.InvariantCulture);
-			tempEntity.frezfalloff = float.Parse(fileContent[i*10+8], CultureInfo.InvariantCulture);
-			tempEntity.edgeAlpha = float.Parse(fileContent[i*10+9], CultureInfo.InvariantCulture);
-			tempEntity.metalics = float.Parse(fileContent[i*10+10], CultureInfo.InvariantCulture);
+			tempEntity.shininess = Utils.parseFloat(fileContent[i*10+4]);
+			tempEntity.gloss = Utils.parseFloat(fileContent[i*10+5]);
+			tempEntity.reflection = Utils.parseFloat(fileContent[i*10+6]);
+			tempEntity.frezpow = Utils.parseFloat(fileContent[i*10+7]);
+			tempEntity.frezfalloff = Utils.parseFloat(fileContent[i*10+8]);
+			tempEntity.edgeAlpha = Utils.parseFloat(fileContent[i*10+9]);
+			tempEntity.metalics = Utils.parseFloat(fileContent[i*10+10]);
 			
 			shaderDataDict.Add(tempEntity);
 		}
