@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// Issue 8: the state-machine garage, each job played through scene 5 as the host builds it. The state UI
+// The state-machine garage, each job played through scene 5 as the host builds it. The state UI
 // calls money type 1 (PlayerData gold, "UserGold") coins and any other type (PlayerData coins, "UserCoin") gold.
 public class GarageTests
 {

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Issue 4: the main menu scene and the garage jobs, each played through scene 0 as the host builds it.
+// The main menu scene and the garage jobs, each played through scene 0 as the host builds it.
 public class MenuTests
 {
     // A session on a saved game past its first race, with these saved ints (key, value, ...).

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static MenuTests;
 
-// Issue 7: the race's end and what is around it (game over, chest, daily bonus, not-enough dialog and coin store,
+// The race's end and what is around it (game over, chest, daily bonus, not-enough dialog and coin store,
 // sale, reset, crashes, pause, camera, tutorials, scenery, the jump race), each played through the scenes as the host
 // builds them; then the rules these jobs rest on.
 public class RaceEndTests

@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// Issue 6: the loading scene and the race, each job played through the scenes as the host builds them,
+// The loading scene and the race, each job played through the scenes as the host builds them,
 // on the placeholder track (a loop of about 6 s a lap at top speed, between walls 15 m to each side). The car is
 // driven clear of the walls, as a player would: a scrape there turns it and pushes it along.
 public class RaceTests

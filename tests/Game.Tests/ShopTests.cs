@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static MenuTests;
 
-// Issue 5: the menu's level select, shop, lottery, sale packs, daily bonus, settings, credits and hints, each played
+// The menu's level select, shop, lottery, sale packs, daily bonus, settings, credits and hints, each played
 // through scene 0 as the host builds it; then the rules these jobs rest on.
 public class ShopTests
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 9: the scene tools and debug helpers, run in the host's tools scene (6) as in the editor; the cheat
+// The scene tools and debug helpers, run in the host's tools scene (6) as in the editor; the cheat
 // buttons in the scenes whose pages hold them (the menu 0, the state-machine garage 5).
 public class ToolTests
 {
