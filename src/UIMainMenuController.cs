@@ -367,10 +367,9 @@ public class UIMainMenuController : MonoBehaviour
         }
 
         // Every mesh in the car gets light probes so that the garage lighting falls on all parts.
-        Transform[] trans = GameHelper.GetChildren(carShowing.transform);
-        foreach (Transform tran in trans)
+        foreach (Transform child in GameHelper.GetChildren(carShowing.transform))
         {
-            MeshRenderer mr = tran.GetComponent<MeshRenderer>();
+            MeshRenderer mr = child.GetComponent<MeshRenderer>();
             if (mr)
             {
                 mr.useLightProbes = true;
@@ -850,12 +849,11 @@ public class UIMainMenuController : MonoBehaviour
 		    timeStr[2] = "0" + timeStr[2];
  	    }
         
-        string tttt = string.Empty;
-        tttt = timeStr[0] + Colon;
-        tttt += timeStr[1];
-        tttt += Colon;
-        tttt += timeStr[2];
-        return tttt;
+        string result = timeStr[0] + Colon;
+        result += timeStr[1];
+        result += Colon;
+        result += timeStr[2];
+        return result;
     }
 
     public void ShowSale()
