@@ -141,27 +141,26 @@ public class UISale : UIPage
 
     public static string TimeToTimeString(TimeSpan ts)
     {
-        string[] temp = new string[3];
+        string[] parts = new string[3];
         // Days are folded into hours so nothing above hours is lost; 1 day 2 h 3 min 4 s gives
         // "26:03:04".
-        temp[0] = (ts.Hours + ts.Days * 24).ToString();
-        temp[1] = ts.Minutes.ToString();
+        parts[0] = (ts.Hours + ts.Days * 24).ToString();
+        parts[1] = ts.Minutes.ToString();
         // Minutes and seconds are padded to two digits; hours are not.
-        if (temp[1].Length <= 1)
+        if (parts[1].Length <= 1)
         {
-            temp[1] = Zero + temp[1];
+            parts[1] = Zero + parts[1];
         }
-        temp[2] = ts.Seconds.ToString();
-        if (temp[2].Length <= 1)
+        parts[2] = ts.Seconds.ToString();
+        if (parts[2].Length <= 1)
         {
-            temp[2] = Zero + temp[2];
+            parts[2] = Zero + parts[2];
         }
 
-        string res = string.Empty;
-        res = temp[0] + Colon;
-        res += temp[1];
+        string res = parts[0] + Colon;
+        res += parts[1];
         res += Colon;
-        res += temp[2];
+        res += parts[2];
         return res;
     }
 }
