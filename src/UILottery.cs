@@ -249,7 +249,7 @@ public class UILottery : UIPage
 
 	public void ShowOpenedGalaxyYChest()
 	{
-		GalaxyYChest.spriteName = "Box_Open";
+		GalaxyYChest.spriteName = OpenedChestSpriteName;
 		GalaxyYChest.transform.eulerAngles = Vector3.zero;
 		// The opened sprite is taller than the closed one (128x140 against 128x81 in Show).
 		GalaxyYChest.width = 128;
@@ -285,7 +285,7 @@ public class UILottery : UIPage
 		{
 			NGUITools.SetActive(GalaxyYChest.gameObject, true);
 			ChestOpend = false;
-			GalaxyYChest.spriteName = "Box_Close";
+			GalaxyYChest.spriteName = ChestSpriteName;
 			GalaxyYChest.width = 128;
 			GalaxyYChest.height = 81;
 			GalaxyYChest.GetComponent<TweenRotation>().enabled = false;
