@@ -16,10 +16,10 @@ public class UILevelSelect : UIPage
 	
 
 	private LevelButton[] Levels;
-	private string[] tmp;
+	private string[] nameParts;
 	private int ToUnlockLevel;
 	
-	private Transform tmptr;
+	private Transform cellTransform;
 
 	private Vector3 HaveADPos = new Vector3(0, 20f, 0.0f);
 	private Vector3 NoADPos = new Vector3(0f, 0f, 0.0f);
@@ -93,15 +93,14 @@ public class UILevelSelect : UIPage
 	
 	public void EnterLevel(GameObject obj)
 	{
-		string button = obj.name;
         // Button names are "LevelButton" plus the number; "LevelButton12" splits on 'n' into
-        // "LevelButto", "", "12"? No: it yields "LevelButto" and "12", so tmp[1] is the level
+        // "LevelButto", "", "12"? No: it yields "LevelButto" and "12", so nameParts[1] is the level
         // number.
-        tmp = button.Split('n');
-        if (tmp.Length >= 2)
+        nameParts = obj.name.Split('n');
+        if (nameParts.Length >= 2)
         {
 			AudioController.instance.play(AudioType.Click);
-            GameData.levelIndex = int.Parse(tmp[1]);
+            GameData.levelIndex = int.Parse(nameParts[1]);
 			DataLoader.GetLevelData(GameData.levelIndex, out GameData.levelID, out GameData.sceneIndex, out GameData.MapName, 
 			out GameData.matchtype, out GameData.Laps, out GameData.StartNode, out GameData.EndNode);
 			GameHelper.SCENE_NEXT = GameData.sceneIndex;
@@ -112,14 +111,13 @@ public class UILevelSelect : UIPage
 	
 	public void LevelUnlock(GameObject obj)
 	{
-		string confirm = obj.name;
         // Unlock button names are "Unlock" plus the number; splitting on 'k' leaves the number in
-        // tmp[1].
-        tmp = confirm.Split('k');
-        if (tmp.Length >= 2)
+        // nameParts[1].
+        nameParts = obj.name.Split('k');
+        if (nameParts.Length >= 2)
         {
 			AudioController.instance.play(AudioType.Click);
-			ToUnlockLevel = int.Parse(tmp[1]);
+			ToUnlockLevel = int.Parse(nameParts[1]);
 			
 			// Only levels listed in Var.NeedUnlockLevel open the unlock confirm window.
 			for(int i=0; i<Var.NeedUnlockLevel.Length; i++)
@@ -156,14 +154,14 @@ public class UILevelSelect : UIPage
 			
 			Levels[i].LevelIndex = i+1;//one based
 			
-			tmptr = Levels[i].transform;
-			tmptr.name = CellNamePrefix + (i + 1).ToString();
+			cellTransform = Levels[i].transform;
+			cellTransform.name = CellNamePrefix + (i + 1).ToString();
 			Levels[i].Button.name = ButtonNamePrefix + (i + 1).ToString();
 			Levels[i].UnlockButton.name = UnlockButtonNamePrefix + (i + 1).ToString();
 			// Cells go under the scroll view's first child, which is taken to hold the layout.
-			tmptr.parent = LevelScrollView.transform.GetChild(0);
-			tmptr.localScale = Vector3.one;
-			tmptr.localPosition = Vector3.one;
+			cellTransform.parent = LevelScrollView.transform.GetChild(0);
+			cellTransform.localScale = Vector3.one;
+			cellTransform.localPosition = Vector3.one;
 
 			// Odd and even cells alternate 58 units up and down, a zigzag of buttons.
 			if(i%2!=0)
