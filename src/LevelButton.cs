@@ -31,9 +31,9 @@ public class LevelButton : MonoBehaviour {
 
     private static string BlankStar = "Icon_kongXingXing";
     private static string YellowStar = "Icon_xingXing";
-    private static string sprit = "/";
+    private static string slash = "/";
 
-    int startmp;
+    int starCount;
     public void Refresh() {
         LevelIndexLabel.text = LevelIndex.ToString();
         // leveldatas is zero-based while LevelIndex starts at 1.
@@ -84,10 +84,10 @@ public class LevelButton : MonoBehaviour {
             Button.isEnabled = true;
             // The stored star count decides how many of the leading stars are yellow; the rest are
             // blank.
-            startmp = PlayerData.Instance.GetLevelStar(LevelIndex);
+            starCount = PlayerData.Instance.GetLevelStar(LevelIndex);
             for (int i = 0; i < LevelStars.Length; i++) {
                 NGUITools.SetActive(LevelStars[i].gameObject, true);
-                if (i < startmp) {
+                if (i < starCount) {
                     LevelStars[i].spriteName = YellowStar;
                 } else {
                     LevelStars[i].spriteName = BlankStar;
@@ -105,7 +105,7 @@ public class LevelButton : MonoBehaviour {
                 // stars against the stars needed, for example "12/30".
                 if (LevelIndex == Var.NeedUnlockLevel[i]) {
                     NGUITools.SetActive(UnlockButton.gameObject, true);
-                    UnlockStar.text = PlayerData.Instance._TotalStar + sprit + Var.UnLockStar[i].ToString();
+                    UnlockStar.text = PlayerData.Instance._TotalStar + slash + Var.UnLockStar[i].ToString();
                     return;
                 }
             }
