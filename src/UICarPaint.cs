@@ -9,8 +9,8 @@ public class UICarPaint : UIPage {
     public UIButton BuyColorButton;
     public UISprite[] ColorSprite;
     private int[] carcolors;
-    private Color tmpcolor;
-    private String[] tmp;
+    private Color swatchColor;
+    private String[] nameParts;
     private int currentcolorindex;
     /// <summary>
     /// Five colours per car, in order of car index; row n is read at carIndex * 5 + i.
@@ -34,7 +34,7 @@ public class UICarPaint : UIPage {
             carcolors[i] = UIMainMenuController.instance.data.GetCarData().colorIndex[i];
         }
         Refresh();
-        tmpcolor = new Color(0, 0, 0, 0);
+        swatchColor = new Color(0, 0, 0, 0);
     }
 
     public override void Show() {
@@ -44,12 +44,12 @@ public class UICarPaint : UIPage {
             carcolors[i] = UIMainMenuController.instance.data.GetCarData().colorIndex[i];
         }
         for (int i = 0; i < ColorSprite.Length; i++) {
-            tmpcolor.a = 1f;
+            swatchColor.a = 1f;
             // Divided by 255 to turn 0 to 255 channel values into the 0 to 1 range Color uses.
-            tmpcolor.r = RGBAS[UIMainMenuController.carIndex*5+i].x / 255;
-            tmpcolor.g = RGBAS[UIMainMenuController.carIndex*5+i].y / 255;
-            tmpcolor.b = RGBAS[UIMainMenuController.carIndex*5+i].z / 255; 
-            ColorSprite[i].color = tmpcolor;
+            swatchColor.r = RGBAS[UIMainMenuController.carIndex*5+i].x / 255;
+            swatchColor.g = RGBAS[UIMainMenuController.carIndex*5+i].y / 255;
+            swatchColor.b = RGBAS[UIMainMenuController.carIndex*5+i].z / 255; 
+            ColorSprite[i].color = swatchColor;
         }
         Refresh();
     }
@@ -58,9 +58,9 @@ public class UICarPaint : UIPage {
         AudioController.instance.play(AudioType.Click);
         // The swatch number comes from the object's name after an 'r', for example "Color3" gives
         // index 2. Names without an 'r' are ignored.
-        tmp = obj.name.Split('r');
-        if (tmp.Length >= 2) {
-            currentcolorindex = int.Parse(tmp[1]) - 1;
+        nameParts = obj.name.Split('r');
+        if (nameParts.Length >= 2) {
+            currentcolorindex = int.Parse(nameParts[1]) - 1;
             UIMainMenuController.instance.ChangeCarColor(carcolors[currentcolorindex]);
             // An unbought colour is shown as a preview only; it is neither kept in memory nor
             // saved.
