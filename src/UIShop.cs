@@ -231,12 +231,12 @@ public class UIShop : UIPage
 		NowItemMode = index;
 	}
 	
-	private void SetButtonBg( UISprite BTBG , bool isNowActive )
+	private void SetButtonBg( UISprite buttonBg , bool isNowActive )
 	{
 		if( isNowActive )
-			BTBG.spriteName = OrangeName;
+			buttonBg.spriteName = OrangeName;
 		else
-			BTBG.spriteName = BlackName;
+			buttonBg.spriteName = BlackName;
 	}
 	#endregion
 	
@@ -406,18 +406,18 @@ public class UIShop : UIPage
 		// 2. A name with another 't' before the number, or with no number after it, makes
 		// int.Parse throw.
 		string[] words = obj.name.Split('t');
-		int Chestnum = 0;
+		int chestCount = 0;
 		if( words.Length < 2 )
 			return;
 		
 		switch( int.Parse( words[ 1 ] ) )
 		{
 		case 1:
-			Chestnum = PlayerData.Instance.GetChest1 ();
+			chestCount = PlayerData.Instance.GetChest1 ();
 			// With no chest in stock nothing happens and no message is shown.
-			if(Chestnum >= 1)
+			if(chestCount >= 1)
 			{
-				PlayerData.Instance.SetChest1(Chestnum-1);
+				PlayerData.Instance.SetChest1(chestCount-1);
 				
 				PlayerData.Instance.SetChest1Opened(PlayerData.Instance.GetChest1Opened() + 1);
 				GameData.ChestType = 1;
@@ -425,10 +425,10 @@ public class UIShop : UIPage
 			}
 			break;
 		case 2:
-			Chestnum = PlayerData.Instance.GetChest2 ();
-			if(Chestnum >= 1)
+			chestCount = PlayerData.Instance.GetChest2 ();
+			if(chestCount >= 1)
 			{
-				PlayerData.Instance.SetChest2(Chestnum-1);
+				PlayerData.Instance.SetChest2(chestCount-1);
 				
 				PlayerData.Instance.SetChest2Opened(PlayerData.Instance.GetChest2Opened() + 1);
 				GameData.ChestType = 2;
@@ -436,10 +436,10 @@ public class UIShop : UIPage
 			}
 			break;
 		case 3:
-			Chestnum = PlayerData.Instance.GetChest3 ();
-			if(Chestnum >= 1)
+			chestCount = PlayerData.Instance.GetChest3 ();
+			if(chestCount >= 1)
 			{
-				PlayerData.Instance.SetChest3(Chestnum-1);
+				PlayerData.Instance.SetChest3(chestCount-1);
 				
 				PlayerData.Instance.SetChest3Opened(PlayerData.Instance.GetChest3Opened() + 1);
 				GameData.ChestType = 3;
