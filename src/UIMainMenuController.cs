@@ -841,12 +841,12 @@ public class UIMainMenuController : MonoBehaviour
     	// Minutes and seconds are padded to two digits. Hours are not padded.
     	if(timeStr[1].Length <= 1)
     	{
-		    timeStr[1] = "0" + timeStr[1];
+		    timeStr[1] = Zero + timeStr[1];
  	    }
         
     	if(timeStr[2].Length <= 1)
     	{
-		    timeStr[2] = "0" + timeStr[2];
+		    timeStr[2] = Zero + timeStr[2];
  	    }
         
         string result = timeStr[0] + Colon;
