@@ -94,8 +94,7 @@ public class UILevelSelect : UIPage
 	public void EnterLevel(GameObject obj)
 	{
         // Button names are "LevelButton" plus the number; "LevelButton12" splits on 'n' into
-        // "LevelButto", "", "12"? No: it yields "LevelButto" and "12", so nameParts[1] is the level
-        // number.
+        // "LevelButto" and "12", so nameParts[1] is the level number.
         nameParts = obj.name.Split('n');
         if (nameParts.Length >= 2)
         {
