@@ -26,8 +26,8 @@ public class UIDaily : UIPage
 		this.RefreshAll();
 		// Cancelling first keeps a reopen within half a second from stacking two delayed hides of
 		// the mask.
-		base.CancelInvoke("DelayedHideColliderMask");
-		base.Invoke("DelayedHideColliderMask", 0.5f);
+		CancelInvoke("DelayedHideColliderMask");
+		Invoke("DelayedHideColliderMask", 0.5f);
 		
 		if (OpenAni != null)
 		{
@@ -153,8 +153,8 @@ public class UIDaily : UIPage
 				}
 				else if(Singleton<UIStateManager>.Instance != null)
 				{
-					(Singleton<UIStateManager>.Instance).GetComponent<GameScene>().OpenChestPage.UpdatePlayerGem();
-					(Singleton<UIStateManager>.Instance).GetComponent<GameScene>().DailyPage.Hide();
+					Singleton<UIStateManager>.Instance.GetComponent<GameScene>().OpenChestPage.UpdatePlayerGem();
+					Singleton<UIStateManager>.Instance.GetComponent<GameScene>().DailyPage.Hide();
 				}
 				else if(JumpRaceManager.instance != null)
 				{

@@ -96,7 +96,7 @@ public class UILottery : UIPage
 		{
 			// Outside GalaxyY the sprite chest is destroyed, so GalaxyYChest may only be touched
 			// inside IsGalaxyY branches.
-			UnityEngine.Object.Destroy(GalaxyYChest.gameObject);
+			Destroy(GalaxyYChest.gameObject);
 			ChestAnim = Chest.GetComponent<Animation>();
 			ChestOpenAnimationTime = ChestAnim[ChestAnim.clip.name].length;
 			ContinueAlpha = TapToContinue.GetComponent<TweenAlpha>();
