@@ -119,9 +119,9 @@ public class UIModeCareerState : UICoroutineState
 			Vector3 localPosition = missionPanelOld.localPosition;
 			// The old panel slides 800 units to one side while the new one slides in from the
 			// other over 0.2 s. The old one is destroyed at 0.21 s, after both tweens end.
-			Vector3 b = new Vector3(isLeft ? (-800) : 800, 0f, 0f);
-			TweenPosition.Begin(missionPanelOld.gameObject, 0.2f, localPosition, localPosition + b);
-			TweenPosition.Begin(missionPanel.gameObject, 0.2f, localPosition - b, localPosition);
+			Vector3 slide = new Vector3(isLeft ? (-800) : 800, 0f, 0f);
+			TweenPosition.Begin(missionPanelOld.gameObject, 0.2f, localPosition, localPosition + slide);
+			TweenPosition.Begin(missionPanel.gameObject, 0.2f, localPosition - slide, localPosition);
 			Invoke("DestroyOld", 0.21f);
 		}
 		else if (missionPanelOld != null)
@@ -133,11 +133,11 @@ public class UIModeCareerState : UICoroutineState
 		AssignGameObject();
 		// Bars sit 36 apart, centred on zero: offset = 18 - 18*count. With 3 seasons they land at
 		// -36, 0 and 36.
-		int num = -(seasonCount * 18) + 18;
+		int firstX = -(seasonCount * 18) + 18;
 		for (int i = 0; i < seasonCurrent.Length; i++)
 		{
 			seasonCurrent[i].spriteName = "ICON_MissionGroupunSelected";
-			seasonCurrent[i].transform.localPosition = new Vector3(i * 36 + num, -14f, 0f);
+			seasonCurrent[i].transform.localPosition = new Vector3(i * 36 + firstX, -14f, 0f);
 		}
 		// The season index must be below seasonCurrent.Length.
 		seasonCurrent[seasonIndex].spriteName = "ICON_MissionGroupSelected";
@@ -151,16 +151,16 @@ public class UIModeCareerState : UICoroutineState
 		int count = mDataSeason.count;
 		// Mission buttons sit 60 apart, centred the same way. With 4 missions they land at -90,
 		// -30, 30 and 90.
-		num = -(count * 30) + 30;
+		firstX = -(count * 30) + 30;
 		for (int k = 0; k < count; k++)
 		{
-			GameObject gameObject = GameHelper.CreateGameObject(btMissionPrefab, missionPanel, "btMission" + k);
-			gameObject.transform.localPosition = new Vector3(k * 60 + num, -135f, 0f);
-			UISprite component = gameObject.GetComponent<UISprite>();
-			UILabel component2 = gameObject.transform.Find("Label").GetComponent<UILabel>();
-			component.MakePixelPerfect();
-			component2.text = string.Empty + (k + 1);
-			missionGameObjectList.Add(gameObject);
+			GameObject button = GameHelper.CreateGameObject(btMissionPrefab, missionPanel, "btMission" + k);
+			button.transform.localPosition = new Vector3(k * 60 + firstX, -135f, 0f);
+			UISprite sprite = button.GetComponent<UISprite>();
+			UILabel label = button.transform.Find("Label").GetComponent<UILabel>();
+			sprite.MakePixelPerfect();
+			label.text = string.Empty + (k + 1);
+			missionGameObjectList.Add(button);
 		}
 		// An animated season change starts at the first mission. Otherwise the previous index is
 		// kept and clamped in ShowMission.
@@ -196,7 +196,7 @@ public class UIModeCareerState : UICoroutineState
 			GameHelper.ChangeButtonSpriteName(missionGameObjectList[i], "BT_MissionGroup_1");
 		}
 		GameHelper.ChangeButtonSpriteName(missionGameObjectList[missionIndex], "BT_MissionGroup_1_1");
-		Vector3 b = new Vector3(-800f, 0f, 0f);
+		Vector3 slide = new Vector3(-800f, 0f, 0f);
 		for (int j = 0; j < missionDetailList.Count; j++)
 		{
 			// When animated, old detail cards slide 800 units left and wait in the backup list
@@ -204,7 +204,7 @@ public class UIModeCareerState : UICoroutineState
 			if (showAnimation)
 			{
 				Vector3 localPosition = missionDetailList[j].transform.localPosition;
-				TweenPosition.Begin(missionDetailList[j], 0.2f, localPosition, localPosition + b);
+				TweenPosition.Begin(missionDetailList[j], 0.2f, localPosition, localPosition + slide);
 				missionDetailBackupList.Add(missionDetailList[j]);
 			}
 			else
@@ -216,33 +216,33 @@ public class UIModeCareerState : UICoroutineState
 		DataMission dataMission = mDataSeason.missions[missionIndex];
 		// Cards are 250 apart when there are two and 230 otherwise, centred on zero. Three cards
 		// land at -230, 0 and 230.
-		int num = (dataMission.count != 2) ? 230 : 250;
-		int num2 = -dataMission.count * num / 2 + num / 2;
+		int spacing = (dataMission.count != 2) ? 230 : 250;
+		int firstX = -dataMission.count * spacing / 2 + spacing / 2;
 		for (int k = 0; k < dataMission.count; k++)
 		{
 			DataLevel dataLevel = dataMission.levels[k];
-			GameObject gameObject = GameHelper.CreateGameObject(btMissionDetailPrefab, missionPanel, "ui_mission_" + k);
+			GameObject card = GameHelper.CreateGameObject(btMissionDetailPrefab, missionPanel, "ui_mission_" + k);
 			if (showAnimation)
 			{
-				Vector3 to = new Vector3(k * num + num2, 0f, 0f);
-				TweenPosition.Begin(gameObject, 0.2f, to - b, to);
+				Vector3 to = new Vector3(k * spacing + firstX, 0f, 0f);
+				TweenPosition.Begin(card, 0.2f, to - slide, to);
 			}
 			else
 			{
-				gameObject.transform.localPosition = new Vector3(k * num + num2, 0f, 0f);
+				card.transform.localPosition = new Vector3(k * spacing + firstX, 0f, 0f);
 			}
-			Transform transform = gameObject.transform.FindChild("image");
-			Transform transform2 = gameObject.transform.FindChild("title/Label");
-			GameHelper.ChangeButtonSpriteName(gameObject, "BG_Scene_" + dataLevel.map_type);
-			GameHelper.ChangeSpriteName(transform.gameObject, "ICON_MatchType" + dataLevel.map_type);
-			transform2.GetComponent<UILabel>().text = "123123";
-			int num3 = GamePreferences.Instance.GetStarCount(seasonIndex, missionIndex, k);
+			Transform image = card.transform.FindChild("image");
+			Transform titleLabel = card.transform.FindChild("title/Label");
+			GameHelper.ChangeButtonSpriteName(card, "BG_Scene_" + dataLevel.map_type);
+			GameHelper.ChangeSpriteName(image.gameObject, "ICON_MatchType" + dataLevel.map_type);
+			titleLabel.GetComponent<UILabel>().text = "123123";
+			int starCount = GamePreferences.Instance.GetStarCount(seasonIndex, missionIndex, k);
 			for (int l = 1; l < 6; l++)
 			{
-				Transform transform3 = gameObject.transform.FindChild("stars/star" + l);
-				GameHelper.ChangeSpriteName(transform3.gameObject, (l <= num3) ? "ICON_Star" : "ICON_Nostar");
+				Transform star = card.transform.FindChild("stars/star" + l);
+				GameHelper.ChangeSpriteName(star.gameObject, (l <= starCount) ? "ICON_Star" : "ICON_Nostar");
 			}
-			missionDetailList.Add(gameObject);
+			missionDetailList.Add(card);
 		}
 		// Runs 0.21 s later, after the 0.2 s slide, so cards are never destroyed mid-tween.
 		Invoke("ClearOldMissionDetail", 0.21f);
