@@ -136,7 +136,7 @@ public class UICarShopState : UICoroutineState {
 		case "btPaint1":
 		case "btPaint2":
 		case "UICarShop":
-			GoNextState(UIViewCarState.StateName, (object[])null);
+			GoNextState(UIViewCarState.StateName, null);
 			break;
 		case "btUpgrade":
 			break;
