@@ -264,9 +264,9 @@ public class UICarUpgradeState : UICoroutineState, OnButtonClickListener {
 				if (upgradeTime > 0) {
 					data.UpgradeFinished(idx);
 				} else {
-					data.Upgrade(buttonId - 2000);
+					data.Upgrade(idx);
 				}
-				Click(buttonId - 2000);
+				Click(idx);
 			}
 		}
 	}
