@@ -47,8 +47,8 @@ public class UIGameOver : UIPage
 	private const string Slash					= "/";
 	private const string One					= "1";
 	
-	private LevelMission[] lm;
-	private string[] lmdes;
+	private LevelMission[] missions;
+	private string[] missionDescriptions;
 	
 	private string tmp;
 	private string tmp2;
@@ -232,19 +232,19 @@ public class UIGameOver : UIPage
 	private void ShowMissionStatus()
 	{
 		starnum					 						= 0;
-		int thisgame									= 0;
+		int thisGameReward								= 0;
 		
-		lm												= ItemManager.Instance.LM;
-		lmdes											= ItemManager.Instance.MissionDes;
+		missions										= ItemManager.Instance.LM;
+		missionDescriptions								= ItemManager.Instance.MissionDes;
 		
-		// lm.Length also indexes lmdes, MissionDescription and both star tween arrays, so each
-		// must hold at least that many entries.
-		for(int i = 0; i < lm.Length; i++)
+		// missions.Length also indexes missionDescriptions, MissionDescription and both star tween
+		// arrays, so each must hold at least that many entries.
+		for(int i = 0; i < missions.Length; i++)
 		{
-			tmp											= lmdes[i];
+			tmp											= missionDescriptions[i];
 			MissionDescription[i].text					= tmp;
 			
-			if(lm[i].Finished == true)
+			if(missions[i].Finished == true)
 			{	
 				StarAlphaAnimations[i].enabled			= true;
 				StarScaleAnimations[i].enabled			= true;
@@ -255,7 +255,7 @@ public class UIGameOver : UIPage
 				StarAlphaAnimations[i].PlayForward();
 				StarScaleAnimations[i].PlayForward();
 				
-				thisgame								+= lm[i].mreward;
+				thisGameReward							+= missions[i].mreward;
 				starnum++;
 			
 			}
@@ -309,9 +309,9 @@ public class UIGameOver : UIPage
 		Platform.Flurry_LevelStar(GameData.levelIndex, starnum);
 
 		//money
-		coinCountDelta = (int)(thisgame * 0.25f);
+		coinCountDelta = (int)(thisGameReward * 0.25f);
 		MoneyNum.text = CurrentRewardNum.ToString();
-		TargetRewardNum = thisgame;
+		TargetRewardNum = thisGameReward;
 		
 		// Counting starts one second later, after the star and result tweens have begun.
 		Invoke("SetCoinAddTrue",1);
@@ -337,9 +337,9 @@ public class UIGameOver : UIPage
 		
 		// Repeats the win test from ShowMissionStatus. With no finished mission, Next restarts the
 		// level; otherwise it opens the chest page.
-		for(int i = 0; i < lm.Length; i++)
+		for(int i = 0; i < missions.Length; i++)
 		{
-			if(lm[i].Finished == true)
+			if(missions[i].Finished == true)
 			{
 				FinishAtLeastOne = true;
 			}
