@@ -9,7 +9,7 @@ public class UILoading : MonoBehaviour {
     public UISprite[] Stars;
     public UISprite GameModeSprite;
     public UILabel[] MissionDes;
-    private LevelMission[] lm;
+    private LevelMission[] missions;
 
     private const string VS = "GuanKaLoading_duiKang";
     private const string DRIFT = "GuanKaLoading_piaoYi";
@@ -69,11 +69,11 @@ public class UILoading : MonoBehaviour {
             if (!PlayerData.Instance.EliminationTutorialEntered && GameData.matchtype == MatchType.Elimination)
                 GameData.OnloadTutorial = true;
 
-            // Each mission label reads lm at the same index, so the mission array must be at least
-            // as long as MissionDes.
-            lm = DataLoader.GetLevelMission(GameData.levelIndex);
+            // Each mission label reads missions at the same index, so the mission array must be at
+            // least as long as MissionDes.
+            missions = DataLoader.GetLevelMission(GameData.levelIndex);
             for (int i = 0; i < MissionDes.Length; i++) {
-                MissionDes[i].text = MissionTypeAnalyse.MissionDescription(lm[i].mtype, lm[i].mvalue);
+                MissionDes[i].text = MissionTypeAnalyse.MissionDescription(missions[i].mtype, missions[i].mvalue);
             }
 
             // A match type with no case here leaves the sprite as it is set in the scene.
