@@ -50,9 +50,6 @@ public class UIGameOver : UIPage
 	private LevelMission[] missions;
 	private string[] missionDescriptions;
 	
-	private string tmp;
-	private string tmp2;
-	
 	private string[] CompleteCondition 			= new string[5];
 	
 	private PlayerGameOverInfo OverInfos;
@@ -241,8 +238,7 @@ public class UIGameOver : UIPage
 		// arrays, so each must hold at least that many entries.
 		for(int i = 0; i < missions.Length; i++)
 		{
-			tmp											= missionDescriptions[i];
-			MissionDescription[i].text					= tmp;
+			MissionDescription[i].text					= missionDescriptions[i];
 			
 			if(missions[i].Finished == true)
 			{	
