@@ -130,7 +130,7 @@ public class BrickCar : MonoBehaviour {
 
     private void GameOver() {
         IfGameOver = true;
-        NGUITools.SetActive(( GameOverLabel).gameObject, true);
+        NGUITools.SetActive(GameOverLabel.gameObject, true);
         if (Score > HighScore) {
             NGUITools.SetActive(HighScoreHint.gameObject, true);
             HighScore = Score;
