@@ -30,10 +30,10 @@ public class Audio : MonoBehaviour
     /// </summary>
     public AudioSource CreateSource(AudioClip clip, bool loop = false)
     {
-        GameObject obj = new GameObject("Audio");
-        obj.transform.parent = transform;
+        GameObject child = new GameObject("Audio");
+        child.transform.parent = transform;
 
-        AudioSource src = obj.AddComponent<AudioSource>();
+        AudioSource src = child.AddComponent<AudioSource>();
         src.clip = clip;
 		src.loop = loop;
 
