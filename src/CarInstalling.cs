@@ -92,11 +92,11 @@ public class CarInstalling : MonoBehaviour {
         }
 
         // The number after the first 'y' in the name picks the reference, 1-based: a name ending
-        // in "y3" uses TargetCar[2]. A name with no 'y' throws on b[1], and a non-numeric tail
+        // in "y3" uses TargetCar[2]. A name with no 'y' throws on nameParts[1], and a non-numeric tail
         // throws in int.Parse.
-        string[] b = ToInstallCar.name.Split(new char[] { 'y' });
+        string[] nameParts = ToInstallCar.name.Split(new char[] { 'y' });
 
-        int carIndex = int.Parse(b[1]);
+        int carIndex = int.Parse(nameParts[1]);
 
         Clear();
 
@@ -196,9 +196,9 @@ public class CarInstalling : MonoBehaviour {
             return;
         }
 
-        string[] b = ToInstallCar.name.Split(new char[] { 'y' });
+        string[] nameParts = ToInstallCar.name.Split(new char[] { 'y' });
 
-        int carIndex = int.Parse(b[1]);
+        int carIndex = int.Parse(nameParts[1]);
 
         Clear();
 
@@ -261,9 +261,9 @@ public class CarInstalling : MonoBehaviour {
             return;
         }
 
-        string[] b = ToInstallCar.name.Split(new char[] { 'y' });
+        string[] nameParts = ToInstallCar.name.Split(new char[] { 'y' });
 
-        int carIndex = int.Parse(b[1]);
+        int carIndex = int.Parse(nameParts[1]);
 
         Clear();
 
