@@ -21,7 +21,7 @@ public class CarScoreRecord
 	}
 	
 	//每有一个分数进来，都会有足够多的信息来判定，能不能作为一个新的Combo的开始，如果可以，那么新的Combo将全额结算，否者将加到到当前Combo上
-	int thistimetmp;//小于0返回扣除分数
+	int thisTimeScore;//小于0返回扣除分数
 	/// <summary>
 	/// A positive score extends the combo, and from the third one in a row it adds ComboNum-2
 	/// extra. Four 10s give 10, 10, 11 and 12. A score of zero or less leaves the combo alone and
@@ -29,18 +29,18 @@ public class CarScoreRecord
 	/// </summary>
 	public void GetScore(int score)
 	{
-		thistimetmp = score;
+		thisTimeScore = score;
 		if (score > 0)
 		{
 			ComboNum++;
 			
 			NowScore += score;
 			
-			thistimetmp = score;
+			thisTimeScore = score;
 			if (ComboNum >= 3)
 			{
 				NowScore += ComboNum-2;
-				thistimetmp = score + ComboNum-2;
+				thisTimeScore = score + ComboNum-2;
 			}
 		}
 		else
@@ -54,7 +54,7 @@ public class CarScoreRecord
 			}
 		}
 		//处理分数文字信息
-		if (CarBase.playerId == 0) ((GameScene)Singleton<UIStateManager>.Instance.GetComponent<GameScene>()).PlayerGetScore(NowScore, thistimetmp);
+		if (CarBase.playerId == 0) Singleton<UIStateManager>.Instance.GetComponent<GameScene>().PlayerGetScore(NowScore, thisTimeScore);
 	}
 	
 	/// <summary>
@@ -64,7 +64,7 @@ public class CarScoreRecord
 	{
 		ComboNum = 0;
 		NowScore = 0;
-		if (CarBase.playerId == 0) ((GameScene)Singleton<UIStateManager>.Instance.GetComponent<GameScene>()).SetPlayerScore(NowScore);
+		if (CarBase.playerId == 0) Singleton<UIStateManager>.Instance.GetComponent<GameScene>().SetPlayerScore(NowScore);
 	}
 	
 	public void ResetCombo()
