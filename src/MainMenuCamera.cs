@@ -80,11 +80,11 @@ public class MainMenuCamera : MonoBehaviour
     public void MoveCameraRandom()
     {
         int pathcount = cameraPaths.Length;
-        int a = Random.Range(0, pathcount);
-        if (lastCameraPath == -1) { a = 0; }
-        if (a == lastCameraPath) { a = (a + 1) % pathcount; }
-        lastCameraPath = a;
-        cameraMoveTween.Reset(cameraPaths[a].path, timeCameraMoveTween, 0.4f);
+        int pathIndex = Random.Range(0, pathcount);
+        if (lastCameraPath == -1) { pathIndex = 0; }
+        if (pathIndex == lastCameraPath) { pathIndex = (pathIndex + 1) % pathcount; }
+        lastCameraPath = pathIndex;
+        cameraMoveTween.Reset(cameraPaths[pathIndex].path, timeCameraMoveTween, 0.4f);
     }
 
     void CameraMoveEnd()
