@@ -22,9 +22,9 @@ public class MapArrow : MonoBehaviour
     /// M1 and M2 choose the material pair, using m3 and m4 on small phones; A1 and A2 choose the
     /// forward or reversed UV clip. Any other value leaves the arrow unchanged.
     /// </summary>
-    public void SetArrow(MapArrowType t)
+    public void SetArrow(MapArrowType arrowType)
     {
-		switch(t)
+		switch(arrowType)
 		{
 			case MapArrowType.M1A1:
                 if (GlobalDefine.IsSmallPhone())
