@@ -18,9 +18,9 @@ public class PlayerGameOverInfo
     private string[] PlayerFinishTime;
     private string MinuteTmp;
     private string SecondTmp;
-    private string BehindSecondTmp;
-    private int minutepart, secondpart, behindsecondpart;
-    private string tmp;
+    private string HundredthsTmp;
+    private int minutepart, secondpart, hundredthspart;
+    private string timeStr;
 
 	public PlayerGameOverInfo(){}
 
@@ -49,23 +49,23 @@ public class PlayerGameOverInfo
             PlayerFinishTime[playerindex] = Survived;
             return;
         }
-        tmp = blank;
+        timeStr = blank;
         // Example: 83.457 gives 1, 23 and 45, shown as "1:23:45"; minutes are not zero-padded.
         minutepart = (int)(time / 60);
         secondpart = (int)(time % 60);
         // Hundredths come from the fractional part scaled by 100 and truncated, so float error can
         // show one less, e.g. 44 instead of 45.
-        behindsecondpart = (int)((time * 100) % 100);
+        hundredthspart = (int)((time * 100) % 100);
         MinuteTmp = minutepart.ToString();
         SecondTmp = secondpart.ToString();
-        BehindSecondTmp = behindsecondpart.ToString();
+        HundredthsTmp = hundredthspart.ToString();
         if (secondpart <= 9) { SecondTmp = Zero + SecondTmp; }
-        if (behindsecondpart <= 9) { BehindSecondTmp = Zero + BehindSecondTmp; }
-        tmp = MinuteTmp+ colon;
-        tmp = tmp + SecondTmp;
-        tmp = tmp + colon;
-        tmp = tmp + BehindSecondTmp;
-        PlayerFinishTime[playerindex] = tmp;
+        if (hundredthspart <= 9) { HundredthsTmp = Zero + HundredthsTmp; }
+        timeStr = MinuteTmp+ colon;
+        timeStr = timeStr + SecondTmp;
+        timeStr = timeStr + colon;
+        timeStr = timeStr + HundredthsTmp;
+        PlayerFinishTime[playerindex] = timeStr;
 	}
 
     public void SetPlayerScoreStr(int playerindex, int score)
@@ -104,12 +104,12 @@ public class PlayerGameOverInfo
 	/// </summary>
 	public void Clear()
 	{
-		for(int tmp=0; tmp<PlayerNames.Length; tmp++)
-			PlayerNames[tmp] = blank;
-		for(int tmp=0; tmp<PlayerCarNames.Length; tmp++)
-			PlayerCarNames[tmp] = blank;
-		for(int tmp=0; tmp<PlayerFinishTime.Length; tmp++)
-			PlayerFinishTime[tmp] = blank;
+		for(int i=0; i<PlayerNames.Length; i++)
+			PlayerNames[i] = blank;
+		for(int i=0; i<PlayerCarNames.Length; i++)
+			PlayerCarNames[i] = blank;
+		for(int i=0; i<PlayerFinishTime.Length; i++)
+			PlayerFinishTime[i] = blank;
     }
 
     /// <summary>
