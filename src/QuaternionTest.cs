@@ -12,10 +12,10 @@ public class QuaternionTest : MonoBehaviour {
         input = Vector3.right;
         Quaternion rotation = Quaternion.FromToRotation(input, Vector3.forward);
 
-        Vector3 anix;
+        Vector3 axis;
         float angle;
-        rotation.ToAngleAxis(out angle, out anix);
+        rotation.ToAngleAxis(out angle, out axis);
 
-        Debug.Log(angle + " " + anix);
+        Debug.Log(angle + " " + axis);
     }
 }
