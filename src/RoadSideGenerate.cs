@@ -24,8 +24,8 @@ public class RoadSideGenerate : MonoBehaviour {
     private int verticalpointnum;
     private Vector3 Pos1;
     private Vector3 Pos2;
-    private Vector3 EularPos1;
-    private Vector3 EularPos2;
+    private Vector3 WorldPos1;
+    private Vector3 WorldPos2;
     private Vector3 LinearForward;
     private float LengthZ;
     private Quaternion WallRotation;
@@ -113,9 +113,9 @@ public class RoadSideGenerate : MonoBehaviour {
             if (!PointIndexArray.Contains(PointIndexTmp))
             {
                 PointIndexArray.Add(new Vector2(PointIndexTmp.x, PointIndexTmp.y));
-                EularPos1 = roadmesh.transform.TransformPoint(Pos1);
-                EularPos2 = roadmesh.transform.TransformPoint(Pos2);
-                LinearForward = EularPos2 - EularPos1;
+                WorldPos1 = roadmesh.transform.TransformPoint(Pos1);
+                WorldPos2 = roadmesh.transform.TransformPoint(Pos2);
+                LinearForward = WorldPos2 - WorldPos1;
                 // Flattened to the horizontal so slope changes the wall's yaw and length but not
                 // its tilt.
                 LinearForward.y = 0;
@@ -128,8 +128,8 @@ public class RoadSideGenerate : MonoBehaviour {
                 Wall.transform.eulerAngles = Quaternion.LookRotation(-LinearForward).eulerAngles;
 				Wall.transform.localScale = new Vector3(1, WallHeight,LengthZ);
                 // Centred between the two ends; the height offset depends on the prefab pivot.
-                Wall.transform.position = (EularPos1 + EularPos2) / 2;
-				Wall.transform.transform.parent = Parent.transform;
+                Wall.transform.position = (WorldPos1 + WorldPos2) / 2;
+				Wall.transform.parent = Parent.transform;
             }
         }
         else
