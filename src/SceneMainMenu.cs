@@ -67,17 +67,17 @@ public class SceneMainMenu : UIStateManager
             // taskId is a relative step, such as -1 or +1, wrapping around within
             // Var.MAX_CAR_COUNT.
             case "ChangeCar":
-                int c = carIndex + taskId;
-                if (c < 0)
+                int nextIndex = carIndex + taskId;
+                if (nextIndex < 0)
                 {
-                    c = Var.MAX_CAR_COUNT - 1;
+                    nextIndex = Var.MAX_CAR_COUNT - 1;
                 }
-                else if (c >= Var.MAX_CAR_COUNT)
+                else if (nextIndex >= Var.MAX_CAR_COUNT)
                 {
-                    c = 0;
+                    nextIndex = 0;
                 }
 
-                ShowCar(c);
+                ShowCar(nextIndex);
                 break;
         }
     }
@@ -131,15 +131,15 @@ public class SceneMainMenu : UIStateManager
         RLFlare.flare = XGameConfigs.instance.flareGarageRear;
         RRFlare.flare = XGameConfigs.instance.flareGarageRear;
 
-        LensFlareSensor FLFlareB = FL.GetComponent<LensFlareSensor>();
-        LensFlareSensor FRFlareB = FR.GetComponent<LensFlareSensor>();
-        LensFlareSensor RLFlareB = RL.GetComponent<LensFlareSensor>();
-        LensFlareSensor RRFlareB = RR.GetComponent<LensFlareSensor>();
+        LensFlareSensor FLFlareSensor = FL.GetComponent<LensFlareSensor>();
+        LensFlareSensor FRFlareSensor = FR.GetComponent<LensFlareSensor>();
+        LensFlareSensor RLFlareSensor = RL.GetComponent<LensFlareSensor>();
+        LensFlareSensor RRFlareSensor = RR.GetComponent<LensFlareSensor>();
 
-        FLFlareB.maxBrightness = 0.8f;
-        FRFlareB.maxBrightness = 0.8f;
-        RLFlareB.maxBrightness = 0.8f;
-        RRFlareB.maxBrightness = 0.8f;
+        FLFlareSensor.maxBrightness = 0.8f;
+        FRFlareSensor.maxBrightness = 0.8f;
+        RLFlareSensor.maxBrightness = 0.8f;
+        RRFlareSensor.maxBrightness = 0.8f;
 
         Transform Body = carShowing.transform.FindChild("body");
         // Using renderer.material creates an instance for this car, so the garage cubemap does not
@@ -150,10 +150,10 @@ public class SceneMainMenu : UIStateManager
         {
             Other.renderer.material.SetTexture("_Cube", carBodyCubeMapGarage);
         }
-        Transform[] tfs = GameHelper.GetChildren(carShowing.transform);
-        for (int i = 0; i < tfs.Length; i++)
+        Transform[] children = GameHelper.GetChildren(carShowing.transform);
+        for (int i = 0; i < children.Length; i++)
         {
-            MeshRenderer mr = tfs[i].GetComponent<MeshRenderer>();
+            MeshRenderer mr = children[i].GetComponent<MeshRenderer>();
             if (mr)
             {
                 mr.useLightProbes = true;
@@ -185,7 +185,7 @@ public class SceneMainMenu : UIStateManager
         carShowing.transform.parent = carCreatePos.transform;
         // i is fixed at 0, so every parked car goes to the same offset: -(count/2)*3 along its
         // right axis, e.g. -9 for 6 cars.
-        carShowing.transform.localPosition = Vector3.zero + carShowing.transform.right * (float)(i - CarsToShow.Length / 2) * 3.0f;
+        carShowing.transform.localPosition = Vector3.zero + carShowing.transform.right * (i - CarsToShow.Length / 2) * 3.0f;
         carShowing.SetActiveRecursively(false);
     }
 
@@ -195,8 +195,8 @@ public class SceneMainMenu : UIStateManager
         CarsToShow = new GameObject[carPrefabs.Length];
         for (int i = 0; i < carPrefabs.Length; i++)
         {
-            GameObject iboots = (GameObject)carPrefabs[i].standard;
-            carShowing = GameHelper.CreateGameObject(iboots, carCreatePos.transform, "carShowing");
+            GameObject carPrefab = (GameObject)carPrefabs[i].standard;
+            carShowing = GameHelper.CreateGameObject(carPrefab, carCreatePos.transform, "carShowing");
             // Stored by each prefab's own index rather than loop order, so indices must be unique
             // and below the prefab count.
             CarsToShow[carPrefabs[i].index] = carShowing;
