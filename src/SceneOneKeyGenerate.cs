@@ -170,9 +170,9 @@ public class SceneOneKeyGenerate : MonoBehaviour
         objCam.GetComponent<XCarCamera>().uiCamera3D = objRoot.transform.FindChild( Camera3DInRoot ).camera;
 
         //ASSIGN Map In Scene TO UIRoot
-        base.transform.GetChild(0).transform.position = Vector3.zero;
+        transform.GetChild(0).position = Vector3.zero;
         // The first child is moved to the origin before being handed over as the map.
-        objRoot.GetComponent<GameScene>().MapBase = base.transform.GetChild(0).gameObject;
+        objRoot.GetComponent<GameScene>().MapBase = transform.GetChild(0).gameObject;
 
 
         //ASSIGN Arrow In Scene TO UIRoot
