@@ -104,22 +104,22 @@ public class Tools : MonoBehaviour
             Debug.Log(Resources.LoadAssetAtPath(prefabLoc, typeof(UnityEngine.Object)));
 
             GameObject prefab = (GameObject)Resources.LoadAssetAtPath(prefabLoc, typeof(GameObject));
-            GameObject obj = Instantiate(prefab) as GameObject;
+            GameObject car = Instantiate(prefab) as GameObject;
             if(i == 0)
             {
-                obj.transform.position = posStartSite;
-                obj.transform.eulerAngles = Vector3.zero;
-                addition = obj.transform.FindChild("car").FindChild("body").GetComponent<MeshFilter>().mesh.bounds.size.x;
+                car.transform.position = posStartSite;
+                car.transform.eulerAngles = Vector3.zero;
+                addition = car.transform.FindChild("car").FindChild("body").GetComponent<MeshFilter>().mesh.bounds.size.x;
             }
             else
             {
                 // Example: with body widths 4 and 3, the second car sits 0.5 + 4 + 3 = 7.5 units
                 // left of the first one.
-                obj.transform.position = posLastSite - Vector3.right * (distance + addition + obj.transform.FindChild("car").FindChild("body").GetComponent<MeshFilter>().mesh.bounds.size.x);
-                obj.transform.eulerAngles = Vector3.zero;
-                addition = obj.transform.FindChild("car").FindChild("body").GetComponent<MeshFilter>().mesh.bounds.size.x;
+                car.transform.position = posLastSite - Vector3.right * (distance + addition + car.transform.FindChild("car").FindChild("body").GetComponent<MeshFilter>().mesh.bounds.size.x);
+                car.transform.eulerAngles = Vector3.zero;
+                addition = car.transform.FindChild("car").FindChild("body").GetComponent<MeshFilter>().mesh.bounds.size.x;
             }
-            posLastSite = obj.transform.position;
+            posLastSite = car.transform.position;
         }
     }
 
