@@ -26,22 +26,22 @@ public class MiniMap : MonoBehaviour
 	Vector2[] uvOriginal, uvScale, uvUsing;//UV在滑动范围内变化 根据小车位置计算地图显示的区域 即UV坐标
 	
 	//平面上当前小车车的位置对应的uvd值
-	Vector2 s, e;
+	Vector2 uvStart, uvEnd;
 
 
 	void Awake()
 	{
 
-		Vector3 tmp = Vector3.zero;
+		Vector3 span = Vector3.zero;
 		// The corners are read in Awake, so GameScene must already hold the road system. They must
 		// differ in both x and z, because width and height divide every later position.
-		worldCornorLeftUpper = ((GameScene)Singleton<UIStateManager>.Instance.GetComponent<GameScene>()).roadSystem.GetLeftUpperPos();
-		worldCornorRightDown = ((GameScene)Singleton<UIStateManager>.Instance.GetComponent<GameScene>()).roadSystem.GetRightDownPos();
+		worldCornorLeftUpper = Singleton<UIStateManager>.Instance.GetComponent<GameScene>().roadSystem.GetLeftUpperPos();
+		worldCornorRightDown = Singleton<UIStateManager>.Instance.GetComponent<GameScene>().roadSystem.GetRightDownPos();
 		
-		tmp = worldCornorRightDown - worldCornorLeftUpper;
+		span = worldCornorRightDown - worldCornorLeftUpper;
 		worldCornorLeftDown = new Vector3(worldCornorLeftUpper.x, 0, worldCornorRightDown.z);
-		width = Mathf.Abs(tmp.x);
-		height = Mathf.Abs(tmp.z);
+		width = Mathf.Abs(span.x);
+		height = Mathf.Abs(span.z);
 		
 		ratio = width / height;
 		
@@ -105,10 +105,10 @@ public class MiniMap : MonoBehaviour
 		// edge.
 		float v = Mathf.Abs(pPos.x)/width;
 		float u = Mathf.Abs(pPos.z)/height;
-		s.x = v - scaleX;
-		e.x = v + scaleX;
-		s.y = u - scaleY;
-		e.y = u + scaleY;
+		uvStart.x = v - scaleX;
+		uvEnd.x = v + scaleX;
+		uvStart.y = u - scaleY;
+		uvEnd.y = u + scaleY;
 		
 		//地图滑动
 		
@@ -118,8 +118,8 @@ public class MiniMap : MonoBehaviour
 			
 			uvUsing[i] = uvOriginal[i];
 			
-			uvUsing[i].x = Mathf.Clamp01(uvUsing[i].x * 2 * scaleX  + s.x);
-			uvUsing[i].y = Mathf.Clamp01(uvUsing[i].y * 2 * scaleY  + s.y);
+			uvUsing[i].x = Mathf.Clamp01(uvUsing[i].x * 2 * scaleX  + uvStart.x);
+			uvUsing[i].y = Mathf.Clamp01(uvUsing[i].y * 2 * scaleY  + uvStart.y);
 			uvScale[i] = uvUsing[i];
 		}
 		
@@ -128,13 +128,13 @@ public class MiniMap : MonoBehaviour
 		mapBgMaterial.SetFloat("_Ycenter", u);
 		
 		//旋转地图
-		Vector3 fow = cars[0].transform.forward;
+		Vector3 forward = cars[0].transform.forward;
 		
 		// Heading in degrees from +z, clockwise seen from above. +x gives 90, -x gives 270, and +z
 		// gives 360, which is the same as 0.
-		float fowx = angle_360(new Vector3(fow.x, fow.z, 0), new Vector3(0, 1, 0));
+		float heading = angle_360(new Vector3(forward.x, forward.z, 0), new Vector3(0, 1, 0));
 		
-		mapBgX.transform.localEulerAngles = new Vector3(0, 180, -fowx);
+		mapBgX.transform.localEulerAngles = new Vector3(0, 180, -heading);
 		
 		UpdateAIPos(v, u,cars);
 	}
@@ -152,21 +152,21 @@ public class MiniMap : MonoBehaviour
 			Vector3 pPos = aiCars[i].transform.position - worldCornorLeftDown;
 			float _v = Mathf.Abs(pPos.x)/width;
 			float _u = Mathf.Abs(pPos.z)/height;
-			float _sVal = Mathf.Abs(_v - centerX);
-			float _eVal = Mathf.Abs(_u - centerY);
+			float _xOffset = Mathf.Abs(_v - centerX);
+			float _yOffset = Mathf.Abs(_u - centerY);
 			
 			
 			
 			//AICar在地图范围内，否则标志隐藏
-			if(_sVal < scaleX 
-			   && _eVal < scaleY)
+			if(_xOffset < scaleX 
+			   && _yOffset < scaleY)
 			{
 				// Offsets are scaled to 0..1.5 across the half window, so the flag fades to zero
 				// two thirds of the way out. An offset of half the window gives 0.75 and alpha
 				// 0.25.
-				_sVal = _sVal*1.5f/scaleX;
-				_eVal = _eVal*1.5f/scaleY;
-				float alpha = 1 - (_sVal > _eVal ? _sVal : _eVal);
+				_xOffset = _xOffset*1.5f/scaleX;
+				_yOffset = _yOffset*1.5f/scaleY;
+				float alpha = 1 - (_xOffset > _yOffset ? _xOffset : _yOffset);
 				GameHelper.SetActive(playerFlag[i],true);
 				
 				// The window maps to ±0.5 local units.
@@ -186,8 +186,8 @@ public class MiniMap : MonoBehaviour
 	private float angle_360(Vector3 from_, Vector3 to_)
 	{
 		
-		Vector3 v3 = Vector3.Cross(from_, to_);
-		if(v3.z > 0)
+		Vector3 cross = Vector3.Cross(from_, to_);
+		if(cross.z > 0)
 			return Vector3.Angle(from_, to_);
 		else
 			return 360 - Vector3.Angle(from_, to_);
