@@ -704,7 +704,7 @@ public class XCarController : MonoBehaviour
     {
         reverseTopSpeed = -15;
 
-        gamescene = (GameScene)(Singleton<UIStateManager>.Instance.GetComponent<GameScene>());
+        gamescene = Singleton<UIStateManager>.Instance.GetComponent<GameScene>();
         driftNeedBrakeSpeed = 30;
 		// Frames are capped at 30 per second.
 		Application.targetFrameRate = 30;
