@@ -882,10 +882,10 @@ public class XCarController : MonoBehaviour
         }
         else
         {
-            Vector3 tempeulerFR = wheelFL.localEulerAngles;
-            Vector3 tempeulerFL = wheelFR.localEulerAngles;
-            wheelFL.localEulerAngles = new Vector3(tempeulerFR.x, tempAngle - tempeulerFR.z, tempeulerFR.z);
-            wheelFR.localEulerAngles = new Vector3(tempeulerFL.x, tempAngle - tempeulerFL.z, tempeulerFL.z);
+            Vector3 eulerFL = wheelFL.localEulerAngles;
+            Vector3 eulerFR = wheelFR.localEulerAngles;
+            wheelFL.localEulerAngles = new Vector3(eulerFL.x, tempAngle - eulerFL.z, eulerFL.z);
+            wheelFR.localEulerAngles = new Vector3(eulerFR.x, tempAngle - eulerFR.z, eulerFR.z);
         }
         if (textSpeed != null)
         {
