@@ -2640,9 +2640,9 @@ public class XCarController : MonoBehaviour
         }
     }
 
-    private XCarController tempcar;
-    private Vector3 nor;
-    private Collision co;
+    private XCarController otherCar;
+    private Vector3 wallNormal;
+    private Collision lastWallCollision;
 
     void OnCollisionEnter(Collision co)
     {
@@ -2672,11 +2672,11 @@ public class XCarController : MonoBehaviour
             CancelInvoke("ResetCanMaintainSpeed");
             Invoke("ResetCanMaintainSpeed", 10f);
 
-            this.co = co;
+            lastWallCollision = co;
 
-            nor = -co.contacts[0].normal;
+            wallNormal = -co.contacts[0].normal;
 
-            tempAngle = Vector3.Angle(nor, carTransform.forward);
+            tempAngle = Vector3.Angle(wallNormal, carTransform.forward);
                 #region 转弯
             // The wall contact angle is measured between the inward contact normal and the car's
             // nose. 35–95° is a glancing scrape: the car slides along the wall. Under 35° is a
@@ -2769,7 +2769,7 @@ public class XCarController : MonoBehaviour
         else if (co.gameObject.layer == Var.LAYER_Car && !gameOver)
         {
             #region
-            tempcar = co.gameObject.GetComponent<XCarController>();
+            otherCar = co.gameObject.GetComponent<XCarController>();
 
             // For the player, a car hit only plays a sound. The dodge logic below is for AI only.
             if (!isAICar)
@@ -2785,7 +2785,7 @@ public class XCarController : MonoBehaviour
             // The AI dodges away from the side the other car is on. The dodge is weakened to 60%
             // at 50 m/s and to 36% at 65 m/s. It lasts 0.3 s against AI and 0.5 s against the
             // player.
-            if (Vector3.Cross(transform.forward, tempcar.transform.position - transform.position).y > 0)
+            if (Vector3.Cross(transform.forward, otherCar.transform.position - transform.position).y > 0)
             {
                 DodgeDir = -1;
             }
@@ -2804,7 +2804,7 @@ public class XCarController : MonoBehaviour
                 DodgeDir *= 0.6f;
 
             }
-            if (tempcar.isAICar)
+            if (otherCar.isAICar)
             {
                 dodgetime = aidodgetime;
             }
@@ -2868,7 +2868,7 @@ public class XCarController : MonoBehaviour
             // For the scrape time (0.15 s AI, 0.1 s player) the car turns toward the wall tangent
             // it already points along more. It also slides sideways at 20 units/s, so it does not
             // stick in the wall.
-            Vector3 forward = Vector3.Cross(nor, Vector3.up);
+            Vector3 forward = Vector3.Cross(wallNormal, Vector3.up);
 
             float a1 = Vector3.Angle(forward, carTransform.forward);
             float a2 = Vector3.Angle(-forward, carTransform.forward);
@@ -2887,9 +2887,9 @@ public class XCarController : MonoBehaviour
             tempVector3 *= speedDecreaseRatio;
             tempVector3.y = carrig.velocity.y;
             carrig.velocity = tempVector3;
-            // This reads co, stored from the last wall hit. The side push is halfway between that
+            // This reads lastWallCollision, stored from the last wall hit. The side push is halfway between that
             // normal and the heading.
-            tempVector3 = (co.contacts[0].normal + runningForward) / 2;
+            tempVector3 = (lastWallCollision.contacts[0].normal + runningForward) / 2;
             tempVector3.y = 0;
             tempVector3.Normalize();
             carrig.AddForceAtPosition(tempVector3 * 10 * currentSpeedABS / topSpeed, carTransform.position, ForceMode.VelocityChange);
