@@ -2852,27 +2852,27 @@ public class XCarController : MonoBehaviour
     }
     private IEnumerator Rotate()
     {
-        float timertmp;
+        float scrapeTime;
         if (isAICar)
         {
-            timertmp = 0.15f;
+            scrapeTime = 0.15f;
         }
         else
         {
-            timertmp = 0.1f;
+            scrapeTime = 0.1f;
         }
 
-        float timer = timertmp;
+        float timer = scrapeTime;
         while (timer > 0)
         {
             // For the scrape time (0.15 s AI, 0.1 s player) the car turns toward the wall tangent
             // it already points along more. It also slides sideways at 20 units/s, so it does not
             // stick in the wall.
-            Vector3 forward = Vector3.Cross(wallNormal, Vector3.up);
+            Vector3 wallTangent = Vector3.Cross(wallNormal, Vector3.up);
 
-            float a1 = Vector3.Angle(forward, carTransform.forward);
-            float a2 = Vector3.Angle(-forward, carTransform.forward);
-            if (a1 < a2)
+            float angleToTangent = Vector3.Angle(wallTangent, carTransform.forward);
+            float angleToBackTangent = Vector3.Angle(-wallTangent, carTransform.forward);
+            if (angleToTangent < angleToBackTangent)
             {
                 carTransform.RotateAroundLocal(Vector3.up, -rotatevalue * Time.deltaTime);
                 carTransform.position += -carTransform.right * 20 * Time.deltaTime;
