@@ -998,7 +998,7 @@ public class XCarController : MonoBehaviour
     private Vector3 tmpvel;
     private int updatecirclenumerframecount;
     private int updateplayertargetnodecount;
-    private float tmptime;
+    private float wrongWayTime;
     private float deltaTime;
     private bool canslowresetcar;
     private float lastframecurrentspeed;
@@ -1111,23 +1111,23 @@ public class XCarController : MonoBehaviour
                 // Wrong way check. Facing more than 120° away from the target node's forward shows
                 // the warning after 0.4 s and resets the car after 2 s. wrongentertime is -1 when
                 // the car is not facing the wrong way.
-                tmpangle = Vector3.Angle(transform.forward, roadSystem.pathNodes[currentTargetIndex].transform.forward);
-                if (tmpangle > 120)
+                angleToNodeHeading = Vector3.Angle(transform.forward, roadSystem.pathNodes[currentTargetIndex].transform.forward);
+                if (angleToNodeHeading > 120)
                 {
                     if (FloatEqual(wrongentertime, -1))
                     {
                         wrongentertime = Time.time;
                     }
-                    tmptime = Time.time - wrongentertime;
+                    wrongWayTime = Time.time - wrongentertime;
 
                     //0.4Sec,Init WrongWay
-                    if (tmptime > 0.4f)
+                    if (wrongWayTime > 0.4f)
                     {
                         gamescene.WrongWay();
                     }
 
                     //2s,Recover
-                    if (tmptime > 2.0f)
+                    if (wrongWayTime > 2.0f)
                     {
                         ResetCar();
                         wrongentertime = -1;
@@ -2827,7 +2827,7 @@ public class XCarController : MonoBehaviour
     XCarController bcar;
     private float carupsidedownCount;
     private float playerblockCount;
-    float tmpangle;
+    float angleToNodeHeading;
 
     private bool CanSteer = true;
     private IEnumerator AICarDodge()
@@ -2904,18 +2904,18 @@ public class XCarController : MonoBehaviour
         {
             return;
         }
-        tmpanglez = JudgeAngleZ(carTransform.eulerAngles.z);
+        rollAngle = JudgeAngleZ(carTransform.eulerAngles.z);
         // The roll angle is wrapped into 0..360. Between 80° and 280° (on the side or upside
         // down), a spin of 15 about the forward axis is forced while the current spin is slower.
         // The sign turns the car back toward upright.
-        if (tmpanglez >= 80 && tmpanglez <= 180)
+        if (rollAngle >= 80 && rollAngle <= 180)
         {
             if (carrig.angularVelocity.magnitude < 15)
             {
                 carrig.angularVelocity = transform.forward * -15;
             }
         }
-        else if (tmpanglez >= 180 && tmpanglez <= 280)
+        else if (rollAngle >= 180 && rollAngle <= 280)
         {
             if (carrig.angularVelocity.magnitude < 15)
             {
@@ -2924,7 +2924,7 @@ public class XCarController : MonoBehaviour
         }
     }
 
-    private float tmpanglez;
+    private float rollAngle;
 
     private float JudgeAngleZ(float z)
     {
