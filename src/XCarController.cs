@@ -188,8 +188,8 @@ public class XCarController : MonoBehaviour
     private Vector3 steerRotCenter;
     private Material CarMaterial;
 
-    private int tmproadindex = -1;
-    private int tmpterrainindex = -1;
+    private int roadHitIndex = -1;
+    private int terrainHitIndex = -1;
 
     public Vector3 RunningForward { get { return runningForward; } }
 
@@ -907,7 +907,7 @@ public class XCarController : MonoBehaviour
 
     private int lateupdatecount = 0;
     bool RoadFound;
-    private GameObject tempobj;
+    private GameObject hitObject;
 
     public void LateUpdate()
     {
@@ -921,8 +921,8 @@ public class XCarController : MonoBehaviour
         }
         lateupdatecount = 0;
         RoadFound = false;
-        tmproadindex = -1;
-        tmpterrainindex = -1;
+        roadHitIndex = -1;
+        terrainHitIndex = -1;
         // Every 10th LateUpdate, a ray is cast 8 units down from 2 units above the car. A road hit
         // wins at once. Otherwise the last terrain hit is used. The shadow plane is placed 0.3
         // above the chosen point.
@@ -931,28 +931,28 @@ public class XCarController : MonoBehaviour
         {
             for (int i = 0; i < hitGround.Length; i++)
             {
-                tempobj = hitGround[i].collider.gameObject;
-                if (tempobj.layer == Var.LAYER_Road)
+                hitObject = hitGround[i].collider.gameObject;
+                if (hitObject.layer == Var.LAYER_Road)
                 {
                     RoadFound = true;
-                    tmproadindex = i;
+                    roadHitIndex = i;
                     break;
                 }
-                if (tempobj.layer == Var.LAYER_Terrain)
+                if (hitObject.layer == Var.LAYER_Terrain)
                 {
                     RoadFound = true;
-                    tmpterrainindex = i;
+                    terrainHitIndex = i;
                 }
             }
             if (RoadFound)
             {
-                if (tmproadindex != -1)
+                if (roadHitIndex != -1)
                 {
-                    ShadowPlaneParent.position = hitGround[tmproadindex].point + Vector3.up * 0.3f;
+                    ShadowPlaneParent.position = hitGround[roadHitIndex].point + Vector3.up * 0.3f;
                 }
                 else
                 {
-                    ShadowPlaneParent.position = hitGround[tmpterrainindex].point + Vector3.up * 0.3f;
+                    ShadowPlaneParent.position = hitGround[terrainHitIndex].point + Vector3.up * 0.3f;
                 }
             }
         }
