@@ -1293,15 +1293,15 @@ public class XCarController : MonoBehaviour
         {
             curTargetPos_Left = targetPosition + carTransform.right * -8;
             curTargetPos_Right = targetPosition + carTransform.right * 8;
-            Angle1 = Mathf.Abs(Vector3.Angle((targetPosition - carTransform.position), roadSystem.pathNodes[currentTargetIndex].prePoints[0].transform.forward));
-            Angle2 = Mathf.Abs(Vector3.Angle((curTargetPos_Left - carTransform.position), roadSystem.pathNodes[currentTargetIndex].prePoints[0].transform.forward));
-            Angle3 = Mathf.Abs(Vector3.Angle((curTargetPos_Right - carTransform.position), roadSystem.pathNodes[currentTargetIndex].prePoints[0].transform.forward));
-            tempFloat = Mathf.Min(Angle1, Angle2, Angle3);
-            if (tempFloat == Angle2)
+            angleToCenter = Mathf.Abs(Vector3.Angle((targetPosition - carTransform.position), roadSystem.pathNodes[currentTargetIndex].prePoints[0].transform.forward));
+            angleToLeft = Mathf.Abs(Vector3.Angle((curTargetPos_Left - carTransform.position), roadSystem.pathNodes[currentTargetIndex].prePoints[0].transform.forward));
+            angleToRight = Mathf.Abs(Vector3.Angle((curTargetPos_Right - carTransform.position), roadSystem.pathNodes[currentTargetIndex].prePoints[0].transform.forward));
+            tempFloat = Mathf.Min(angleToCenter, angleToLeft, angleToRight);
+            if (tempFloat == angleToLeft)
             {
                 targetPosition = curTargetPos_Left;
             }
-            else if (tempFloat == Angle3)
+            else if (tempFloat == angleToRight)
             {
                 targetPosition = curTargetPos_Right;
             }
@@ -1440,7 +1440,7 @@ public class XCarController : MonoBehaviour
     private Vector3 curTargetPos_Left;
     private Vector3 curTargetPos_Right;
     private float Dis1, Dis2, Dis3;
-    private float Angle1, Angle2, Angle3;
+    private float angleToCenter, angleToLeft, angleToRight;
     public float DodgeDir = 0;
     private int AIUpdateFrameDelay = 0;
     public void AIUpdateNewNew()
@@ -1467,15 +1467,15 @@ public class XCarController : MonoBehaviour
         {
             curTargetPos_Left = targetPosition + carTransform.right * -8;
             curTargetPos_Right = targetPosition + carTransform.right * 8;
-            Angle1 = Mathf.Abs(Vector3.Angle((targetPosition - carTransform.position), tempVector3));
-            Angle2 = Mathf.Abs(Vector3.Angle((curTargetPos_Left - carTransform.position), tempVector3));
-            Angle3 = Mathf.Abs(Vector3.Angle((curTargetPos_Right - carTransform.position), tempVector3));
-            tempFloat = Mathf.Min(Angle1, Angle2, Angle3);
-            if (tempFloat == Angle2)
+            angleToCenter = Mathf.Abs(Vector3.Angle((targetPosition - carTransform.position), tempVector3));
+            angleToLeft = Mathf.Abs(Vector3.Angle((curTargetPos_Left - carTransform.position), tempVector3));
+            angleToRight = Mathf.Abs(Vector3.Angle((curTargetPos_Right - carTransform.position), tempVector3));
+            tempFloat = Mathf.Min(angleToCenter, angleToLeft, angleToRight);
+            if (tempFloat == angleToLeft)
             {
                 targetPosition = curTargetPos_Left;
             }
-            else if (tempFloat == Angle3)
+            else if (tempFloat == angleToRight)
             {
                 targetPosition = curTargetPos_Right;
             }
