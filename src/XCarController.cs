@@ -286,7 +286,7 @@ public class XCarController : MonoBehaviour
     private Vector3 tempVector3;
     private float steerDeltaAngular;
     public int crushtime;
-    private Projector tmpp;
+    private Projector shadowProjectorComponent;
 
     public float maxFloatTime = 5f;
     public float maxUpAngle = 50f;
@@ -645,10 +645,10 @@ public class XCarController : MonoBehaviour
         if (!isAICar)
         {
             ShadowProjector = GameHelper.CreateGameObject(XGameConfigs.instance.FX_ShadowProjector, shadowProjectorParent.transform, "ShadowProjector");
-            tmpp = ShadowProjector.GetComponent<Projector>();
-            tmpp.farClipPlane = 25.0f;
-            tmpp.aspectRatio = Var.ShadowProjectorParameters[carData.GetCarData().index].x;
-            tmpp.orthoGraphicSize = Var.ShadowProjectorParameters[carData.GetCarData().index].y;
+            shadowProjectorComponent = ShadowProjector.GetComponent<Projector>();
+            shadowProjectorComponent.farClipPlane = 25.0f;
+            shadowProjectorComponent.aspectRatio = Var.ShadowProjectorParameters[carData.GetCarData().index].x;
+            shadowProjectorComponent.orthoGraphicSize = Var.ShadowProjectorParameters[carData.GetCarData().index].y;
 
             GameObject DirtEffect1 = GameHelper.CreateGameObject(XGameConfigs.instance.FX_PlayerDirt, PlayerDirtParent[0], "DirtEffect");
             GameObject DirtEffect2 = GameHelper.CreateGameObject(XGameConfigs.instance.FX_PlayerDirt, PlayerDirtParent[1], "DirtEffect");
@@ -736,10 +736,10 @@ public class XCarController : MonoBehaviour
 
         brakeLightL.flare = XGameConfigs.instance.flareSceneRear;
         brakeLightR.flare = XGameConfigs.instance.flareSceneRear;
-        LensFlareSensor brakeLightLxg = brakeLightL.GetComponent<LensFlareSensor>();
-        LensFlareSensor brakeLightRxg = brakeLightR.GetComponent<LensFlareSensor>();
-        brakeLightLxg.maxBrightness = XGameConfigs.instance.flareSceneRearBrightness;
-        brakeLightRxg.maxBrightness = XGameConfigs.instance.flareSceneRearBrightness;
+        LensFlareSensor brakeLightLSensor = brakeLightL.GetComponent<LensFlareSensor>();
+        LensFlareSensor brakeLightRSensor = brakeLightR.GetComponent<LensFlareSensor>();
+        brakeLightLSensor.maxBrightness = XGameConfigs.instance.flareSceneRearBrightness;
+        brakeLightRSensor.maxBrightness = XGameConfigs.instance.flareSceneRearBrightness;
 
         if (warningLightsParent != null)
         {
