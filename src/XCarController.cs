@@ -2507,8 +2507,7 @@ public class XCarController : MonoBehaviour
             {
                 // Skid volume follows body slip, up to full at MAX_DRIFT_BODY_ANGLE. The volume is
                 // left alone between 2° and the drift state.
-                float volume = Mathf.Lerp(0, 1, carAngleABS / MAX_DRIFT_BODY_ANGLE);
-                skidSound.volume = volume;
+                skidSound.volume = Mathf.Lerp(0, 1, carAngleABS / MAX_DRIFT_BODY_ANGLE);
             }
             else if (carAngleABS < 2)
             {
