@@ -3571,23 +3571,23 @@ public class XCarController : MonoBehaviour
     {
         // A pickup without ItemValue adds 33% of the bar. Exactly 33 picks the blue effect, and
         // any other value the yellow one.
-        int tmpnitropercent = 33;
+        int pickupPercent = 33;
         if (Trigger.GetComponent<ItemValue>())
         {
-            tmpnitropercent = Trigger.GetComponent<ItemValue>().Value;
+            pickupPercent = Trigger.GetComponent<ItemValue>().Value;
         }
         // The stored fraction is first rebuilt from nitroTime, so a running boost is not counted
         // twice. nitroTime then follows the stored fraction, while the shown bar only adds the
         // pickup.
         nitroPercentX = nitroTime / nitroMaxTime;
-        nitroPercentX += tmpnitropercent * 0.01f;
+        nitroPercentX += pickupPercent * 0.01f;
         nitroPercentX = Mathf.Clamp01(nitroPercentX);
-        nitroPercentShow += tmpnitropercent * 0.01f;
+        nitroPercentShow += pickupPercent * 0.01f;
         nitroPercentShow = Mathf.Clamp01(nitroPercentShow);
         nitroTime = nitroMaxTime * nitroPercentX;
         if (!GlobalDefine.IsSmallPhone())
         {
-            if (tmpnitropercent == 33)
+            if (pickupPercent == 33)
             {
                 Singleton<FXManager>.Instance.NOSGet(Trigger.transform.position, Nos1Get);
             }
