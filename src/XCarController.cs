@@ -1796,7 +1796,7 @@ public class XCarController : MonoBehaviour
         // This is the only early exit for a straight line. It needs both a zero steer input and a
         // settled drift angle. A drift that is still unwinding keeps the car turning even with no
         // input.
-        if (Mathf.Abs(steerValue) < 0.00001f && Mathf.Abs(Drift_Angle_Symbol) < 0.001f)
+        if (Mathf.Abs(steerValue) < 0.00001f && Mathf.Abs(driftAngle) < 0.001f)
         {
             steerDirection = SteerDirection.None;
             steerAngle = 0;
@@ -1821,7 +1821,7 @@ public class XCarController : MonoBehaviour
             {
                 // Only the player gets this term. The drift angle adds up to 35% of the
                 // speed-limited steer angle: a 90° drift adds 0.35*maxSteerAngle*curve.
-                steerAngle += Drift_Angle_Symbol / 90.0f * maxSteerAngle * tempFloat * 0.35f;
+                steerAngle += driftAngle / 90.0f * maxSteerAngle * tempFloat * 0.35f;
             }
         }
         if (floating)
@@ -1861,11 +1861,11 @@ public class XCarController : MonoBehaviour
         }
         else if (state == CarState.Drift)
         {
-            if (Drift_Angle_Symbol > 0.001f)
+            if (driftAngle > 0.001f)
             {
                 driftDirection = SteerDirection.Right;
             }
-            else if (Drift_Angle_Symbol < -0.001f)
+            else if (driftAngle < -0.001f)
             {
                 driftDirection = SteerDirection.Left;
             }
@@ -1874,7 +1874,7 @@ public class XCarController : MonoBehaviour
             {
                 // A drifting player turns at 80% of the normal rate, rising to 100% at a 90° drift
                 // angle. Tilt control takes a further 25% off.
-                steerDeltaAngular *= 0.8f + Mathf.Abs(Drift_Angle_Symbol / 90f) * 0.2f;
+                steerDeltaAngular *= 0.8f + Mathf.Abs(driftAngle / 90f) * 0.2f;
                 if (!isButtonControl)
                 {
                     steerDeltaAngular *= 0.75f;
@@ -2224,7 +2224,7 @@ public class XCarController : MonoBehaviour
     private float nitroingtime;
     private int nitroingtimeint;
     private float driftStartSpeed;
-    private float Drift_Angle_Symbol;
+    private float driftAngle;
 
     float CalcNitroPercent()
     {
@@ -2271,12 +2271,12 @@ public class XCarController : MonoBehaviour
             driftDirection = SteerDirection.Right;
             // A drift always begins at ±30° in the steer direction. A steer value of 0 counts as a
             // left drift.
-            Drift_Angle_Symbol = 30;
+            driftAngle = 30;
         }
         else
         {
             driftDirection = SteerDirection.Left;
-            Drift_Angle_Symbol = -30;
+            driftAngle = -30;
         }
         if (isAICar)
         {
@@ -2319,7 +2319,7 @@ public class XCarController : MonoBehaviour
                 carTransform.RotateAround(Vector3.up, -drifthelpRatio * deltaTime);
             }
 
-            Drift_Angle_Symbol = Mathf.Lerp(Drift_Angle_Symbol, 0, deltaTime * driftReturnRatio);
+            driftAngle = Mathf.Lerp(driftAngle, 0, deltaTime * driftReturnRatio);
         }
 
         if (state == CarState.Run)
@@ -2350,10 +2350,10 @@ public class XCarController : MonoBehaviour
             }
             // The drift angle grows 25°/s at full input, and a further 40°/s once past 35°. It is
             // then clamped to ±MAX_DRIFT_BODY_ANGLE, which InitData sets to 90.
-            Drift_Angle_Symbol += steerValue * 25 * deltaTime;
-            if (Mathf.Abs(Drift_Angle_Symbol) > 35)
+            driftAngle += steerValue * 25 * deltaTime;
+            if (Mathf.Abs(driftAngle) > 35)
             {
-                Drift_Angle_Symbol += steerValue * 40 * deltaTime;
+                driftAngle += steerValue * 40 * deltaTime;
             }
 
             if (steerDirection == driftDirection && !DriftDirChangeFlag)
@@ -2368,11 +2368,11 @@ public class XCarController : MonoBehaviour
             {
                 if (DriftDirChangeFlag)
                 {
-                    Drift_Angle_Symbol = driftCarAngleBody;
+                    driftAngle = driftCarAngleBody;
                     DriftDirChangeFlag = false;
                 }
-                Drift_Angle_Symbol += steerValue * 40 * deltaTime;
-                if (Mathf.Abs(Drift_Angle_Symbol) < 15)
+                driftAngle += steerValue * 40 * deltaTime;
+                if (Mathf.Abs(driftAngle) < 15)
                 {
                     if (!isAICar)
                     {
@@ -2382,8 +2382,8 @@ public class XCarController : MonoBehaviour
                 }
 
             }
-            Drift_Angle_Symbol = Mathf.Clamp(Drift_Angle_Symbol, -MAX_DRIFT_BODY_ANGLE, MAX_DRIFT_BODY_ANGLE);
-            driftCarAngleBody = Mathf.Lerp(driftCarAngleBody, Drift_Angle_Symbol, deltaTime * 2.5f);
+            driftAngle = Mathf.Clamp(driftAngle, -MAX_DRIFT_BODY_ANGLE, MAX_DRIFT_BODY_ANGLE);
+            driftCarAngleBody = Mathf.Lerp(driftCarAngleBody, driftAngle, deltaTime * 2.5f);
             if (Mathf.Abs(driftCarAngleBody) > MAX_DRIFT_BODY_ANGLE)
             {
                 driftCarAngleBody = (driftCarAngleBody > 0) ? MAX_DRIFT_BODY_ANGLE : -MAX_DRIFT_BODY_ANGLE;
@@ -2596,7 +2596,7 @@ public class XCarController : MonoBehaviour
                     CancelInvoke("DelayedInactiveDriftLabel");
                     Invoke("DelayedInactiveDriftLabel", 1f);
                 }
-                Drift_Angle_Symbol = 0;
+                driftAngle = 0;
                 break;
             case CarState.Reverse:
                 if (!isAICar)
@@ -2692,7 +2692,7 @@ public class XCarController : MonoBehaviour
                     carTransform.forward = carBodyTransform.forward;
                     runningForward = carTransform.forward;
                     driftCarAngleBody = 0;
-                    Drift_Angle_Symbol = 0;
+                    driftAngle = 0;
                     SetState(CarState.Run);
                     AudioController.instance.stop(AudioType.Skid);
                     tempVector3 = runningForward * currentSpeed;
@@ -2745,7 +2745,7 @@ public class XCarController : MonoBehaviour
                 carTransform.forward = carBodyTransform.forward;
                 runningForward = carTransform.forward;
                 driftCarAngleBody = 0;
-                Drift_Angle_Symbol = 0;
+                driftAngle = 0;
                 SetState(CarState.Run);
                 if (!floating)
                 {
@@ -3104,7 +3104,7 @@ public class XCarController : MonoBehaviour
         colliderObject.layer = Var.LAYER_CarDamage;
         runningForward = carTransform.forward;
         carBodyTransform.localEulerAngles = Vector3.zero;
-        Drift_Angle_Symbol = 0;
+        driftAngle = 0;
 
         // Camera
         if (!isAICar && carCamera != null)
@@ -3302,7 +3302,7 @@ public class XCarController : MonoBehaviour
         colliderObject.layer = Var.LAYER_CarDamage;
         runningForward = carTransform.forward;
         carBodyTransform.localEulerAngles = Vector3.zero;
-        Drift_Angle_Symbol = 0;
+        driftAngle = 0;
 
         // Camera
         if (!isAICar && carCamera != null)
