@@ -1677,7 +1677,7 @@ public class XCarController : MonoBehaviour
     {
         switch (GamePreferences.Instance.ControlType)
         {
-            case 0:
+            case ControlType.Gear1:
                 steerValue = 0;
                 if (isAICar && inputSteer != null) // For AI Input
                 {
@@ -3517,7 +3517,7 @@ public class XCarController : MonoBehaviour
             }
             else if (TriggerName.Equals(Tutorial_Drift))
             {
-                if (!isAICar && GamePreferences.Instance.ControlType == 0)
+                if (!isAICar && GamePreferences.Instance.ControlType == ControlType.Gear1)
                 {
                     TutorialManager.instance.onHintDrift();
                 }
