@@ -93,9 +93,9 @@ public class PlayerData
 	
 	public int _LastCanPlay;
 	private bool islockedlevel = false;
-	private int levelstartmp = 0;
+	private int oldLevelStar = 0;
 	public int _TotalStar;
-	private string levelmissionstr = null;
+	private string levelMissionKey = null;
 	public bool BeginnerPackPurchased = false;
 	public bool ToolsPackPurchased = false;
 	public bool UpgradePackPurchased = false;
@@ -498,11 +498,11 @@ public class PlayerData
 	/// </summary>
 	public void SetLevelStar(int Levelindex, int starnum)
 	{
-		levelstartmp = GetLevelStar(Levelindex);
-		if(starnum > levelstartmp)
+		oldLevelStar = GetLevelStar(Levelindex);
+		if(starnum > oldLevelStar)
 		{
 			PlayerPrefs.SetInt(LevelStar_Key_Name_Prefix + Levelindex.ToString(), starnum);
-			_TotalStar += starnum - levelstartmp;
+			_TotalStar += starnum - oldLevelStar;
 			PlayerPrefs.SetInt(TotalStar_Key_Name_Prefix, _TotalStar);
 		}
 	}
@@ -516,9 +516,9 @@ public class PlayerData
 	public bool GetLevelMissionPassed(int levelindex, int missionindex)
 	{
 		// Builds a key such as "Level3Mission1" from the level and mission numbers.
-		levelmissionstr = Level_Key_Name_Prefix + levelindex.ToString() + Mission_Key_Name_Prefix + missionindex.ToString();
+		levelMissionKey = Level_Key_Name_Prefix + levelindex.ToString() + Mission_Key_Name_Prefix + missionindex.ToString();
 		
-		return (PlayerPrefs.GetInt(levelmissionstr, 0) == 1? true:false);
+		return (PlayerPrefs.GetInt(levelMissionKey, 0) == 1? true:false);
 	}
 
 	/// <summary>
@@ -526,11 +526,11 @@ public class PlayerData
 	/// </summary>
 	public void SetLevelMissionPassed(int levelindex, int missionindex, bool passed)
 	{
-		levelmissionstr = Level_Key_Name_Prefix + levelindex.ToString() + Mission_Key_Name_Prefix + missionindex.ToString();
+		levelMissionKey = Level_Key_Name_Prefix + levelindex.ToString() + Mission_Key_Name_Prefix + missionindex.ToString();
 		
-		if(PlayerPrefs.GetInt(levelmissionstr, 0) == 1)
+		if(PlayerPrefs.GetInt(levelMissionKey, 0) == 1)
 			return;
-		PlayerPrefs.SetInt(levelmissionstr, passed? 1: 0);
+		PlayerPrefs.SetInt(levelMissionKey, passed? 1: 0);
 	}
 	
 	public void SetBrickHighScore(int score)
