@@ -61,13 +61,13 @@ public class DataLoader
       // Files are split on '\n'. If that gives a single line, the split falls back to '\r' for
       // files using only carriage returns. Line 0 is a header, so the line count minus one is the
       // maximum number of data rows.
-      string[] tempStringArray = tempLoadText.text.Split("\n"[0]);
-      int maxCarId = tempStringArray.Length - 1;
+      string[] lines = tempLoadText.text.Split("\n"[0]);
+      int maxCarId = lines.Length - 1;
 
       if (maxCarId <= 0)
       {
-          tempStringArray = tempLoadText.text.Split("\r"[0]);
-          maxCarId = tempStringArray.Length - 1;
+          lines = tempLoadText.text.Split("\r"[0]);
+          maxCarId = lines.Length - 1;
       }
       // MAX_CAR_COUNT starts at the line count and is cut to the index of the first row with an
       // empty code. This stops at a trailing blank line.
@@ -77,7 +77,7 @@ public class DataLoader
       for (int ii = 1; ii <= maxCarId; ii++)
       {
           int iii = ii - 1;
-          string[] sp = tempStringArray[ii].Split(',');
+          string[] sp = lines[ii].Split(',');
           if (sp.Length <= 0 || Utils.isNull(sp[0]))
           {
               Var.MAX_CAR_COUNT = iii;
@@ -143,17 +143,17 @@ public class DataLoader
     // One row a season: a column for each mission, the map types of its levels split by '|'.
     public static void LoadSeasonData()
     {
-        string[] tempStringArr = (Resources.Load("Season", typeof(TextAsset)) as TextAsset).text.Split("\n"[0]);
-        mapSeasons = new DataSeason[tempStringArr.Length - 2];
+        string[] lines = (Resources.Load("Season", typeof(TextAsset)) as TextAsset).text.Split("\n"[0]);
+        mapSeasons = new DataSeason[lines.Length - 2];
         for (int i = 0; i < mapSeasons.Length; i++)
         {
-            string[] temp1 = tempStringArr[i + 1].Split(',');
+            string[] columns = lines[i + 1].Split(',');
             mapSeasons[i] = new DataSeason();
-            mapSeasons[i].count = temp1.Length - 1;
-            mapSeasons[i].missions = new DataMission[temp1.Length - 1];
+            mapSeasons[i].count = columns.Length - 1;
+            mapSeasons[i].missions = new DataMission[columns.Length - 1];
             for (int j = 0; j < mapSeasons[i].count; j++)
             {
-                string[] types = temp1[j + 1].Split('|');
+                string[] types = columns[j + 1].Split('|');
                 mapSeasons[i].missions[j] = new DataMission();
                 mapSeasons[i].missions[j].count = types.Length;
                 mapSeasons[i].missions[j].levels = new DataLevel[types.Length];
@@ -168,16 +168,16 @@ public class DataLoader
 
     public static void LoadTaskData()
     {
-        string[] tempStringArr = (Resources.Load("Task", typeof(TextAsset)) as TextAsset).text.Split("\n"[0]);
-        taskList = new ItemTask[tempStringArr.Length - 2];
+        string[] lines = (Resources.Load("Task", typeof(TextAsset)) as TextAsset).text.Split("\n"[0]);
+        taskList = new ItemTask[lines.Length - 2];
         for (int i = 0; i < taskList.Length; i++)
         {
-            string[] temp1 = tempStringArr[i + 1].Split(',');
+            string[] columns = lines[i + 1].Split(',');
             taskList[i] = new ItemTask();
-            taskList[i].id = int.Parse(temp1[0]);
-            taskList[i].id_big = int.Parse(temp1[1]);
-            taskList[i].count = int.Parse(temp1[2]);
-            taskList[i].reward = int.Parse(temp1[3]);
+            taskList[i].id = int.Parse(columns[0]);
+            taskList[i].id_big = int.Parse(columns[1]);
+            taskList[i].count = int.Parse(columns[2]);
+            taskList[i].reward = int.Parse(columns[3]);
         }
     }
 
@@ -194,12 +194,12 @@ public class DataLoader
 
         TextAsset tempLoadText = Resources.Load("Car" + index.ToString() + "Decal", typeof(TextAsset)) as TextAsset;
         if (tempLoadText == null) return;
-        string[] tempStringArr = tempLoadText.text.Split("\n"[0]);
-        int max = tempStringArr.Length - 1;
+        string[] lines = tempLoadText.text.Split("\n"[0]);
+        int max = lines.Length - 1;
         if (max <= 0)
         {
-            tempStringArr = tempLoadText.text.Split("\r"[0]);
-            max = tempStringArr.Length - 1;
+            lines = tempLoadText.text.Split("\r"[0]);
+            max = lines.Length - 1;
         }
 
         // Lines 1 to max-1 hold decals, giving max-1 entries. The decal array is written only on
@@ -213,10 +213,10 @@ public class DataLoader
                 {
                     int number;
                     string[] temp0;
-                    string[] temp1 = tempStringArr[i].Split(',');
+                    string[] columns = lines[i].Split(',');
                     carDataArray[ii].Decals[i - 1] = new DecalData();
-                    carDataArray[ii].Decals[i - 1].DecalIndex = int.Parse(temp1[0]);
-                    number = int.Parse(temp1[1]);
+                    carDataArray[ii].Decals[i - 1].DecalIndex = int.Parse(columns[0]);
+                    number = int.Parse(columns[1]);
                     carDataArray[ii].Decals[i - 1].DecalPartNumbers = number;
                     carDataArray[ii].Decals[i - 1].DecalPositions = new Vector3[number];
                     carDataArray[ii].Decals[i - 1].DecalEulars = new Vector3[number];
@@ -224,7 +224,7 @@ public class DataLoader
                     {
                         // Each decal part takes two columns starting at column 2, and the first of
                         // each pair is split on '|'.
-                        temp0 = temp1[2 + j * 2].Split('|');
+                        temp0 = columns[2 + j * 2].Split('|');
                     }
                 }
 
@@ -301,26 +301,26 @@ public class DataLoader
     public static void LoadLevelData()
     {
         TextAsset tempLoadText = Resources.Load("Mission", typeof(TextAsset)) as TextAsset;
-        string[] tempStringArr = tempLoadText.text.Split("\n"[0]);
-        int max = tempStringArr.Length - 1;
+        string[] lines = tempLoadText.text.Split("\n"[0]);
+        int max = lines.Length - 1;
         if (max <= 0)
         {
-            tempStringArr = tempLoadText.text.Split("\r"[0]);
-            max = tempStringArr.Length - 1;
+            lines = tempLoadText.text.Split("\r"[0]);
+            max = lines.Length - 1;
         }
         // Header line plus the line count minus 2. The last split element is dropped, which fits a
         // file ending in a newline.
         leveldatas = new LevelData[max-1];
         for (int i = 0; i < leveldatas.Length; i++)
         {
-            string[] temp1 = tempStringArr[i + 1].Split(','); 
+            string[] columns = lines[i + 1].Split(','); 
             leveldatas[i] = new LevelData();
-            leveldatas[i].LevelID = int.Parse(temp1[0]);
-            leveldatas[i].LevelIndex = int.Parse(temp1[1]);
-            leveldatas[i].SceneIndex = int.Parse(temp1[2]);
-            leveldatas[i].MapName = temp1[3].Trim();
-            leveldatas[i].Matchtype = MatchTypeAnalyse.GetMatchTypeFromInt(int.Parse(temp1[4]));
-            leveldatas[i].LapNumber = int.Parse(temp1[5]);
+            leveldatas[i].LevelID = int.Parse(columns[0]);
+            leveldatas[i].LevelIndex = int.Parse(columns[1]);
+            leveldatas[i].SceneIndex = int.Parse(columns[2]);
+            leveldatas[i].MapName = columns[3].Trim();
+            leveldatas[i].Matchtype = MatchTypeAnalyse.GetMatchTypeFromInt(int.Parse(columns[4]));
+            leveldatas[i].LapNumber = int.Parse(columns[5]);
             // Each mission takes three columns: type, value and reward. Missions occupy columns 6
             // to 14, and the columns up to 20 are skipped before the all-star reward at 21.
             leveldatas[i].Missions = new LevelMission[MissionInfoParts];
@@ -328,14 +328,14 @@ public class DataLoader
             for (int j = 0; j < leveldatas[i].Missions.Length; j++)
             {
                 leveldatas[i].Missions[j] = new LevelMission();
-                leveldatas[i].Missions[j].mtype = MissionTypeAnalyse.Int2Type(int.Parse(temp1[6 + j * 3]));
-                leveldatas[i].Missions[j].mvalue = int.Parse(temp1[7 + j * 3]);
-                leveldatas[i].Missions[j].mreward = int.Parse(temp1[8 + j * 3]);
+                leveldatas[i].Missions[j].mtype = MissionTypeAnalyse.Int2Type(int.Parse(columns[6 + j * 3]));
+                leveldatas[i].Missions[j].mvalue = int.Parse(columns[7 + j * 3]);
+                leveldatas[i].Missions[j].mreward = int.Parse(columns[8 + j * 3]);
             }
-            leveldatas[i].AllStarRewardID = int.Parse(temp1[21]);
-            leveldatas[i].AllStarRewardValue = int.Parse(temp1[22]);
-            leveldatas[i].StartNode = int.Parse(temp1[23]);
-            leveldatas[i].EndNode = int.Parse(temp1[24]);
+            leveldatas[i].AllStarRewardID = int.Parse(columns[21]);
+            leveldatas[i].AllStarRewardValue = int.Parse(columns[22]);
+            leveldatas[i].StartNode = int.Parse(columns[23]);
+            leveldatas[i].EndNode = int.Parse(columns[24]);
         }
 
     }
@@ -343,22 +343,22 @@ public class DataLoader
     public static void LoadLicenseLevelData()
     {
         TextAsset tempLoadText = Resources.Load("LicenseLevelData", typeof(TextAsset)) as TextAsset;
-        string[] tempStringArr = tempLoadText.text.Split("\n"[0]);
-        int max = tempStringArr.Length - 1;
+        string[] lines = tempLoadText.text.Split("\n"[0]);
+        int max = lines.Length - 1;
         if (max <= 0)
         {
-            tempStringArr = tempLoadText.text.Split("\r"[0]);
-            max = tempStringArr.Length - 1;
+            lines = tempLoadText.text.Split("\r"[0]);
+            max = lines.Length - 1;
         }
         Licenseleveldatas = new LicenseLevelData[max - 1];
         for (int i = 0; i < Licenseleveldatas.Length; i++)
         {
-            string[] temp1 = tempStringArr[i + 1].Split(',');
+            string[] columns = lines[i + 1].Split(',');
             Licenseleveldatas[i] = new LicenseLevelData();
-            Licenseleveldatas[i].LevelID = int.Parse(temp1[0]);
-            Licenseleveldatas[i].StartNode = int.Parse(temp1[1]);
-            Licenseleveldatas[i].EndNode = int.Parse(temp1[2]);
-            Licenseleveldatas[i].LimitedTime = Utils.parseFloat(temp1[3]);
+            Licenseleveldatas[i].LevelID = int.Parse(columns[0]);
+            Licenseleveldatas[i].StartNode = int.Parse(columns[1]);
+            Licenseleveldatas[i].EndNode = int.Parse(columns[2]);
+            Licenseleveldatas[i].LimitedTime = Utils.parseFloat(columns[3]);
         }
     }
     public static FinishLevelReward[] finishrewards;
@@ -366,21 +366,21 @@ public class DataLoader
     public static void LoadFinishLevelRewardData()
     {
         TextAsset tempLoadText = Resources.Load("MissionReward", typeof(TextAsset)) as TextAsset;
-        string[] tempStringArr = tempLoadText.text.Split("\n"[0]);
-        int max = tempStringArr.Length - 1;
+        string[] lines = tempLoadText.text.Split("\n"[0]);
+        int max = lines.Length - 1;
         if (max <= 0)
         {
-            tempStringArr = tempLoadText.text.Split("\r"[0]);
-            max = tempStringArr.Length - 1;
+            lines = tempLoadText.text.Split("\r"[0]);
+            max = lines.Length - 1;
         }
         finishrewards = new FinishLevelReward[max-1];
         for (int i = 0; i < finishrewards.Length; i++)
         {
-            string[] temp1 = tempStringArr[i + 1].Split(',');
+            string[] columns = lines[i + 1].Split(',');
             finishrewards[i] = new FinishLevelReward();
-            finishrewards[i].ChestID = int.Parse(temp1[0]);
-            finishrewards[i].Level = int.Parse(temp1[1]);
-            finishrewards[i].Star = int.Parse(temp1[2]);
+            finishrewards[i].ChestID = int.Parse(columns[0]);
+            finishrewards[i].Level = int.Parse(columns[1]);
+            finishrewards[i].Star = int.Parse(columns[2]);
             finishrewards[i].ItemID = new int[5];
             finishrewards[i].ItemNum = new int[5];
             finishrewards[i].ItemWeight = new int[5];
@@ -388,60 +388,60 @@ public class DataLoader
             // weights at 13-17.
             for (int j = 0; j < 5;j++ )
             {
-                finishrewards[i].ItemID[j] = int.Parse(temp1[3 + j]);
-                finishrewards[i].ItemNum[j] = int.Parse(temp1[8 + j]);
-                finishrewards[i].ItemWeight[j] = int.Parse(temp1[13 + j]);
+                finishrewards[i].ItemID[j] = int.Parse(columns[3 + j]);
+                finishrewards[i].ItemNum[j] = int.Parse(columns[8 + j]);
+                finishrewards[i].ItemWeight[j] = int.Parse(columns[13 + j]);
             }
-            finishrewards[i].FirstSpinRewardIndex = int.Parse(temp1[18]);
+            finishrewards[i].FirstSpinRewardIndex = int.Parse(columns[18]);
         }
     }
     public static ItemInfo[] itemdatas;
     public static void LoadItemData()
     {
         TextAsset tempLoadText = Resources.Load("Item", typeof(TextAsset)) as TextAsset;
-        string[] tempStringArr = tempLoadText.text.Split("\n"[0]);
-        int max = tempStringArr.Length - 1;
+        string[] lines = tempLoadText.text.Split("\n"[0]);
+        int max = lines.Length - 1;
         if (max <= 0)
         {
-            tempStringArr = tempLoadText.text.Split("\r"[0]);
-            max = tempStringArr.Length - 1;
+            lines = tempLoadText.text.Split("\r"[0]);
+            max = lines.Length - 1;
         }
         itemdatas = new ItemInfo[max-1];
         for (int i = 0; i < itemdatas.Length; i++ )
         {
-            string[] temp1 = tempStringArr[i+1].Split(',');
+            string[] columns = lines[i+1].Split(',');
             itemdatas[i] = new ItemInfo();
-            itemdatas[i].ItemID = int.Parse(temp1[0]);
-            itemdatas[i].ItemName = temp1[1].Trim();
-            itemdatas[i].ItemTexName = temp1[2].Trim();
+            itemdatas[i].ItemID = int.Parse(columns[0]);
+            itemdatas[i].ItemName = columns[1].Trim();
+            itemdatas[i].ItemTexName = columns[2].Trim();
         }
     }
     public static LotteryItemRecord[] Lotteryrecords;
     public static void LoadLotteryData()
     {
         TextAsset tempLoadText = Resources.Load("Chest", typeof(TextAsset)) as TextAsset;
-        string[] tempStringArr = tempLoadText.text.Split("\n"[0]);
-        int max = tempStringArr.Length - 1;
+        string[] lines = tempLoadText.text.Split("\n"[0]);
+        int max = lines.Length - 1;
         if (max <= 0)
         {
-            tempStringArr = tempLoadText.text.Split("\r"[0]);
-            max = tempStringArr.Length - 1;
+            lines = tempLoadText.text.Split("\r"[0]);
+            max = lines.Length - 1;
         }
         Lotteryrecords = new LotteryItemRecord[max - 1];
         for (int i = 0; i < Lotteryrecords.Length; i++)
         {
-            string[] temp1 = tempStringArr[i + 1].Split(',');
+            string[] columns = lines[i + 1].Split(',');
             Lotteryrecords[i] = new LotteryItemRecord();
-            Lotteryrecords[i].RecordID = int.Parse(temp1[0]);
-            Lotteryrecords[i].ItemID = int.Parse(temp1[1]);
-            Lotteryrecords[i].ItemNum = int.Parse(temp1[2]);
-            Lotteryrecords[i].Chest1Weight = int.Parse(temp1[3]);
-            Lotteryrecords[i].Chest2Weight = int.Parse(temp1[4]);
-            Lotteryrecords[i].Chest3Weight = int.Parse(temp1[5]);
+            Lotteryrecords[i].RecordID = int.Parse(columns[0]);
+            Lotteryrecords[i].ItemID = int.Parse(columns[1]);
+            Lotteryrecords[i].ItemNum = int.Parse(columns[2]);
+            Lotteryrecords[i].Chest1Weight = int.Parse(columns[3]);
+            Lotteryrecords[i].Chest2Weight = int.Parse(columns[4]);
+            Lotteryrecords[i].Chest3Weight = int.Parse(columns[5]);
             // Any nonzero value counts as true.
-            Lotteryrecords[i].Chest1FiveMustHave = int.Parse(temp1[6]) == 0 ? false : true;
-            Lotteryrecords[i].Chest2FiveMustHave = int.Parse(temp1[7]) == 0 ? false : true;
-            Lotteryrecords[i].Chest3FiveMustHave = int.Parse(temp1[8]) == 0 ? false : true;
+            Lotteryrecords[i].Chest1FiveMustHave = int.Parse(columns[6]) == 0 ? false : true;
+            Lotteryrecords[i].Chest2FiveMustHave = int.Parse(columns[7]) == 0 ? false : true;
+            Lotteryrecords[i].Chest3FiveMustHave = int.Parse(columns[8]) == 0 ? false : true;
 
         }
     }
@@ -528,42 +528,42 @@ public class DataLoader
     public static string GetMapName(int levelindex, out int sceneindex, out string leveltype, out int Laps)
     {
         TextAsset tempLoadText = Resources.Load("LevelData", typeof(TextAsset)) as TextAsset;
-        string[] tempStringArr = tempLoadText.text.Split("\n"[0]);
-        int max = tempStringArr.Length - 1;
+        string[] lines = tempLoadText.text.Split("\n"[0]);
+        int max = lines.Length - 1;
         if (max <= 0)
         {
-            tempStringArr = tempLoadText.text.Split("\r"[0]);
-            max = tempStringArr.Length - 1;
+            lines = tempLoadText.text.Split("\r"[0]);
+            max = lines.Length - 1;
         }
-        string[] tempStringArray;
+        string[] columns;
         // A level index past the last row falls back to the first data row.
         if (levelindex > max)
         {
             //lastLevelSceneName
-            tempStringArray = tempStringArr[1].Split(',');
+            columns = lines[1].Split(',');
         }
         else
         {
             //now level
-            tempStringArray = tempStringArr[levelindex].Split(',');
+            columns = lines[levelindex].Split(',');
         }
-        sceneindex = int.Parse(tempStringArray[1]);
-        tempStringArray[2] = tempStringArray[2].Trim();
-        leveltype = tempStringArray[3].Trim();
-        Laps = int.Parse(tempStringArray[4]);
-        return tempStringArray[2];
+        sceneindex = int.Parse(columns[1]);
+        columns[2] = columns[2].Trim();
+        leveltype = columns[3].Trim();
+        Laps = int.Parse(columns[4]);
+        return columns[2];
     }
 
     public static void LoadDecalData(int ii, string carCode)
     {
         TextAsset tempLoadText = Resources.Load("Car" + ii.ToString() + "Decal", typeof(TextAsset)) as TextAsset;
         if (tempLoadText == null) return;
-        string[] tempStringArr = tempLoadText.text.Split("\n"[0]);
-        int max = tempStringArr.Length - 1;
+        string[] lines = tempLoadText.text.Split("\n"[0]);
+        int max = lines.Length - 1;
         if (max <= 0)
         {
-            tempStringArr = tempLoadText.text.Split("\r"[0]);
-            max = tempStringArr.Length - 1;
+            lines = tempLoadText.text.Split("\r"[0]);
+            max = lines.Length - 1;
         }
 
 
@@ -574,16 +574,16 @@ public class DataLoader
         {
             int number;
             string[] temp0;
-            string[] temp1 = tempStringArr[i].Split(',');
+            string[] columns = lines[i].Split(',');
             carDataArray[ii].Decals[i - 1] = new DecalData();
-            carDataArray[ii].Decals[i - 1].DecalIndex = int.Parse(temp1[0]);
-            number = int.Parse(temp1[1]);
+            carDataArray[ii].Decals[i - 1].DecalIndex = int.Parse(columns[0]);
+            number = int.Parse(columns[1]);
             carDataArray[ii].Decals[i - 1].DecalPartNumbers = number;
             carDataArray[ii].Decals[i - 1].DecalPositions = new Vector3[number];
             carDataArray[ii].Decals[i - 1].DecalEulars = new Vector3[number];
             for (int j = 0; j < number; j++)
             {
-                temp0 = temp1[2 + j * 2].Split('|');
+                temp0 = columns[2 + j * 2].Split('|');
             }
         }
     }
@@ -591,13 +591,13 @@ public class DataLoader
     public static void LoadCarUpgradeParameters(int ii, string carCode)
     {
         TextAsset tempLoadText = Resources.Load(carCode, typeof(TextAsset)) as TextAsset;
-        string[] tempStringArray = tempLoadText.text.Split("\n"[0]);
+        string[] lines = tempLoadText.text.Split("\n"[0]);
 
-        int max = tempStringArray.Length - 1;
+        int max = lines.Length - 1;
         if (max <= 0)
         {
-            tempStringArray = tempLoadText.text.Split("\r"[0]);
-            max = tempStringArray.Length - 1;
+            lines = tempLoadText.text.Split("\r"[0]);
+            max = lines.Length - 1;
         }
 
         carDataArray[ii].upgradePriceType = new int[20];
@@ -632,32 +632,32 @@ public class DataLoader
             }
             // Only odd columns from 5 to 15 hold stats. Columns 4, 6 and the others between them,
             // and 17 to 22 apart from 19 and 21, are never read.
-            string[] temp = tempStringArray[j + 2].Split(',');
+            string[] columns = lines[j + 2].Split(',');
 
-            carDataArray[ii].upgradePriceType[j] = int.Parse(temp[1]);
-            carDataArray[ii].upgradePrice[j] = int.Parse(temp[2]);
-            carDataArray[ii].upgradeTime[j] = int.Parse(temp[3]);
+            carDataArray[ii].upgradePriceType[j] = int.Parse(columns[1]);
+            carDataArray[ii].upgradePrice[j] = int.Parse(columns[2]);
+            carDataArray[ii].upgradeTime[j] = int.Parse(columns[3]);
 
-            carDataArray[ii].upgradeTopSpeed[j] = int.Parse(temp[5]);
-            carDataArray[ii].upgradeMaxAcceleration[j] = Utils.parseFloat(temp[7]);
-            carDataArray[ii].upgradeNitroAcceleration[j] = Utils.parseFloat(temp[9]);
-            carDataArray[ii].upgradeBrakeAcceleration[j] = Utils.parseFloat(temp[11]);
-            carDataArray[ii].upgradeDriftAcceleration[j] = Utils.parseFloat(temp[13]);
-            carDataArray[ii].upgradeMaxSteerAngle[j] = Utils.parseFloat(temp[15]);
+            carDataArray[ii].upgradeTopSpeed[j] = int.Parse(columns[5]);
+            carDataArray[ii].upgradeMaxAcceleration[j] = Utils.parseFloat(columns[7]);
+            carDataArray[ii].upgradeNitroAcceleration[j] = Utils.parseFloat(columns[9]);
+            carDataArray[ii].upgradeBrakeAcceleration[j] = Utils.parseFloat(columns[11]);
+            carDataArray[ii].upgradeDriftAcceleration[j] = Utils.parseFloat(columns[13]);
+            carDataArray[ii].upgradeMaxSteerAngle[j] = Utils.parseFloat(columns[15]);
 
-            carDataArray[ii].scoreControl[j] = int.Parse(temp[19]);
-            carDataArray[ii].scoreTotal[j] = int.Parse(temp[21]);
+            carDataArray[ii].scoreControl[j] = int.Parse(columns[19]);
+            carDataArray[ii].scoreTotal[j] = int.Parse(columns[21]);
 
-            carDataArray[ii].Item1ID[j] = int.Parse(temp[23]);
-            carDataArray[ii].Item1Num[j] = int.Parse(temp[24]);
-            carDataArray[ii].Item2ID[j] = int.Parse(temp[25]);
-            carDataArray[ii].Item2Num[j] = int.Parse(temp[26]);
-            carDataArray[ii].Item3ID[j] = int.Parse(temp[27]);
-            carDataArray[ii].Item3Num[j] = int.Parse(temp[28]);
+            carDataArray[ii].Item1ID[j] = int.Parse(columns[23]);
+            carDataArray[ii].Item1Num[j] = int.Parse(columns[24]);
+            carDataArray[ii].Item2ID[j] = int.Parse(columns[25]);
+            carDataArray[ii].Item2Num[j] = int.Parse(columns[26]);
+            carDataArray[ii].Item3ID[j] = int.Parse(columns[27]);
+            carDataArray[ii].Item3Num[j] = int.Parse(columns[28]);
 
-            carDataArray[ii].JumpRaceTopSpeedUP[j] = Utils.parseFloat(temp[29]);
-            carDataArray[ii].JumpRaceForceUP[j] = Utils.parseFloat(temp[30]);
-            carDataArray[ii].JumpRacePointerSpeedUP[j] = Utils.parseFloat(temp[31]);
+            carDataArray[ii].JumpRaceTopSpeedUP[j] = Utils.parseFloat(columns[29]);
+            carDataArray[ii].JumpRaceForceUP[j] = Utils.parseFloat(columns[30]);
+            carDataArray[ii].JumpRacePointerSpeedUP[j] = Utils.parseFloat(columns[31]);
 
             // Upgrade rows come in groups of five. The first row of each group (j = 0, 5, 10, 15)
             // is taken as an absolute value, and the next four add to the previous level. For
