@@ -189,8 +189,7 @@ public class DataLoader
     {
         // The text after the first 'y' in the car code is taken as the car index and used to pick
         // the decal file and the carDataArray slot.
-        string[] temp = carcode.Split('y');
-        int index = int.Parse(temp[1]);
+        int index = int.Parse(carcode.Split('y')[1]);
 
         TextAsset tempLoadText = Resources.Load("Car" + index.ToString() + "Decal", typeof(TextAsset)) as TextAsset;
         if (tempLoadText == null) return;
@@ -284,15 +283,15 @@ public class DataLoader
 			l_lines = l_textAsset.text.Split("\r"[0]);
 			l_maxLevelID = l_lines.Length - 1;
 		}
-		float[] temp = new float[l_maxLevelID];
+		float[] offsets = new float[l_maxLevelID];
 		for (int i = 0; i < l_maxLevelID; i++)
 		{
-			temp[i] = Utils.parseFloat(l_lines[i + 1].Split(',')[1]);
+			offsets[i] = Utils.parseFloat(l_lines[i + 1].Split(',')[1]);
 		}
 		XGameConfigs.CarShowOffsetY = new float[l_maxLevelID];
-		for (int i = 0; i < temp.Length; i++)
+		for (int i = 0; i < offsets.Length; i++)
 		{
-			XGameConfigs.CarShowOffsetY[i] = temp[i];
+			XGameConfigs.CarShowOffsetY[i] = offsets[i];
 		}
 	}
 
@@ -489,16 +488,16 @@ public class DataLoader
         }
         // It returns fresh objects, so the caller can set Finished and CompleteValue without
         // touching the loaded level data.
-        LevelMission[] temp = new LevelMission[leveldatas[levelindex - 1].Missions.Length];
-        for(int i = 0; i< temp.Length; i++)
+        LevelMission[] missions = new LevelMission[leveldatas[levelindex - 1].Missions.Length];
+        for(int i = 0; i< missions.Length; i++)
         {
-            temp[i] = new LevelMission();
-            temp[i].mtype = leveldatas[levelindex - 1].Missions[i].mtype;
-            temp[i].mvalue = leveldatas[levelindex - 1].Missions[i].mvalue;
-            temp[i].mreward = leveldatas[levelindex - 1].Missions[i].mreward;
-            temp[i].expreward = leveldatas[levelindex - 1].Missions[i].expreward;
+            missions[i] = new LevelMission();
+            missions[i].mtype = leveldatas[levelindex - 1].Missions[i].mtype;
+            missions[i].mvalue = leveldatas[levelindex - 1].Missions[i].mvalue;
+            missions[i].mreward = leveldatas[levelindex - 1].Missions[i].mreward;
+            missions[i].expreward = leveldatas[levelindex - 1].Missions[i].expreward;
         }
-        return temp;
+        return missions;
     }
 
     public static void GetLevelAllStarReward(int levelindex, out int ItemID, out int ItemNum)
