@@ -76,48 +76,48 @@ public class DataLoader
 
       for (int ii = 1; ii <= maxCarId; ii++)
       {
-          int iii = ii - 1;
+          int carIndex = ii - 1;
           string[] sp = lines[ii].Split(',');
           if (sp.Length <= 0 || Utils.isNull(sp[0]))
           {
-              Var.MAX_CAR_COUNT = iii;
+              Var.MAX_CAR_COUNT = carIndex;
               break;
           }
 
-          tempCarDataArray[iii] = new DataCar();
-          tempCarDataArray[iii].index = iii;
-          tempCarDataArray[iii].carCode = sp[0];
-          tempCarDataArray[iii].carName = sp[1];
-          tempCarDataArray[iii].carRank = sp[2];
-          tempCarDataArray[iii].buyType = int.Parse(sp[3]);
-          tempCarDataArray[iii].buyPrice = int.Parse(sp[4]);
-          tempCarDataArray[iii].topSpeed = int.Parse(sp[5]);
-          tempCarDataArray[iii].maxAcceleration = Utils.parseFloat(sp[6]);
-          tempCarDataArray[iii].nitroAcceleration = Utils.parseFloat(sp[7]);
-          tempCarDataArray[iii].driftNitroRatio = Utils.parseFloat(sp[8]);
-          tempCarDataArray[iii].brakeAcceleration = Utils.parseFloat(sp[9]);
-          tempCarDataArray[iii].driftAcceleration = Utils.parseFloat(sp[10]);
-          tempCarDataArray[iii].maxSteerAngle = Utils.parseFloat(sp[11]);
-          tempCarDataArray[iii].accelSpeed = Utils.parseFloat(sp[12]);
-          tempCarDataArray[iii].controlScore = int.Parse(sp[13]);
-          tempCarDataArray[iii].initScore = int.Parse(sp[14]);
-          tempCarDataArray[iii].maxScore = int.Parse(sp[15]);
-          tempCarDataArray[iii].offsetY = Utils.parseFloat(sp[16]);
+          tempCarDataArray[carIndex] = new DataCar();
+          tempCarDataArray[carIndex].index = carIndex;
+          tempCarDataArray[carIndex].carCode = sp[0];
+          tempCarDataArray[carIndex].carName = sp[1];
+          tempCarDataArray[carIndex].carRank = sp[2];
+          tempCarDataArray[carIndex].buyType = int.Parse(sp[3]);
+          tempCarDataArray[carIndex].buyPrice = int.Parse(sp[4]);
+          tempCarDataArray[carIndex].topSpeed = int.Parse(sp[5]);
+          tempCarDataArray[carIndex].maxAcceleration = Utils.parseFloat(sp[6]);
+          tempCarDataArray[carIndex].nitroAcceleration = Utils.parseFloat(sp[7]);
+          tempCarDataArray[carIndex].driftNitroRatio = Utils.parseFloat(sp[8]);
+          tempCarDataArray[carIndex].brakeAcceleration = Utils.parseFloat(sp[9]);
+          tempCarDataArray[carIndex].driftAcceleration = Utils.parseFloat(sp[10]);
+          tempCarDataArray[carIndex].maxSteerAngle = Utils.parseFloat(sp[11]);
+          tempCarDataArray[carIndex].accelSpeed = Utils.parseFloat(sp[12]);
+          tempCarDataArray[carIndex].controlScore = int.Parse(sp[13]);
+          tempCarDataArray[carIndex].initScore = int.Parse(sp[14]);
+          tempCarDataArray[carIndex].maxScore = int.Parse(sp[15]);
+          tempCarDataArray[carIndex].offsetY = Utils.parseFloat(sp[16]);
           // offsetZ comes from the built-in zOffset table by car index, not from the file. Cars
           // past the end of the table get 0.
-          tempCarDataArray[iii].offsetZ = iii >= 0 && iii < zOffset.Length ? zOffset[iii] : 0.0f;
-          tempCarDataArray[iii].colorIndex[0] = int.Parse(sp[17]);
-          tempCarDataArray[iii].colorIndex[1] = int.Parse(sp[18]);
-          tempCarDataArray[iii].colorIndex[2] = int.Parse(sp[19]);
-          tempCarDataArray[iii].colorIndex[3] = int.Parse(sp[20]);
-          tempCarDataArray[iii].colorIndex[4] = int.Parse(sp[21]);
-          tempCarDataArray[iii].colorIndex[5] = int.Parse(sp[22]);
-          tempCarDataArray[iii].colorIndex[6] = int.Parse(sp[23]);
-          tempCarDataArray[iii].JumpRaceTopSpeed = Utils.parseFloat(sp[24]);
-          tempCarDataArray[iii].JumpRaceForce = Utils.parseFloat(sp[25]);
-          tempCarDataArray[iii].JumpRacePointerSpeed = Utils.parseFloat(sp[26]);
-          tempCarDataArray[iii].CarPiecesIndex = int.Parse(sp[27]);
-          tempCarDataArray[iii].CarPiecesNum = int.Parse(sp[28]);
+          tempCarDataArray[carIndex].offsetZ = carIndex >= 0 && carIndex < zOffset.Length ? zOffset[carIndex] : 0.0f;
+          tempCarDataArray[carIndex].colorIndex[0] = int.Parse(sp[17]);
+          tempCarDataArray[carIndex].colorIndex[1] = int.Parse(sp[18]);
+          tempCarDataArray[carIndex].colorIndex[2] = int.Parse(sp[19]);
+          tempCarDataArray[carIndex].colorIndex[3] = int.Parse(sp[20]);
+          tempCarDataArray[carIndex].colorIndex[4] = int.Parse(sp[21]);
+          tempCarDataArray[carIndex].colorIndex[5] = int.Parse(sp[22]);
+          tempCarDataArray[carIndex].colorIndex[6] = int.Parse(sp[23]);
+          tempCarDataArray[carIndex].JumpRaceTopSpeed = Utils.parseFloat(sp[24]);
+          tempCarDataArray[carIndex].JumpRaceForce = Utils.parseFloat(sp[25]);
+          tempCarDataArray[carIndex].JumpRacePointerSpeed = Utils.parseFloat(sp[26]);
+          tempCarDataArray[carIndex].CarPiecesIndex = int.Parse(sp[27]);
+          tempCarDataArray[carIndex].CarPiecesNum = int.Parse(sp[28]);
       }
       // The temporary array may hold unfilled slots past the first blank row. Only the rows that
       // were parsed get copied.
@@ -553,9 +553,9 @@ public class DataLoader
         return columns[2];
     }
 
-    public static void LoadDecalData(int ii, string carCode)
+    public static void LoadDecalData(int carIndex, string carCode)
     {
-        TextAsset tempLoadText = Resources.Load("Car" + ii.ToString() + "Decal", typeof(TextAsset)) as TextAsset;
+        TextAsset tempLoadText = Resources.Load("Car" + carIndex.ToString() + "Decal", typeof(TextAsset)) as TextAsset;
         if (tempLoadText == null) return;
         string[] lines = tempLoadText.text.Split("\n"[0]);
         int max = lines.Length - 1;
@@ -567,19 +567,19 @@ public class DataLoader
 
 
 
-        // Here ii is both the resource number and the car slot.
-        carDataArray[ii].Decals = new DecalData[max - 1];
+        // Here carIndex is both the resource number and the car slot.
+        carDataArray[carIndex].Decals = new DecalData[max - 1];
         for (int i = 1; i < max; i++)
         {
             int number;
             string[] temp0;
             string[] columns = lines[i].Split(',');
-            carDataArray[ii].Decals[i - 1] = new DecalData();
-            carDataArray[ii].Decals[i - 1].DecalIndex = int.Parse(columns[0]);
+            carDataArray[carIndex].Decals[i - 1] = new DecalData();
+            carDataArray[carIndex].Decals[i - 1].DecalIndex = int.Parse(columns[0]);
             number = int.Parse(columns[1]);
-            carDataArray[ii].Decals[i - 1].DecalPartNumbers = number;
-            carDataArray[ii].Decals[i - 1].DecalPositions = new Vector3[number];
-            carDataArray[ii].Decals[i - 1].DecalEulars = new Vector3[number];
+            carDataArray[carIndex].Decals[i - 1].DecalPartNumbers = number;
+            carDataArray[carIndex].Decals[i - 1].DecalPositions = new Vector3[number];
+            carDataArray[carIndex].Decals[i - 1].DecalEulars = new Vector3[number];
             for (int j = 0; j < number; j++)
             {
                 temp0 = columns[2 + j * 2].Split('|');
@@ -587,7 +587,7 @@ public class DataLoader
         }
     }
 
-    public static void LoadCarUpgradeParameters(int ii, string carCode)
+    public static void LoadCarUpgradeParameters(int carIndex, string carCode)
     {
         TextAsset tempLoadText = Resources.Load(carCode, typeof(TextAsset)) as TextAsset;
         string[] lines = tempLoadText.text.Split("\n"[0]);
@@ -599,27 +599,27 @@ public class DataLoader
             max = lines.Length - 1;
         }
 
-        carDataArray[ii].upgradePriceType = new int[20];
-        carDataArray[ii].upgradePrice = new int[20];
-        carDataArray[ii].upgradeTime = new int[20];
-        carDataArray[ii].upgradeTopSpeed = new int[20];
-        carDataArray[ii].upgradeMaxAcceleration = new float[20];
-        carDataArray[ii].upgradeNitroAcceleration = new float[20];
-        carDataArray[ii].upgradeBrakeAcceleration = new float[20];
-        carDataArray[ii].upgradeDriftAcceleration = new float[20];
-        carDataArray[ii].upgradeMaxSteerAngle = new float[20];
-        carDataArray[ii].scoreControl = new int[20];
-        carDataArray[ii].scoreTotal = new int[20];
-        carDataArray[ii].Item1ID = new int[20];
-        carDataArray[ii].Item1Num = new int[20];
-        carDataArray[ii].Item2ID = new int[20];
-        carDataArray[ii].Item2Num = new int[20];
-        carDataArray[ii].Item3ID = new int[20];
-        carDataArray[ii].Item3Num = new int[20];
+        carDataArray[carIndex].upgradePriceType = new int[20];
+        carDataArray[carIndex].upgradePrice = new int[20];
+        carDataArray[carIndex].upgradeTime = new int[20];
+        carDataArray[carIndex].upgradeTopSpeed = new int[20];
+        carDataArray[carIndex].upgradeMaxAcceleration = new float[20];
+        carDataArray[carIndex].upgradeNitroAcceleration = new float[20];
+        carDataArray[carIndex].upgradeBrakeAcceleration = new float[20];
+        carDataArray[carIndex].upgradeDriftAcceleration = new float[20];
+        carDataArray[carIndex].upgradeMaxSteerAngle = new float[20];
+        carDataArray[carIndex].scoreControl = new int[20];
+        carDataArray[carIndex].scoreTotal = new int[20];
+        carDataArray[carIndex].Item1ID = new int[20];
+        carDataArray[carIndex].Item1Num = new int[20];
+        carDataArray[carIndex].Item2ID = new int[20];
+        carDataArray[carIndex].Item2Num = new int[20];
+        carDataArray[carIndex].Item3ID = new int[20];
+        carDataArray[carIndex].Item3Num = new int[20];
 
-        carDataArray[ii].JumpRaceTopSpeedUP = new float[20];
-        carDataArray[ii].JumpRaceForceUP = new float[20];
-        carDataArray[ii].JumpRacePointerSpeedUP = new float[20];
+        carDataArray[carIndex].JumpRaceTopSpeedUP = new float[20];
+        carDataArray[carIndex].JumpRaceForceUP = new float[20];
+        carDataArray[carIndex].JumpRacePointerSpeedUP = new float[20];
 
         for (int j = 0; j < 20; j++)
         {
@@ -633,30 +633,30 @@ public class DataLoader
             // and 17 to 22 apart from 19 and 21, are never read.
             string[] columns = lines[j + 2].Split(',');
 
-            carDataArray[ii].upgradePriceType[j] = int.Parse(columns[1]);
-            carDataArray[ii].upgradePrice[j] = int.Parse(columns[2]);
-            carDataArray[ii].upgradeTime[j] = int.Parse(columns[3]);
+            carDataArray[carIndex].upgradePriceType[j] = int.Parse(columns[1]);
+            carDataArray[carIndex].upgradePrice[j] = int.Parse(columns[2]);
+            carDataArray[carIndex].upgradeTime[j] = int.Parse(columns[3]);
 
-            carDataArray[ii].upgradeTopSpeed[j] = int.Parse(columns[5]);
-            carDataArray[ii].upgradeMaxAcceleration[j] = Utils.parseFloat(columns[7]);
-            carDataArray[ii].upgradeNitroAcceleration[j] = Utils.parseFloat(columns[9]);
-            carDataArray[ii].upgradeBrakeAcceleration[j] = Utils.parseFloat(columns[11]);
-            carDataArray[ii].upgradeDriftAcceleration[j] = Utils.parseFloat(columns[13]);
-            carDataArray[ii].upgradeMaxSteerAngle[j] = Utils.parseFloat(columns[15]);
+            carDataArray[carIndex].upgradeTopSpeed[j] = int.Parse(columns[5]);
+            carDataArray[carIndex].upgradeMaxAcceleration[j] = Utils.parseFloat(columns[7]);
+            carDataArray[carIndex].upgradeNitroAcceleration[j] = Utils.parseFloat(columns[9]);
+            carDataArray[carIndex].upgradeBrakeAcceleration[j] = Utils.parseFloat(columns[11]);
+            carDataArray[carIndex].upgradeDriftAcceleration[j] = Utils.parseFloat(columns[13]);
+            carDataArray[carIndex].upgradeMaxSteerAngle[j] = Utils.parseFloat(columns[15]);
 
-            carDataArray[ii].scoreControl[j] = int.Parse(columns[19]);
-            carDataArray[ii].scoreTotal[j] = int.Parse(columns[21]);
+            carDataArray[carIndex].scoreControl[j] = int.Parse(columns[19]);
+            carDataArray[carIndex].scoreTotal[j] = int.Parse(columns[21]);
 
-            carDataArray[ii].Item1ID[j] = int.Parse(columns[23]);
-            carDataArray[ii].Item1Num[j] = int.Parse(columns[24]);
-            carDataArray[ii].Item2ID[j] = int.Parse(columns[25]);
-            carDataArray[ii].Item2Num[j] = int.Parse(columns[26]);
-            carDataArray[ii].Item3ID[j] = int.Parse(columns[27]);
-            carDataArray[ii].Item3Num[j] = int.Parse(columns[28]);
+            carDataArray[carIndex].Item1ID[j] = int.Parse(columns[23]);
+            carDataArray[carIndex].Item1Num[j] = int.Parse(columns[24]);
+            carDataArray[carIndex].Item2ID[j] = int.Parse(columns[25]);
+            carDataArray[carIndex].Item2Num[j] = int.Parse(columns[26]);
+            carDataArray[carIndex].Item3ID[j] = int.Parse(columns[27]);
+            carDataArray[carIndex].Item3Num[j] = int.Parse(columns[28]);
 
-            carDataArray[ii].JumpRaceTopSpeedUP[j] = Utils.parseFloat(columns[29]);
-            carDataArray[ii].JumpRaceForceUP[j] = Utils.parseFloat(columns[30]);
-            carDataArray[ii].JumpRacePointerSpeedUP[j] = Utils.parseFloat(columns[31]);
+            carDataArray[carIndex].JumpRaceTopSpeedUP[j] = Utils.parseFloat(columns[29]);
+            carDataArray[carIndex].JumpRaceForceUP[j] = Utils.parseFloat(columns[30]);
+            carDataArray[carIndex].JumpRacePointerSpeedUP[j] = Utils.parseFloat(columns[31]);
 
             // Upgrade rows come in groups of five. The first row of each group (j = 0, 5, 10, 15)
             // is taken as an absolute value, and the next four add to the previous level. For
@@ -664,18 +664,18 @@ public class DataLoader
             if (j % 5 != 0)
             {
                 //from last level to update now level
-                carDataArray[ii].upgradeTopSpeed[j] += carDataArray[ii].upgradeTopSpeed[j-1];
-                carDataArray[ii].upgradeMaxAcceleration[j] += carDataArray[ii].upgradeMaxAcceleration[j - 1];
-                carDataArray[ii].upgradeNitroAcceleration[j] += carDataArray[ii].upgradeNitroAcceleration[j - 1];
-                carDataArray[ii].upgradeBrakeAcceleration[j] += carDataArray[ii].upgradeBrakeAcceleration[j - 1];
-                carDataArray[ii].upgradeDriftAcceleration[j] += carDataArray[ii].upgradeDriftAcceleration[j - 1];
-                carDataArray[ii].upgradeMaxSteerAngle[j] += carDataArray[ii].upgradeMaxSteerAngle[j - 1];
-                carDataArray[ii].scoreControl[j] += carDataArray[ii].scoreControl[j - 1];
-                carDataArray[ii].scoreTotal[j] += carDataArray[ii].scoreTotal[j - 1];
+                carDataArray[carIndex].upgradeTopSpeed[j] += carDataArray[carIndex].upgradeTopSpeed[j-1];
+                carDataArray[carIndex].upgradeMaxAcceleration[j] += carDataArray[carIndex].upgradeMaxAcceleration[j - 1];
+                carDataArray[carIndex].upgradeNitroAcceleration[j] += carDataArray[carIndex].upgradeNitroAcceleration[j - 1];
+                carDataArray[carIndex].upgradeBrakeAcceleration[j] += carDataArray[carIndex].upgradeBrakeAcceleration[j - 1];
+                carDataArray[carIndex].upgradeDriftAcceleration[j] += carDataArray[carIndex].upgradeDriftAcceleration[j - 1];
+                carDataArray[carIndex].upgradeMaxSteerAngle[j] += carDataArray[carIndex].upgradeMaxSteerAngle[j - 1];
+                carDataArray[carIndex].scoreControl[j] += carDataArray[carIndex].scoreControl[j - 1];
+                carDataArray[carIndex].scoreTotal[j] += carDataArray[carIndex].scoreTotal[j - 1];
 
-                carDataArray[ii].JumpRaceTopSpeedUP[j] += carDataArray[ii].JumpRaceTopSpeedUP[j - 1];
-                carDataArray[ii].JumpRaceForceUP[j] += carDataArray[ii].JumpRaceForceUP[j - 1];
-                carDataArray[ii].JumpRacePointerSpeedUP[j] += carDataArray[ii].JumpRacePointerSpeedUP[j - 1];
+                carDataArray[carIndex].JumpRaceTopSpeedUP[j] += carDataArray[carIndex].JumpRaceTopSpeedUP[j - 1];
+                carDataArray[carIndex].JumpRaceForceUP[j] += carDataArray[carIndex].JumpRaceForceUP[j - 1];
+                carDataArray[carIndex].JumpRacePointerSpeedUP[j] += carDataArray[carIndex].JumpRacePointerSpeedUP[j - 1];
             }
         }
     }
