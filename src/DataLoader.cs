@@ -277,18 +277,18 @@ public class DataLoader
 		string[] l_lines = l_textAsset.text.Split("\n"[0]);
 		// Here the '\n' path drops two lines, but the '\r' fallback drops one. This keeps the
 		// trailing-newline handling of the first split.
-		int l_maxLevelID = l_lines.Length - 2;
-		if (l_maxLevelID <= 0)
+		int l_rowCount = l_lines.Length - 2;
+		if (l_rowCount <= 0)
 		{
 			l_lines = l_textAsset.text.Split("\r"[0]);
-			l_maxLevelID = l_lines.Length - 1;
+			l_rowCount = l_lines.Length - 1;
 		}
-		float[] offsets = new float[l_maxLevelID];
-		for (int i = 0; i < l_maxLevelID; i++)
+		float[] offsets = new float[l_rowCount];
+		for (int i = 0; i < l_rowCount; i++)
 		{
 			offsets[i] = Utils.parseFloat(l_lines[i + 1].Split(',')[1]);
 		}
-		XGameConfigs.CarShowOffsetY = new float[l_maxLevelID];
+		XGameConfigs.CarShowOffsetY = new float[l_rowCount];
 		for (int i = 0; i < offsets.Length; i++)
 		{
 			XGameConfigs.CarShowOffsetY[i] = offsets[i];
