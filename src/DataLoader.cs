@@ -738,20 +738,20 @@ public class PlayerRankInfo : System.IComparable
     /// The compared instance is kept in a field, so one instance should not be compared from
     /// several threads at once.
     /// </summary>
-    PlayerRankInfo yy;
+    PlayerRankInfo otherInfo;
     public int CompareTo(object other)
     {
         int ret = 0;
 
         if (other is PlayerRankInfo)
         {
-            yy = other as PlayerRankInfo;
+            otherInfo = other as PlayerRankInfo;
             //crossed the original point
-            if (CrossOriginalPoint && yy.CrossOriginalPoint || !CrossOriginalPoint && !yy.CrossOriginalPoint)
+            if (CrossOriginalPoint && otherInfo.CrossOriginalPoint || !CrossOriginalPoint && !otherInfo.CrossOriginalPoint)
             {
                 ret = 0;
             }
-            else if (CrossOriginalPoint && !yy.CrossOriginalPoint)
+            else if (CrossOriginalPoint && !otherInfo.CrossOriginalPoint)
             {
                 ret = -1;
             }
@@ -762,24 +762,24 @@ public class PlayerRankInfo : System.IComparable
 
             // Elimination overrides the origin-point result. An eliminated racer always sorts
             // after a racer who is still in.
-            if (Eliminated && !yy.Eliminated)
+            if (Eliminated && !otherInfo.Eliminated)
             {
                 ret = 1;
             }
-            else if (!Eliminated && yy.Eliminated)
+            else if (!Eliminated && otherInfo.Eliminated)
             {
                 ret = -1;
             }
             if (ret == 0)
             {
                 // Higher lap counts sort first, so the comparison is negated.
-                ret = -currentRound.CompareTo(yy.currentRound);
+                ret = -currentRound.CompareTo(otherInfo.currentRound);
             }
             if (ret == 0)
             {
                 // When laps are tied, a smaller dis sorts first. This ascending order fits a
                 // distance still left to run.
-                ret = dis.CompareTo(yy.dis);
+                ret = dis.CompareTo(otherInfo.dis);
             }
         }
         return ret;
@@ -796,12 +796,12 @@ public class SelfDefinedRankInfo : System.IComparable
         CurrentRank = -1;
     }
 
-    SelfDefinedRankInfo yy;
+    SelfDefinedRankInfo otherInfo;
     public int CompareTo(object other)
     {
-        yy = other as SelfDefinedRankInfo;
-        // other must be a SelfDefinedRankInfo. Any other type gives a null yy.
-        return CurrentRank.CompareTo(yy.CurrentRank);
+        otherInfo = other as SelfDefinedRankInfo;
+        // other must be a SelfDefinedRankInfo. Any other type gives a null otherInfo.
+        return CurrentRank.CompareTo(otherInfo.CurrentRank);
     }
 }
 
