@@ -154,8 +154,8 @@ public class MissionTypeAnalyse
 	/// Shared static scratch fields: the result is rebuilt on every call, so calls from more than
 	/// one thread at once would overwrite each other.
 	/// </summary>
-	private static string tmp;
-    private static string ranktmpstr;
+	private static string description;
+    private static string rankWord;
 
 	/// <summary>
 	/// Appends missionvalue to a fixed phrase and unit, for example Drift with 500 gives "Drift
@@ -164,72 +164,72 @@ public class MissionTypeAnalyse
 	/// </summary>
 	public static string MissionDescription(MissionType mt, int missionvalue)
 	{
-		tmp = string.Empty;
+		description = string.Empty;
 
 		switch(mt)
 		{
 		case MissionType.FinishGame:
-			tmp = Str_FinishGame;
+			description = Str_FinishGame;
 			break;
 		case MissionType.FirstPrize:
-			tmp = Str_FirstPrize;
+			description = Str_FirstPrize;
 			break;
         case MissionType.SecondPrize:
-            tmp = Str_SecondPrize;
+            description = Str_SecondPrize;
             break;
 		case MissionType.Drift:
-			tmp = Str_Drift+missionvalue.ToString() + Str_Meters;
+			description = Str_Drift+missionvalue.ToString() + Str_Meters;
 			break;
 		case MissionType.Crash:
             // Zero is shown as "No Crash" instead of "Crashes less than 0".
             if (missionvalue == 0)
             {
-                tmp = Str_NoCrash;
+                description = Str_NoCrash;
             }
             else
             {
-                tmp = Str_Crash + missionvalue.ToString();
+                description = Str_Crash + missionvalue.ToString();
             }
             break;
 		case MissionType.Destroy:
 			// Singular "Car" only for exactly 1; 0 and negatives take the plural, e.g. "Destroy 3
 			// Cars".
 			if(missionvalue == 1)
-			{	tmp = Str_Destroy+missionvalue.ToString() + Str_Car;}
+			{	description = Str_Destroy+missionvalue.ToString() + Str_Car;}
 			else
-			{	tmp = Str_Destroy+missionvalue.ToString() + Str_Cars;	}
+			{	description = Str_Destroy+missionvalue.ToString() + Str_Cars;	}
 			break;
 		case MissionType.FinishInTime:
-			tmp = Str_FinishInTime+missionvalue.ToString() + Str_Seconds;
+			description = Str_FinishInTime+missionvalue.ToString() + Str_Seconds;
 			break;
 		case MissionType.TopSpeed:
-			tmp = Str_TopSpeed+missionvalue.ToString() + Str_KPH;
+			description = Str_TopSpeed+missionvalue.ToString() + Str_KPH;
 			break;
 		case MissionType.NitroUse:
-			tmp = Str_Nitro+missionvalue.ToString() + Str_Times;
+			description = Str_Nitro+missionvalue.ToString() + Str_Times;
 			break;
 		case MissionType.NitroTime:
-			tmp = Str_NitroTime+missionvalue.ToString() + Str_Seconds;
+			description = Str_NitroTime+missionvalue.ToString() + Str_Seconds;
 			break;
 		case MissionType.SuperNitroUse:
-			tmp = Str_SuperNitro+missionvalue.ToString() + Str_Times;
+			description = Str_SuperNitro+missionvalue.ToString() + Str_Times;
 			break;
 		case MissionType.PerfectStart:
-			tmp = Str_PerfectStart+missionvalue.ToString() + Str_Times;
+			description = Str_PerfectStart+missionvalue.ToString() + Str_Times;
 			break;
 		case MissionType.PerfectJump:
-			tmp = Str_PerfectJump+missionvalue.ToString() + Str_Times;
+			description = Str_PerfectJump+missionvalue.ToString() + Str_Times;
 			break;
 		case MissionType.PerfectLand:
-			tmp = Str_PerfectLand+missionvalue.ToString() + Str_Times;
+			description = Str_PerfectLand+missionvalue.ToString() + Str_Times;
 			break;
 		case MissionType.Score:
-			tmp = Str_Score+missionvalue.ToString() + Str_Points;
+			description = Str_Score+missionvalue.ToString() + Str_Points;
 			break;
 		case MissionType.PunishZone:
 			// This case uses the " times" suffix, not " points", so 2 gives "Deduct points less
 			// than 2 times".
-			tmp = Str_PunishZone+missionvalue.ToString() + Str_Times;
+			description = Str_PunishZone+missionvalue.ToString() + Str_Times;
 			break;
 		case MissionType.LeastRank:
 			// Only ranks 1 to 6 have words; any other value, including 0 or 7, is shown as
@@ -237,33 +237,33 @@ public class MissionTypeAnalyse
 			switch(missionvalue)
 			{
 			case 1:
-				ranktmpstr = Str_RankOne;
+				rankWord = Str_RankOne;
 				break;
 			case 2:
-				ranktmpstr = Str_RankTwo;
+				rankWord = Str_RankTwo;
 				break;
 			case 3:
-				ranktmpstr = Str_RankThree;
+				rankWord = Str_RankThree;
 				break;
 			case 4:
-				ranktmpstr = Str_RankFour;
+				rankWord = Str_RankFour;
 				break;
 			case 5:
-				ranktmpstr = Str_RankFive;
+				rankWord = Str_RankFive;
 				break;
 			case 6:
-				ranktmpstr = Str_RankSix;
+				rankWord = Str_RankSix;
 				break;
 			default:
-				ranktmpstr = Str_RankFive;
+				rankWord = Str_RankFive;
 				break;
 			}
-			tmp = Str_LeastRank+ranktmpstr + Str_Place;
+			description = Str_LeastRank+rankWord + Str_Place;
 			break;
 		default:
 			break;
 		}
 		
-		return tmp;
+		return description;
 	}
 }
