@@ -33,7 +33,7 @@ public class ShaderDataManager
 	private StreamReader reader;
 	
 	//保存要保存的数据
-	private List<ShaderParameters> shaderDataDict = new List<ShaderParameters>();
+	private List<ShaderParameters> shaderDataList = new List<ShaderParameters>();
 
 	public static string fileName = "shaderData";
 	public static string filePath = "Assets/Resources/" + fileName + ".txt";
@@ -73,11 +73,11 @@ public class ShaderDataManager
 
 	public ShaderParameters GetShaderParameter(int index)
 	{
-		for(int i=0; i<shaderDataDict.Count; i++)
+		for(int i=0; i<shaderDataList.Count; i++)
 		{
-			if(shaderDataDict[i].index == index)
+			if(shaderDataList[i].index == index)
 			{
-				return shaderDataDict[i];
+				return shaderDataList[i];
 			}
 		}
 		return null;
@@ -85,9 +85,9 @@ public class ShaderDataManager
 	
 	public bool HaveShaderParameter(int index)
 	{
-		for(int i=0; i<shaderDataDict.Count; i++)
+		for(int i=0; i<shaderDataList.Count; i++)
 		{
-			if(shaderDataDict[i].index == index)
+			if(shaderDataList[i].index == index)
 			{
 				return true;
 			}
@@ -105,14 +105,14 @@ public class ShaderDataManager
 	{
 		// Starts above the count and steps past used numbers, so gaps lower down are never reused.
 		// With indices 1 and 3 it tries 3 and returns 4.
-		int maxCount = shaderDataDict.Count;
+		int maxCount = shaderDataList.Count;
 		int id = maxCount+1;
 		while(true)
 		{
 			bool idIsUsed = false;
 			for(int i=0; i<maxCount; i++)
 			{
-				if(shaderDataDict[i].index == id)
+				if(shaderDataList[i].index == id)
 				{
 					idIsUsed = true;
 					break;
@@ -137,9 +137,9 @@ public class ShaderDataManager
 		if(item == null)
 			return;
 		bool haveSame = false;
-		for(int i=0; i<shaderDataDict.Count; i++)
+		for(int i=0; i<shaderDataList.Count; i++)
 		{
-			if(shaderDataDict[i].index == item.index)
+			if(shaderDataList[i].index == item.index)
 			{
 				haveSame = true;
 				break;
@@ -148,7 +148,7 @@ public class ShaderDataManager
 		
 		if(!haveSame)
 		{
-			shaderDataDict.Add(item);
+			shaderDataList.Add(item);
 			SaveData();
 		}
 		else
@@ -156,15 +156,15 @@ public class ShaderDataManager
 			Debug.Log("colorIndex="+item.index+"is already exist!, replacing it now!");
 			// A replaced entry is removed and the new one appended, so it moves to the end of the
 			// list and of the saved text.
-			for(int i=0; i<shaderDataDict.Count; i++)
+			for(int i=0; i<shaderDataList.Count; i++)
 			{
-				if(shaderDataDict[i].index == item.index)
+				if(shaderDataList[i].index == item.index)
 				{
-					shaderDataDict.RemoveAt(i);
+					shaderDataList.RemoveAt(i);
 					break;
 				}
 			}
-			shaderDataDict.Add(item);
+			shaderDataList.Add(item);
 			SaveData();
 		}
 	}
@@ -176,7 +176,7 @@ public class ShaderDataManager
 	{
 		XLoadFromFile(true);
 		string[] fileContent = setupFileText.Split('\n');
-		shaderDataDict.Clear();
+		shaderDataList.Clear();
 		if(fileContent.Length <= 1)
 			return;
 		// The count must not exceed the entries that follow, or the reads run past the array.
@@ -197,7 +197,7 @@ public class ShaderDataManager
 			tempEntity.edgeAlpha = Utils.parseFloat(fileContent[i*10+9]);
 			tempEntity.metalics = Utils.parseFloat(fileContent[i*10+10]);
 			
-			shaderDataDict.Add(tempEntity);
+			shaderDataList.Add(tempEntity);
 		}
 
 	}
@@ -206,14 +206,14 @@ public class ShaderDataManager
 	/// </summary>
 	void SaveData()
 	{
-		int contentCount =shaderDataDict.Count;
+		int contentCount =shaderDataList.Count;
 		// Must write the same layout LoadData reads. Every line gets a trailing newline, so the
 		// text ends with one empty element when split.
 		string[] fileContent = new string[contentCount*10+1];
 		fileContent[0] = "" + contentCount;
-		for(int i=0; i<shaderDataDict.Count; i++)
+		for(int i=0; i<shaderDataList.Count; i++)
 		{
-			ShaderParameters tempEntity = shaderDataDict[i];
+			ShaderParameters tempEntity = shaderDataList[i];
 			fileContent[i*10+1] = "" + tempEntity.index;
 			fileContent[i*10+2] = Utils.ColorToString(tempEntity.mainColor);
 			fileContent[i*10+3] = Utils.ColorToString(tempEntity.specColor);

@@ -34,7 +34,7 @@ public class ShaderDataNewManager
 	private StreamReader reader;
 	
 	//保存要保存的数据
-	private List<ShaderParametersNew> shaderDataDict = new List<ShaderParametersNew>();
+	private List<ShaderParametersNew> shaderDataList = new List<ShaderParametersNew>();
 	
 	public static string fileName = "shaderDataNew";
 	public static string filePath = "Assets/Resources/" + fileName + ".txt";
@@ -74,11 +74,11 @@ public class ShaderDataNewManager
 	
 	public ShaderParametersNew GetShaderParameter(int index)
 	{
-		for(int i=0; i<shaderDataDict.Count; i++)
+		for(int i=0; i<shaderDataList.Count; i++)
 		{
-			if(shaderDataDict[i].index == index)
+			if(shaderDataList[i].index == index)
 			{
-				return shaderDataDict[i];
+				return shaderDataList[i];
 			}
 		}
 		return null;
@@ -86,9 +86,9 @@ public class ShaderDataNewManager
 	
 	public bool HaveShaderParameter(int index)
 	{
-		for(int i=0; i<shaderDataDict.Count; i++)
+		for(int i=0; i<shaderDataList.Count; i++)
 		{
-			if(shaderDataDict[i].index == index)
+			if(shaderDataList[i].index == index)
 			{
 				return true;
 			}
@@ -106,14 +106,14 @@ public class ShaderDataNewManager
 	{
 		// Starts above the count and steps past used numbers, so lower gaps are never reused. With
 		// indices 1 and 3 it returns 4.
-		int maxCount = shaderDataDict.Count;
+		int maxCount = shaderDataList.Count;
 		int id = maxCount+1;
 		while(true)
 		{
 			bool idIsUsed = false;
 			for(int i=0; i<maxCount; i++)
 			{
-				if(shaderDataDict[i].index == id)
+				if(shaderDataList[i].index == id)
 				{
 					idIsUsed = true;
 					break;
@@ -138,9 +138,9 @@ public class ShaderDataNewManager
 		if(item == null)
 			return;
 		bool haveSame = false;
-		for(int i=0; i<shaderDataDict.Count; i++)
+		for(int i=0; i<shaderDataList.Count; i++)
 		{
-			if(shaderDataDict[i].index == item.index)
+			if(shaderDataList[i].index == item.index)
 			{
 				haveSame = true;
 				break;
@@ -149,7 +149,7 @@ public class ShaderDataNewManager
 		
 		if(!haveSame)
 		{
-			shaderDataDict.Add(item);
+			shaderDataList.Add(item);
 			SaveData();
 		}
 		else
@@ -157,15 +157,15 @@ public class ShaderDataNewManager
 			Debug.Log("colorIndex="+item.index+"is already exist!, replacing it now!");
 			// A replaced entry is removed and the new one appended, so it moves to the end of the
 			// list and of the saved text.
-			for(int i=0; i<shaderDataDict.Count; i++)
+			for(int i=0; i<shaderDataList.Count; i++)
 			{
-				if(shaderDataDict[i].index == item.index)
+				if(shaderDataList[i].index == item.index)
 				{
-					shaderDataDict.RemoveAt(i);
+					shaderDataList.RemoveAt(i);
 					break;
 				}
 			}
-			shaderDataDict.Add(item);
+			shaderDataList.Add(item);
 			SaveData();
 		}
 	}
@@ -177,7 +177,7 @@ public class ShaderDataNewManager
 	{
 		XLoadFromFile(true);
 		string[] fileContent = setupFileText.Split('\n');
-		shaderDataDict.Clear();
+		shaderDataList.Clear();
 		if(fileContent.Length <= 1)
 			return;
 		// The count must not exceed the entries that follow, or the reads run past the array.
@@ -197,7 +197,7 @@ public class ShaderDataNewManager
 			tempEntity.rimPower = Utils.parseFloat(fileContent[i*ITEM_COUNT+8]);
 			tempEntity.shlightingScale = Utils.parseFloat(fileContent[i*ITEM_COUNT+9]);
 			
-			shaderDataDict.Add(tempEntity);
+			shaderDataList.Add(tempEntity);
 		}
 		
 	}
@@ -206,13 +206,13 @@ public class ShaderDataNewManager
 	/// </summary>
 	void SaveData()
 	{
-		int contentCount =shaderDataDict.Count;
+		int contentCount =shaderDataList.Count;
 		// Must write the same layout LoadData reads, with a trailing newline on every line.
 		string[] fileContent = new string[contentCount*ITEM_COUNT+1];
 		fileContent[0] = "" + contentCount;
-		for(int i=0; i<shaderDataDict.Count; i++)
+		for(int i=0; i<shaderDataList.Count; i++)
 		{
-			ShaderParametersNew tempEntity = shaderDataDict[i];
+			ShaderParametersNew tempEntity = shaderDataList[i];
 			fileContent[i*ITEM_COUNT+1] = "" + tempEntity.index;
 			fileContent[i*ITEM_COUNT+2] = Utils.ColorToString(tempEntity.mainColor);
 			fileContent[i*ITEM_COUNT+3] = Utils.ColorToString(tempEntity.specColor);
