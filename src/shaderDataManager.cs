@@ -242,8 +242,7 @@ public class ShaderDataManager
         {
 			// Resources.Load takes the name without extension. A missing asset gives null, the
 			// .text read throws, and the catch leaves setupFileText unchanged.
-			TextAsset tempTextLoaded = Resources.Load(fileName, typeof(TextAsset)) as TextAsset;
-            setupFileText = tempTextLoaded.text;
+			setupFileText = (Resources.Load(fileName, typeof(TextAsset)) as TextAsset).text;
             return true;
         }
         catch { }

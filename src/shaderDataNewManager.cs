@@ -242,8 +242,7 @@ public class ShaderDataNewManager
 		{
 			// A missing asset gives null, the .text read throws, and the catch leaves
 			// setupFileText unchanged.
-			TextAsset tempTextLoaded = Resources.Load(fileName, typeof(TextAsset)) as TextAsset;
-			setupFileText = tempTextLoaded.text;
+			setupFileText = (Resources.Load(fileName, typeof(TextAsset)) as TextAsset).text;
 			return true;
 		}
 		catch { }
