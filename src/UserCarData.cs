@@ -339,13 +339,13 @@ public class UserCarData
 		if (level >= 5)	return 0;
 
 		//check from preferences
-		long finishTime = GamePreferences.Instance.GetUpgradeCarTime(index, partIndex, GetCurrentLevel(partIndex));
+		long startTime = GamePreferences.Instance.GetUpgradeCarTime(index, partIndex, GetCurrentLevel(partIndex));
 		// A time of 0 or less means no upgrade is running for this part and level.
-		if (finishTime <= 0) return 0;
+		if (startTime <= 0) return 0;
 
 		// Time left is the full duration minus elapsed time; for example, a 600 duration started
 		// 200 ago leaves 400. It goes negative once overdue.
-		return GetCarData().GetUpgradeTime(partIndex, GetCurrentLevel(partIndex)) - (Utils.GetTimeNow() - finishTime);
+		return GetCarData().GetUpgradeTime(partIndex, GetCurrentLevel(partIndex)) - (Utils.GetTimeNow() - startTime);
 	}
 
 	public bool IsReachMaxLevel()
