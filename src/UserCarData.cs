@@ -377,7 +377,7 @@ public class UserCarData
 	}
 
 	/// <summary>
-	/// Gets the upgrade cost (mat than).
+	/// Gets the cost of the part's next upgrade: up to three item ids, each with its number.
 	/// </summary>
 	public void GetUpgradeCost(int partIndex, 
 		out int ID1, out int Num1, 
